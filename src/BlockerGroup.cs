@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// blocker group.
+/// </summary>
+public class BlockerGroup : MonoBehaviour
+{
+	
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// container group.
+/// </summary>
+public class ContainerGroup : MonoBehaviour
+{
+	
+}
