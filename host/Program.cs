@@ -1,0 +1,72 @@
+// Runs the game on the stand-in player: boots the first scene, then reads one command a line
+// from standard input (or --input FILE) and prints what it did. See README.md for the commands.
+using System;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        string save = "save", input = null;
+        int seed = 0;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            switch (args[i])
+            {
+                case "--save": save = args[i + 1]; break;
+                case "--seed": seed = int.Parse(args[i + 1]); break;
+                case "--input": input = args[i + 1]; break;
+                case "--log": if (args[i + 1] == "on") Debug.Output = Console.Out; break;
+                default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+            }
+        }
+        Application.persistentDataPath = Path.GetFullPath(save);
+        UnityEngine.Random.InitState(seed);
+        TextReader commands = input == null ? Console.In : new StreamReader(input);
+
+        Player.Boot(SceneBootstrap.Build, SceneBootstrap.FirstScene);
+        Player.Step();
+        Report();
+        string line;
+        while ((line = commands.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) continue;
+            string arg = words.Length > 1 ? words[1] : "";
+            switch (words[0])
+            {
+                case "click":
+                    Console.WriteLine(PlayerInput.Click(arg) ? "clicked " + arg : "no control to click named " + arg);
+                    Player.Step();
+                    break;
+                case "wait":
+                    Player.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+                    Console.WriteLine("waited " + arg + " s");
+                    break;
+                case "show":
+                    Console.Write(PlayerInput.Show());
+                    break;
+                case "quit":
+                    Application.Quit();
+                    return 0;
+                default:
+                    Console.WriteLine("commands: click NAME | wait SECONDS | show | quit");
+                    break;
+            }
+            Report();
+        }
+        return 0;
+    }
+
+    static string scene = "";
+    static int errors;
+
+    static void Report()
+    {
+        for (; errors < Player.Errors.Count; errors++) Console.WriteLine("error: " + Player.Errors[errors]);
+        if (Player.LoadedScene == scene) return;
+        scene = Player.LoadedScene;
+        Console.WriteLine("scene: " + scene);
+    }
+}

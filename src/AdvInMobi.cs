@@ -1,0 +1,9 @@
+/// <summary>
+/// InMobi, built with its key.
+/// </summary>
+public class AdvInMobi : AdvBase
+{
+	public AdvInMobi(string key)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The Android local notification back end.
+/// </summary>
+public class AndroidNotify : NotifyBase
+{
+}

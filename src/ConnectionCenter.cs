@@ -1,0 +1,65 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Talks to the game server over HTTP. The server's address comes from Config/Server_Config.
+/// </summary>
+public class ConnectionCenter : MonoBehaviour
+{
+	private static ConnectionCenter _instance;
+
+	public static ConnectionCenter GetInstance()
+	{
+		if(_instance == null){
+			GameObject go = new GameObject("ConnectionCenter");
+			DontDestroyOnLoad(go);
+			_instance = go.AddComponent<ConnectionCenter>();
+		}
+		return _instance;
+	}
+
+	private string ServerUrl
+	{
+		get
+		{
+			string config = SaveLoadManager.GetResourcesString("Config/Server_Config");
+			return UniShare.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(config)["serverUrl"].ToString();
+		}
+	}
+
+	/// <summary>
+	/// Posts to the server's apiPath, trying up to retryTimes times and waiting at most timeOut
+	/// seconds each time. callback gets the answer, or null when every try failed.
+	/// </summary>
+	public void ServerAPIRequest(string apiPath, int retryTimes, int timeOut, System.Action<string> callback)
+	{
+		StartCoroutine(Request(ServerUrl + apiPath, retryTimes, timeOut, callback));
+	}
+
+	private IEnumerator Request(string url, int retryTimes, int timeOut, System.Action<string> callback)
+	{
+		for(int i = 0 ; i < retryTimes ; i ++){
+			WWWForm form = new WWWForm();
+			form.AddField("uuid", SystemInfo.deviceUniqueIdentifier);
+			WWW www = new WWW(url, form);
+			float waited = 0f;
+			while(!www.isDone && waited < timeOut){
+				waited += Time.deltaTime;
+				yield return null;
+			}
+			if(www.isDone && string.IsNullOrEmpty(www.error)){
+				callback(www.text);
+				yield break;
+			}
+		}
+		callback(null);
+	}
+
+	/// <summary>
+	/// The server answers in the local game config's own shape, so nothing needs converting.
+	/// </summary>
+	public string ConvertRemoteInfoToLocal(string info)
+	{
+		return info;
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Save-file names used by EasySaveManager.
+/// </summary>
+public enum FileEnum
+{
+	PlayerInfo,
+	CommonInfo
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the game's UI components and panels: the cached transform, the single-tap gate, the
+/// click dispatch and the show/hide and animation helpers they share.
+/// </summary>
+public abstract class GameBaseComponent : MonoBehaviour
+{
+	protected Transform _transform;
+
+	/// <summary>
+	/// Cleared by a handler that must run once; GameBasePanel.Open sets it again.
+	/// </summary>
+	protected bool canClickOrDrag = true;
+
+	protected virtual void Awake()
+	{
+		_transform = transform;
+	}
+
+	protected virtual void Start()
+	{
+	}
+
+	/// <summary>
+	/// The click dispatcher that each component overrides; it applies its own canClickOrDrag gate.
+	/// </summary>
+	protected virtual void EventButtonGroup(GameObject go)
+	{
+	}
+
+	protected void OnClickEvent(GameObject go)
+	{
+		EventButtonGroup(go);
+	}
+
+	protected void OnDragEvent(GameObject go, Vector2 delta)
+	{
+	}
+
+	/// <summary>
+	/// Shows or hides a UI subtree without deactivating it: every widget, collider and renderer
+	/// under t, t included, is enabled or disabled, so tweens and scheduled code keep running.
+	/// </summary>
+	protected void WidgetEnable(Transform t, bool isShow)
+	{
+		if(t == null)
+		{return;}
+		foreach(UIWidget w in t.GetComponentsInChildren<UIWidget>(true))
+		{
+			w.enabled = isShow;
+		}
+		foreach(Collider c in t.GetComponentsInChildren<Collider>(true))
+		{
+			c.enabled = isShow;
+		}
+		foreach(Renderer r in t.GetComponentsInChildren<Renderer>(true))
+		{
+			r.enabled = isShow;
+		}
+	}
+
+	protected void CancelPlayLeanTween(GameObject go)
+	{
+		LeanTween.cancel(go);
+	}
+
+	protected bool IsCurving(GameObject go)
+	{
+		return LeanTween.isTweening(go);
+	}
+
+	/// <summary>
+	/// An endless scale pulse: the curve, over timeObj seconds, there and back again, until
+	/// CancelPlayLeanTween stops it.
+	/// </summary>
+	protected void PlayCurveLoop(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		AnimationCurve curve = info.curveObj;
+		LeanTween.value(tran.gameObject, delegate(float v) {
+			tran.localScale = Vector3.one * (curve == null ? 1f : curve.Evaluate(v));
+		}, 0f, 1f, info.timeObj).setLoopPingPong();
+	}
+
+	/// <summary>
+	/// Pops a goal-score label up over timeObj seconds, holds it, then closes it again.
+	/// </summary>
+	protected void PlayStarScore(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		LeanTween.scale(tran.gameObject, Vector3.one, info.timeObj);
+		tran.localScale = Vector3.zero;
+		LeanTween.value(tran.gameObject, delegate(float v) {}, 0f, 1f, 1.5f).setDelay(info.timeObj).setOnComplete(delegate() {
+			TextMeshProController label = tran.GetComponent<TextMeshProController>();
+			if(label != null)
+			{
+				label.IsOpen = false;
+			}
+		});
+	}
+}

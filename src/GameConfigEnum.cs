@@ -1,0 +1,7 @@
+/// <summary>
+/// Game config files under Resources/GameConfig, by name.
+/// </summary>
+public enum GameConfigEnum
+{
+	Default
+}

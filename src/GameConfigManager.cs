@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds which game config file the build reads (currentConfigName), whether its ad toggles are
+/// honoured (developmentMode), the config read from it, and the ad networks built for it.
+/// </summary>
+public class GameConfigManager : MonoBehaviour
+{
+	public static GameConfigManager Instance { get; private set; }
+
+	public bool developmentMode;
+	public GameConfigEnum currentConfigName;
+	public GameConfigData configData;
+
+	public AdvChartboost chartboost;
+	public AdvAdMob admobIntertstitial;
+	public AdvAdMob admobBanner;
+	public AdvTapJoy tapjoy;
+	public AdvTapForTap tapForTap;
+	public AdvInMobi inmobi;
+	public AdvNativeX nativeX;
+	public AdvVungle vungle;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

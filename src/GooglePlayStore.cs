@@ -1,0 +1,6 @@
+/// <summary>
+/// The GooglePlay store a game config can name.
+/// </summary>
+public class GooglePlayStore : StoreBase
+{
+}

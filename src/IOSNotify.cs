@@ -1,0 +1,6 @@
+/// <summary>
+/// The iOS local notification back end.
+/// </summary>
+public class IOSNotify : NotifyBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The KY store a game config can name.
+/// </summary>
+public class KYStore : StoreBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The Mac store a game config can name.
+/// </summary>
+public class MacStore : StoreBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A local notification back end that a game config names.
+/// </summary>
+public abstract class NotifyBase
+{
+}

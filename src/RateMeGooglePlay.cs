@@ -1,0 +1,6 @@
+/// <summary>
+/// The GooglePlay rate prompt.
+/// </summary>
+public class RateMeGooglePlay : RateMeBase
+{
+}

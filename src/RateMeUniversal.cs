@@ -1,0 +1,6 @@
+/// <summary>
+/// The Universal rate prompt.
+/// </summary>
+public class RateMeUniversal : RateMeBase
+{
+}

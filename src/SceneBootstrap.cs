@@ -1,0 +1,75 @@
+using UnityEngine;
+
+/// <summary>
+/// Builds each scene's root objects when the engine loads it by name, as the scene files would:
+/// the login scene first (with the managers that live for the whole game), then "UITest" (the
+/// map). Every scene has an NGUI root with its camera and a CurveLibrary holding the exception
+/// toast.
+/// </summary>
+public static class SceneBootstrap
+{
+	public const string FirstScene = "Login";
+
+	/// <summary>
+	/// The number of levels in Config/Level_Config; it must change with that file.
+	/// </summary>
+	private const int LEVEL_COUNT = 6;
+
+	public static void Build(string sceneName)
+	{
+		if(sceneName == FirstScene)
+		{
+			BuildManagers();
+			BuildUI();
+			PanelController.DisplayPanel(UIPanelEnum.LoginPanel);
+		}
+		else if(sceneName == "UITest")
+		{
+			BuildUI();
+		}
+	}
+
+	private static void BuildManagers()
+	{
+		if(GameManager.Instance() != null)
+		{return;}
+		GameObject go = new GameObject("GameManager");
+		Object.DontDestroyOnLoad(go);
+		TileGameManager tileGameManager = go.AddComponent<TileGameManager>();
+		tileGameManager.isConnectServer = false;
+		tileGameManager.isFacebookOnPhone = false;
+		tileGameManager.idCount = LEVEL_COUNT;
+		go.AddComponent<GameConfigManager>().currentConfigName = GameConfigEnum.Default;
+		go.AddComponent<ConnectionManager>();
+		go.AddComponent<GameManager>();
+	}
+
+	private static void BuildUI()
+	{
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		GameObject camera = new GameObject("Camera");
+		camera.transform.parent = root.transform;
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+
+		GameObject library = new GameObject("CurveLibrary");
+		library.transform.parent = root.transform;
+		GameObject toast = new GameObject("ExceptionTran");
+		toast.transform.parent = library.transform;
+		UISprite background = toast.AddComponent<UISprite>();
+		background.spriteName = "Exception_BG";
+		background.enabled = false;
+		GameObject label = new GameObject("Label");
+		label.transform.parent = toast.transform;
+		toast.AddComponent<ExceptionTran>().label = label.AddComponent<UILabel>();
+		toast.GetComponent<ExceptionTran>().label.enabled = false;
+
+		CurveLibrary curves = library.AddComponent<CurveLibrary>();
+		curves.curve01 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.7f, 1.1f), new Keyframe(1f, 1f));
+		curves.curve02 = AnimationCurve.Linear(0f, 1f, 1f, 1.1f);
+		curves.curve03 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.6f, 1.2f), new Keyframe(1f, 1f));
+		curves.curve04 = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+		curves.curve05 = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+	}
+}

@@ -1,0 +1,17 @@
+/// <summary>
+/// Points per kind of match and destruction, from Config/Score_Config.
+/// </summary>
+public class ScoreData
+{
+	public int matchNormal;
+	public int destroySpecial;
+	public int destroyT;
+	public int destroyFive;
+	public int destroyTwoSpecial;
+	public int destroyTwoT;
+	public int destroyTwoFive;
+	public int destroySpecialAndT;
+	public int destroySpecialAndFive;
+	public int destroyTAndFive;
+	public float defaultDogAttack;
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's persistent manager. These are the settings the login scene gives it: whether the
+/// game talks to its server, whether Facebook signs in through the phone's SDK, whether local
+/// data is wiped at login, and the level-count and unlocking settings ConfigContext reads.
+/// </summary>
+public class TileGameManager : MonoBehaviour
+{
+	public static TileGameManager Instance { get; private set; }
+
+	public bool isConnectServer;
+	public bool isFacebookOnPhone;
+	public bool deleteLocalData;
+
+	/// <summary>
+	/// The number of levels this build ships; saved level data of another count is rebuilt.
+	/// </summary>
+	public int idCount;
+	public int addVirtualLevel;
+	public bool openAllLevels;
+	public int levelCount;
+
+	/// <summary>
+	/// True while the next area waits to be opened.
+	/// </summary>
+	public bool lockingArea;
+
+	void Awake()
+	{
+		Instance = this;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The UU store a game config can name.
+/// </summary>
+public class UUStore : StoreBase
+{
+}

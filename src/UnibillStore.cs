@@ -1,0 +1,6 @@
+/// <summary>
+/// The Unibill store a game config can name.
+/// </summary>
+public class UnibillStore : StoreBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The YY store a game config can name.
+/// </summary>
+public class YYStore : StoreBase
+{
+}

@@ -1,0 +1,96 @@
+// Stand-in for the NGUI package: widgets that keep their text, sprite name and size (nothing is
+// drawn), UIEventListener click/drag delegates (the host's "click" command calls onClick), and
+// the panel, root, grid, table, scroll view and anchor containers the game touches.
+using System.Linq;
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+    public delegate void VectorDelegate(GameObject go, Vector2 delta);
+    public VoidDelegate onClick;
+    public VectorDelegate onDrag;
+
+    public static UIEventListener Get(GameObject go)
+    {
+        return go.GetComponent<UIEventListener>() ?? go.AddComponent<UIEventListener>();
+    }
+
+    /// <summary>What NGUI's camera does on a tap: a control is clicked only while it is active
+    /// and its collider, if it has one, is enabled.</summary>
+    public bool Click()
+    {
+        Collider[] colliders = GetComponents<Collider>();
+        if (!gameObject.activeInHierarchy || colliders.Length > 0 && !colliders.Any(c => c.enabled)) return false;
+        if (onClick != null) onClick(gameObject);
+        return true;
+    }
+}
+
+public class UIRect : MonoBehaviour
+{
+    [System.Serializable]
+    public class AnchorPoint
+    {
+        public Transform target;
+        public float relative;
+        public int absolute;
+    }
+    public AnchorPoint leftAnchor = new AnchorPoint();
+    public AnchorPoint rightAnchor = new AnchorPoint();
+    public AnchorPoint bottomAnchor = new AnchorPoint();
+    public AnchorPoint topAnchor = new AnchorPoint();
+    public virtual float alpha { get; set; } = 1f;
+    public void UpdateAnchors() { }
+    public void ResetAnchors() { }
+}
+
+public class UIWidget : UIRect
+{
+    public int width = 100;
+    public int height = 100;
+    public int depth;
+    public Color color = Color.white;
+    public override float alpha { get { return color.a; } set { color.a = value; } }
+    public void MarkAsChanged() { }
+}
+
+public class UIBasicSprite : UIWidget
+{
+    public float fillAmount = 1f;
+}
+
+public class UISprite : UIBasicSprite
+{
+    public string spriteName = "";
+    public void MakePixelPerfect() { }
+}
+
+public class UILabel : UIWidget
+{
+    public string text = "";
+    public int fontSize = 20;
+}
+
+public class UITexture : UIBasicSprite
+{
+    public Texture mainTexture;
+}
+
+public class UIPanel : UIRect
+{
+    public int depth;
+    public void Refresh() { }
+}
+
+public class UIRoot : MonoBehaviour
+{
+    public int manualHeight = 960;
+}
+
+public class UICamera : MonoBehaviour { }
+
+public class UIAnchor : MonoBehaviour
+{
+    public Vector2 pixelOffset;
+}

@@ -1,0 +1,54 @@
+// Stand-in for the player's fingers and eyes: clicks an NGUI control by its name, as NGUI's camera
+// would on a tap, and describes what is on screen (the visible labels, sprites and buttons of
+// each active root object).
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class PlayerInput
+{
+    /// <summary>Clicks the first active control of that name (a "(Clone)" suffix is ignored)
+    /// whose collider takes taps; false when there is none.</summary>
+    public static bool Click(string name)
+    {
+        foreach (UIEventListener listener in Object.FindObjectsOfType<UIEventListener>())
+            if ((listener.name == name || listener.name == name + "(Clone)") && listener.Click()) return true;
+        return false;
+    }
+
+    public static string Show()
+    {
+        var text = new StringBuilder();
+        text.AppendLine("scene: " + Application.loadedLevelName);
+        foreach (GameObject root in Player.RootObjects())
+        {
+            if (!root.activeInHierarchy) continue;
+            foreach (Transform child in root.transform)
+            {
+                var lines = new List<string>();
+                Describe(child, 1, lines);
+                if (lines.Count == 0) continue;
+                text.AppendLine("[" + child.name.Replace("(Clone)", "") + "]");
+                foreach (string line in lines) text.AppendLine(line);
+            }
+        }
+        return text.ToString();
+    }
+
+    static void Describe(Transform t, int depth, List<string> lines)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        var parts = new List<string>();
+        UIEventListener listener = t.GetComponent<UIEventListener>();
+        Collider[] colliders = t.GetComponents<Collider>();
+        if (listener != null && listener.onClick != null && (colliders.Length == 0 || colliders.Any(c => c.enabled)))
+            parts.Add("button " + t.name);
+        foreach (UISprite s in t.GetComponents<UISprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName);
+        foreach (UILabel l in t.GetComponents<UILabel>()) if (l.enabled && l.text != "") parts.Add("\"" + l.text + "\"");
+        foreach (TextMeshPro m in t.GetComponents<TextMeshPro>()) if (m.enabled && m.text != "") parts.Add("\"" + m.text + "\"");
+        int next = depth;
+        if (parts.Count > 0) { lines.Add(new string(' ', depth * 2) + string.Join("  ", parts)); next++; }
+        foreach (Transform child in t) Describe(child, next, lines);
+    }
+}

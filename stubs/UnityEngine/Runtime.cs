@@ -1,0 +1,303 @@
+// Stand-in for the Unity runtime services the game calls: Time, Application, Debug, PlayerPrefs,
+// Resources (text assets and prefab files from src/Resources, blank placeholders otherwise),
+// yield instructions, WWW over real HTTP, SystemInfo and Screen.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float timeScale = 1f;
+        public static float fixedDeltaTime = Player.FrameTime;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get { return time; } }
+        internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            realtimeSinceStartup += step;
+            deltaTime = step * timeScale;
+            time += deltaTime;
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+
+    public static class Application
+    {
+        static string data;
+        /// <summary>The game's src/ folder, named by the game assembly's UnityDataPath metadata.</summary>
+        public static string dataPath
+        {
+            get
+            {
+                if (data != null) return data;
+                foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+                    foreach (var m in asm.GetCustomAttributes<AssemblyMetadataAttribute>())
+                        if (m.Key == "UnityDataPath") return data = m.Value;
+                return data = Directory.GetCurrentDirectory();
+            }
+            set { data = value; }
+        }
+        static string persistent;
+        /// <summary>Where PlayerPrefs and save files go; the host and each test choose it.</summary>
+        public static string persistentDataPath
+        {
+            get { return persistent ?? (persistent = Path.Combine(Path.GetTempPath(), "unity-player")); }
+            set { persistent = value; Directory.CreateDirectory(value); }
+        }
+        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
+        public static string loadedLevelName { get; internal set; } = "";
+        public static int loadedLevel { get; internal set; }
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static string version = "1.0";
+        public static int targetFrameRate = 60;
+        public static bool runInBackground;
+        public static bool quitRequested { get; private set; }
+        public static void LoadLevel(string name) { Player.RequestScene(name); }
+        public static void Quit()
+        {
+            quitRequested = true;
+            foreach (GameObject go in Player.RootObjects())
+                go.BroadcastMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+        }
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+    }
+
+    public static class Debug
+    {
+        /// <summary>Where log lines go; null keeps them quiet. Errors are kept in Player.Errors.</summary>
+        public static TextWriter Output;
+        public static void Log(object message) { Output?.WriteLine(message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Output?.WriteLine("warning: " + message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Player.Errors.Add(message + ""); Output?.WriteLine("error: " + message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception e) { LogError(e.ToString()); }
+        public static void DrawLine(Vector3 a, Vector3 b) { }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+        public static void DrawRay(Vector3 a, Vector3 d) { }
+        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
+        public static void Break() { }
+    }
+
+    /// <summary>PlayerPrefs, kept in PlayerPrefs.json under Application.persistentDataPath.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (values != null) return values;
+                values = File.Exists(FilePath)
+                    ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath))
+                    : new Dictionary<string, object>();
+                return values;
+            }
+        }
+        internal static void Reload() { values = null; }
+        static void Set(string key, object value) { Values[key] = value; Save(); }
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
+        }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int fallback) { return Values.TryGetValue(key, out object v) ? Convert.ToInt32(v) : fallback; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float fallback) { return Values.TryGetValue(key, out object v) ? Convert.ToSingle(v) : fallback; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string fallback) { return Values.TryGetValue(key, out object v) ? v + "" : fallback; }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; }
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+    }
+    public class Texture : Object { public int width = 1, height = 1; }
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int w, int h) { width = w; height = h; }
+        public void LoadImage(byte[] data) { }
+        public void Apply() { }
+    }
+    public class Material : Object { public Texture mainTexture; public Color color = Color.white; }
+    public class AudioClip : Object { }
+    public class Font : Object { }
+    public class Mesh : Object { }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        static readonly string[] textExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv" };
+        internal static void ClearCache() { cache.Clear(); }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        /// <summary>A text asset from Resources/&lt;path&gt;.json|.txt, a prefab from
+        /// Resources/&lt;path&gt;.prefab, else an object carrying the component named like the
+        /// path's last part, else a blank placeholder (missing art is blank).</summary>
+        public static Object Load(string path, Type type)
+        {
+            string key = path + "|" + type.Name;
+            if (cache.TryGetValue(key, out Object hit)) return hit;
+            string file = Path.Combine(Application.dataPath, "Resources", path);
+            string name = Path.GetFileName(path);
+            Object found = null;
+            if (!typeof(GameObject).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type))
+            {
+                string text = textExtensions.Select(e => file + e).FirstOrDefault(File.Exists);
+                if (text != null && type.IsAssignableFrom(typeof(TextAsset))) found = new TextAsset { name = name, text = File.ReadAllText(text) };
+                else if (typeof(Texture).IsAssignableFrom(type) || typeof(Material).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type))
+                    found = Blank(type, name);
+            }
+            if (found == null && (type == typeof(Object) || typeof(GameObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)))
+            {
+                GameObject prefab;
+                if (File.Exists(file + ".prefab")) prefab = Serialization.BuildPrefab(name, JObject.Parse(File.ReadAllText(file + ".prefab")));
+                else
+                {
+                    prefab = new GameObject(name, true);
+                    Type component = Serialization.FindType(name);
+                    if (component != null) prefab.AddComponent(component);
+                    Serialization.FillPlaceholders(prefab);
+                }
+                found = typeof(Component).IsAssignableFrom(type) ? (Object)prefab.GetComponent(type) : prefab;
+            }
+            if (found == null && type == typeof(Object)) found = null;
+            cache[key] = found;
+            return found;
+        }
+
+        static Object Blank(Type type, string name)
+        {
+            var o = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type);
+            o.name = name;
+            return o;
+        }
+        public static void UnloadUnusedAssets() { }
+        public static void UnloadAsset(Object o) { }
+    }
+
+    public class YieldInstruction { }
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public sealed class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string key, string value) { fields.Add(new KeyValuePair<string, string>(key, value)); }
+        public void AddField(string key, int value) { AddField(key, value.ToString()); }
+    }
+
+    /// <summary>WWW over real HTTP: the request runs in the background and isDone turns true when
+    /// the answer (or an error) is in.</summary>
+    public sealed class WWW : IDisposable
+    {
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly System.Threading.Tasks.Task<string> request;
+        public string url { get; private set; }
+        public WWW(string url) : this(url, null) { }
+        public WWW(string url, WWWForm form)
+        {
+            this.url = url;
+            request = form == null ? client.GetStringAsync(url) : Post(url, form);
+        }
+        static async System.Threading.Tasks.Task<string> Post(string url, WWWForm form)
+        {
+            var answer = await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+            answer.EnsureSuccessStatusCode();
+            return await answer.Content.ReadAsStringAsync();
+        }
+        public bool isDone { get { return request.IsCompleted; } }
+        public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
+        public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : request.IsCanceled ? "timeout" : null; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        public Texture2D texture { get { return new Texture2D(); } }
+        public void Dispose() { }
+    }
+
+    public static class SystemInfo
+    {
+        /// <summary>A stable id for this machine, as a phone's device id would be.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName));
+                return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
+            }
+        }
+        public static string deviceModel { get { return "stand-in"; } }
+        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+    }
+
+    public static class Screen
+    {
+        public static int width = 640;
+        public static int height = 960;
+        public static float dpi = 160f;
+        public static bool fullScreen;
+        public static int sleepTimeout;
+    }
+
+    public class Collider : Component
+    {
+        [SerializeField] bool enabledFlag = true;
+        public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
+        public bool isTrigger;
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+    }
+    public class Renderer : Component
+    {
+        [SerializeField] bool enabledFlag = true;
+        public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
+        public Material material = new Material();
+        public Material sharedMaterial;
+        public int sortingOrder;
+    }
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
+        public float orthographicSize = 1f;
+        public bool orthographic = true;
+        public float depth;
+        public int cullingMask = -1;
+    }
+}
