@@ -8,7 +8,7 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string save = "save", input = null;
+        string save = "save", input = null, server = null;
         int seed = 0;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
@@ -17,11 +17,13 @@ static class Program
                 case "--save": save = args[i + 1]; break;
                 case "--seed": seed = int.Parse(args[i + 1]); break;
                 case "--input": input = args[i + 1]; break;
+                case "--server": server = args[i + 1]; break;
                 case "--log": if (args[i + 1] == "on") Debug.Output = Console.Out; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
         Application.persistentDataPath = Path.GetFullPath(save);
+        if (server != null) PlayerPrefs.SetString("ServerUrl", server);
         UnityEngine.Random.InitState(seed);
         TextReader commands = input == null ? Console.In : new StreamReader(input);
 

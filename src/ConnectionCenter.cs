@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Talks to the game server over HTTP. The server's address comes from Config/Server_Config.
+/// Talks to the game server over HTTP. The server's address is the ServerUrl setting when one is
+/// saved, else the one in Config/Server_Config.
 /// </summary>
 public class ConnectionCenter : MonoBehaviour
 {
@@ -22,6 +23,9 @@ public class ConnectionCenter : MonoBehaviour
 	{
 		get
 		{
+			if(PlayerPrefs.HasKey("ServerUrl")){
+				return PlayerPrefs.GetString("ServerUrl");
+			}
 			string config = SaveLoadManager.GetResourcesString("Config/Server_Config");
 			return UniShare.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(config)["serverUrl"].ToString();
 		}

@@ -89,8 +89,8 @@ public abstract class GameBaseComponent : MonoBehaviour
 	protected void PlayStarScore(CurveInfo info)
 	{
 		Transform tran = info.tranObj;
-		LeanTween.scale(tran.gameObject, Vector3.one, info.timeObj);
 		tran.localScale = Vector3.zero;
+		LeanTween.scale(tran.gameObject, Vector3.one, info.timeObj);
 		LeanTween.value(tran.gameObject, delegate(float v) {}, 0f, 1f, 1.5f).setDelay(info.timeObj).setOnComplete(delegate() {
 			TextMeshProController label = tran.GetComponent<TextMeshProController>();
 			if(label != null)
