@@ -67,4 +67,27 @@ public class LoginTests
         Assert.Equal("0", EasySaveManager.LoadCommonString("CommonInfo", "NewPassWord"));
         Assert.Empty(Player.Errors);
     }
+
+    [Fact]
+    public void LevelDefinitionsSavedOnEarlierStartsAreReadBack()
+    {
+        string save = GameRun.NewSaveFolder();
+        for (int start = 0; start < 3; start++)
+        {
+            GameRun.Start(save);
+            Player.Run(0.5f);
+            PlayerInput.Click("TouristButton");
+            Player.Step();
+        }
+
+        Assert.Equal("6", EasySaveManager.LoadCommonString("CommonInfo", "CurrentLevelCount"));
+        LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("003");
+        Assert.Equal(LevelEnum.Battle, level.levelType);
+        Assert.Equal("26", level.levelTarget[ConditionEnum.Moves]);
+        Assert.Equal(9000, level.starStage[2].starScore);
+        Assert.Equal(0.333f, level.pathPercent);
+        Assert.Equal(new[] { 4, 5, 7 }, level.pushItems);
+        Assert.Equal("004", ConfigContext.Instance.GetNextIDByID("003"));
+        Assert.Empty(Player.Errors);
+    }
 }
