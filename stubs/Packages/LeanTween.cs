@@ -122,16 +122,6 @@ public class LeanTween : MonoBehaviour
         Transform t = go.transform;
         return Add(go, t.localScale.y, to, time, v => t.localScale = new Vector3(t.localScale.x, v, t.localScale.z));
     }
-    public static LTDescr moveLocal(GameObject go, Vector3 to, float time)
-    {
-        Transform t = go.transform; Vector3 start = t.localPosition;
-        return Add(go, 0f, 1f, time, r => t.localPosition = start + (to - start) * r);
-    }
-    public static LTDescr moveLocalX(GameObject go, float to, float time)
-    {
-        Transform t = go.transform;
-        return Add(go, t.localPosition.x, to, time, v => t.localPosition = new Vector3(v, t.localPosition.y, t.localPosition.z));
-    }
     public static LTDescr moveLocalY(GameObject go, float to, float time)
     {
         Transform t = go.transform;

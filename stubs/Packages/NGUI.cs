@@ -36,13 +36,9 @@ public class UIRect : MonoBehaviour
         public float relative;
         public int absolute;
     }
-    public AnchorPoint leftAnchor = new AnchorPoint();
-    public AnchorPoint rightAnchor = new AnchorPoint();
     public AnchorPoint bottomAnchor = new AnchorPoint();
     public AnchorPoint topAnchor = new AnchorPoint();
-    public virtual float alpha { get; set; } = 1f;
-    public void UpdateAnchors() { }
-    public void ResetAnchors() { }
+    public float alpha { get; set; } = 1f;
 }
 
 public class UIWidget : UIRect
@@ -50,9 +46,6 @@ public class UIWidget : UIRect
     public int width = 100;
     public int height = 100;
     public int depth;
-    public Color color = Color.white;
-    public override float alpha { get { return color.a; } set { color.a = value; } }
-    public void MarkAsChanged() { }
 }
 
 public class UIBasicSprite : UIWidget
@@ -63,13 +56,11 @@ public class UIBasicSprite : UIWidget
 public class UISprite : UIBasicSprite
 {
     public string spriteName = "";
-    public void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
 {
     public string text = "";
-    public int fontSize = 20;
 }
 
 public class UITexture : UIBasicSprite
@@ -80,12 +71,10 @@ public class UITexture : UIBasicSprite
 public class UIPanel : UIRect
 {
     public int depth;
-    public void Refresh() { }
 }
 
 public class UIRoot : MonoBehaviour
 {
-    public int manualHeight = 960;
 }
 
 public class UICamera : MonoBehaviour { }

@@ -5,5 +5,4 @@ public class TextMeshPro : Renderer
 {
     public string text = "";
     public float lineLength;
-    public float fontSize = 36f;
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get { return objectName; } set { objectName = value ?? ""; } }
-        public HideFlags hideFlags;
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         // Unity compares destroyed objects equal to null.
@@ -75,7 +73,6 @@ namespace UnityEngine
         }
     }
 
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
@@ -117,7 +114,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -126,11 +122,6 @@ namespace UnityEngine
             activeSelfFlag = value;
             bool now = activeInHierarchy;
             if (was != now) Player.ActiveChanged(this, now);
-        }
-        public void SetActiveRecursively(bool value)
-        {
-            foreach (Transform c in transform.children.ToArray()) c.gameObject.SetActiveRecursively(value);
-            SetActive(value);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -153,7 +144,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
         public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
@@ -184,14 +174,9 @@ namespace UnityEngine
             }
             return Player.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return Player.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Player.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
 
@@ -203,7 +188,6 @@ namespace UnityEngine
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.tag == t; }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -213,11 +197,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
         public void SendMessage(string method) { owner.SendMessage(method); }
         public void SendMessage(string method, object value) { owner.SendMessage(method, value); }
         public void SendMessage(string method, object value, SendMessageOptions options) { owner.SendMessage(method, value, options); }
-        public void BroadcastMessage(string method, object value, SendMessageOptions options) { owner.BroadcastMessage(method, value, options); }
     }
 
     public class Behaviour : Component
@@ -239,7 +221,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartRoutine(this, routine, null); }
         public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -248,19 +229,11 @@ namespace UnityEngine
             var routine = Player.InvokeByName(this, method, value) as IEnumerator;
             return routine == null ? null : Player.StartRoutine(this, routine, method);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-        public void StopCoroutine(string method) { Player.StopRoutines(this, r => r.method == method); }
-        public void StopCoroutine(IEnumerator routine) { Player.StopRoutines(this, r => r.root == routine); }
-        public void StopCoroutine(Coroutine routine) { Player.StopRoutines(this, r => r == routine); }
-        public void StopAllCoroutines() { Player.StopRoutines(this, r => true); }
 
         public void Invoke(string method, float time) { Player.AddInvoke(this, method, time, -1f); }
         public void InvokeRepeating(string method, float time, float repeatRate) { Player.AddInvoke(this, method, time, repeatRate); }
         public void CancelInvoke() { Player.CancelInvokes(this, null); }
         public void CancelInvoke(string method) { Player.CancelInvokes(this, method); }
-        public bool IsInvoking() { return Player.IsInvoking(this, null); }
-        public bool IsInvoking(string method) { return Player.IsInvoking(this, method); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -298,14 +271,8 @@ namespace UnityEngine
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
         public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
         public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
-        public void SetAsFirstSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(0, this); } }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
         public Transform Find(string path)
         {
@@ -346,13 +313,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public void Translate(Vector3 d) { Translate(d, Space.Self); }
-        public void Translate(Vector3 d, Space space) { position += space == Space.World ? d : rotation * d; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
 
         public new T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public new T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -368,16 +328,5 @@ namespace UnityEngine
             found.AddRange(t.gameObject.GetComponents<T>());
             foreach (Transform c in t.children.ToArray()) Collect(c, includeInactive, found);
         }
-        public new T GetComponentInParent<T>()
-        {
-            for (Transform t = this; t != null; t = t.parentT)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !(c is Object o && o.destroyed)) return c;
-            }
-            return default(T);
-        }
     }
-
-    public enum Space { World, Self }
 }

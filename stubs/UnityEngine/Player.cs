@@ -64,7 +64,6 @@ namespace UnityEngine
         static void BuildScene(string name)
         {
             Application.loadedLevelName = name;
-            Application.loadedLevel = Math.Abs(name.GetHashCode() % 1000);
             sceneBuilder?.Invoke(name);
         }
 
@@ -97,12 +96,6 @@ namespace UnityEngine
         {
             int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime));
             for (int i = 0; i < frames; i++) Step();
-        }
-
-        public static void SendPause(bool paused)
-        {
-            foreach (GameObject go in SceneObjects())
-                if (go.activeInHierarchy) go.SendMessage("OnApplicationPause", paused, SendMessageOptions.DontRequireReceiver);
         }
 
         internal static IEnumerable<GameObject> SceneObjects() { return objects.Where(o => !o.destroyed).ToArray(); }
@@ -356,10 +349,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
         static void RunInvokes()

@@ -16,19 +16,12 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float timeScale = 1f;
-        public static float fixedDeltaTime = Player.FrameTime;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
-        internal static void Reset() { time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = deltaTime = 0f; frameCount = 0; }
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            realtimeSinceStartup += step;
-            deltaTime = step * timeScale;
+            deltaTime = step;
             time += deltaTime;
         }
     }
@@ -58,25 +51,14 @@ namespace UnityEngine
             get { return persistent ?? (persistent = Path.Combine(Path.GetTempPath(), "unity-player")); }
             set { persistent = value; Directory.CreateDirectory(value); }
         }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static string loadedLevelName { get; internal set; } = "";
-        public static int loadedLevel { get; internal set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static string version = "1.0";
-        public static int targetFrameRate = 60;
-        public static bool runInBackground;
-        public static bool quitRequested { get; private set; }
         public static void LoadLevel(string name) { Player.RequestScene(name); }
         public static void Quit()
         {
-            quitRequested = true;
             foreach (GameObject go in Player.RootObjects())
                 go.BroadcastMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
         }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class Debug
@@ -90,11 +72,6 @@ namespace UnityEngine
         public static void LogError(object message) { Player.Errors.Add(message + ""); Output?.WriteLine("error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { LogError(e.ToString()); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-        public static void Break() { }
     }
 
     /// <summary>PlayerPrefs, kept in PlayerPrefs.json under Application.persistentDataPath.</summary>
@@ -121,15 +98,10 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int fallback) { return Values.TryGetValue(key, out object v) ? Convert.ToInt32(v) : fallback; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float fallback) { return Values.TryGetValue(key, out object v) ? Convert.ToSingle(v) : fallback; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string fallback) { return Values.TryGetValue(key, out object v) ? v + "" : fallback; }
     }
@@ -137,20 +109,15 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
     public class Texture : Object { public int width = 1, height = 1; }
     public class Texture2D : Texture
     {
         public Texture2D() { }
         public Texture2D(int w, int h) { width = w; height = h; }
-        public void LoadImage(byte[] data) { }
-        public void Apply() { }
     }
-    public class Material : Object { public Texture mainTexture; public Color color = Color.white; }
+    public class Material : Object { public Texture mainTexture; }
     public class AudioClip : Object { }
-    public class Font : Object { }
-    public class Mesh : Object { }
 
     public static class Resources
     {
@@ -202,8 +169,6 @@ namespace UnityEngine
             o.name = name;
             return o;
         }
-        public static void UnloadUnusedAssets() { }
-        public static void UnloadAsset(Object o) { }
     }
 
     public class YieldInstruction { }
@@ -224,7 +189,7 @@ namespace UnityEngine
 
     /// <summary>WWW over real HTTP: the request runs in the background and isDone turns true when
     /// the answer (or an error) is in.</summary>
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly System.Threading.Tasks.Task<string> request;
@@ -246,7 +211,6 @@ namespace UnityEngine
         public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : request.IsCanceled ? "timeout" : null; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public Texture2D texture { get { return new Texture2D(); } }
-        public void Dispose() { }
     }
 
     public static class SystemInfo
@@ -260,28 +224,15 @@ namespace UnityEngine
                 return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
             }
         }
-        public static string deviceModel { get { return "stand-in"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-    }
-
-    public static class Screen
-    {
-        public static int width = 640;
-        public static int height = 960;
-        public static float dpi = 160f;
-        public static bool fullScreen;
-        public static int sleepTimeout;
     }
 
     public class Collider : Component
     {
         [SerializeField] bool enabledFlag = true;
         public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
-        public bool isTrigger;
     }
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
     }
     public class Renderer : Component
@@ -289,15 +240,9 @@ namespace UnityEngine
         [SerializeField] bool enabledFlag = true;
         public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
         public Material material = new Material();
-        public Material sharedMaterial;
-        public int sortingOrder;
     }
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
-        public float orthographicSize = 1f;
-        public bool orthographic = true;
-        public float depth;
-        public int cullingMask = -1;
     }
 }
