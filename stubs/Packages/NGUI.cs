@@ -1,6 +1,6 @@
 // Stand-in for the NGUI package: widgets that keep their text, sprite name and size (nothing is
 // drawn), UIEventListener click/drag delegates (the host's "click" command calls onClick), and
-// the panel, root, grid, table, scroll view and anchor containers the game touches.
+// the panel, root and anchor containers the game touches.
 using System.Linq;
 using UnityEngine;
 
@@ -16,12 +16,20 @@ public class UIEventListener : MonoBehaviour
         return go.GetComponent<UIEventListener>() ?? go.AddComponent<UIEventListener>();
     }
 
-    /// <summary>What NGUI's camera does on a tap: a control is clicked only while it is active
-    /// and its collider, if it has one, is enabled.</summary>
+    /// <summary>NGUI's camera only taps a control that is active and whose collider, if it has
+    /// one, is enabled.</summary>
+    public bool Tappable
+    {
+        get
+        {
+            Collider[] colliders = GetComponents<Collider>();
+            return gameObject.activeInHierarchy && (colliders.Length == 0 || colliders.Any(c => c.enabled));
+        }
+    }
+
     public bool Click()
     {
-        Collider[] colliders = GetComponents<Collider>();
-        if (!gameObject.activeInHierarchy || colliders.Length > 0 && !colliders.Any(c => c.enabled)) return false;
+        if (!Tappable) return false;
         if (onClick != null) onClick(gameObject);
         return true;
     }

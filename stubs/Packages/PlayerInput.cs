@@ -2,7 +2,6 @@
 // would on a tap, and describes what is on screen (the visible labels, sprites and buttons of
 // each active root object).
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -41,9 +40,7 @@ public static class PlayerInput
         if (!t.gameObject.activeInHierarchy) return;
         var parts = new List<string>();
         UIEventListener listener = t.GetComponent<UIEventListener>();
-        Collider[] colliders = t.GetComponents<Collider>();
-        if (listener != null && listener.onClick != null && (colliders.Length == 0 || colliders.Any(c => c.enabled)))
-            parts.Add("button " + t.name);
+        if (listener != null && listener.onClick != null && listener.Tappable) parts.Add("button " + t.name);
         foreach (UISprite s in t.GetComponents<UISprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName);
         foreach (UILabel l in t.GetComponents<UILabel>()) if (l.enabled && l.text != "") parts.Add("\"" + l.text + "\"");
         foreach (TextMeshPro m in t.GetComponents<TextMeshPro>()) if (m.enabled && m.text != "") parts.Add("\"" + m.text + "\"");
