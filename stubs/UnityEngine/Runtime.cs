@@ -158,7 +158,6 @@ namespace UnityEngine
                 }
                 found = typeof(Component).IsAssignableFrom(type) ? (Object)prefab.GetComponent(type) : prefab;
             }
-            if (found == null && type == typeof(Object)) found = null;
             cache[key] = found;
             return found;
         }
