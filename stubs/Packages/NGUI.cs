@@ -91,3 +91,25 @@ public class UIAnchor : MonoBehaviour
 {
     public Vector2 pixelOffset;
 }
+
+/// <summary>Lays its active children out in a column, one cell apart, in their order.</summary>
+public class UIGrid : MonoBehaviour
+{
+	public float cellHeight = 100f;
+
+	public void Reposition()
+	{
+		int i = 0;
+		foreach (Transform child in transform)
+			if (child.gameObject.activeSelf) child.localPosition = new Vector3(0f, -cellHeight * i++, 0f);
+	}
+}
+
+/// <summary>Lays its active children out in a column, one cell apart, in their order.</summary>
+public class UITable : UIGrid { }
+
+/// <summary>A scroll view; its content goes back to the top.</summary>
+public class UIScrollView : MonoBehaviour
+{
+	public void ResetPosition() { transform.localPosition = Vector3.zero; }
+}

@@ -8,11 +8,14 @@ using UnityEngine;
 public static class PlayerInput
 {
     /// <summary>Clicks the first active control of that name (a "(Clone)" suffix is ignored)
-    /// whose collider takes taps; false when there is none.</summary>
+    /// whose collider takes taps, or else the 2D Toolkit UI item of that name; false when there is
+    /// none.</summary>
     public static bool Click(string name)
     {
         foreach (UIEventListener listener in Object.FindObjectsOfType<UIEventListener>())
             if ((listener.name == name || listener.name == name + "(Clone)") && listener.Click()) return true;
+        foreach (tk2dUIItem item in Object.FindObjectsOfType<tk2dUIItem>())
+            if ((item.name == name || item.name == name + "(Clone)") && item.Click()) return true;
         return false;
     }
 

@@ -218,4 +218,10 @@ namespace UnityEngine
             return last.value;
         }
     }
+
+    public struct Bounds
+    {
+        public Vector3 center, size;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+    }
 }

@@ -32,6 +32,7 @@ namespace UnityEngine
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<float, Action>> timers = new List<KeyValuePair<float, Action>>();
+        static readonly List<Func<bool>> pollers = new List<Func<bool>>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         static Action<string> sceneBuilder;
@@ -47,7 +48,7 @@ namespace UnityEngine
         public static void Boot(Action<string> buildScene, string firstScene)
         {
             foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); destroyQueue.Clear();
+            objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); pollers.Clear(); destroyQueue.Clear();
             Errors.Clear();
             Time.Reset();
             Resources.ClearCache();
@@ -75,6 +76,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Call(mb, "Update");
             RunTimers();
+            RunPollers();
             RunInvokes();
             RunRoutines();
             foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -364,6 +366,20 @@ namespace UnityEngine
 
         /// <summary>Runs an action once the given game time has passed.</summary>
         public static void After(float delay, Action action) { timers.Add(new KeyValuePair<float, Action>(Time.time + delay, action)); }
+
+        /// <summary>Calls the poll once a frame, after Update, until it answers true.</summary>
+        public static void Poll(Func<bool> poll) { pollers.Add(poll); }
+
+        static void RunPollers()
+        {
+            foreach (var poll in pollers.ToArray())
+            {
+                bool done;
+                try { done = poll(); }
+                catch (Exception e) { Debug.LogException(e); done = true; }
+                if (done) pollers.Remove(poll);
+            }
+        }
 
         static void RunTimers()
         {
