@@ -243,5 +243,19 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
+        /// <summary>An orthographic view of a 640x960 screen centred on the camera: half the
+        /// screen's height spans orthographicSize world units.</summary>
+        public float orthographicSize = 5f;
+        float Unit { get { return orthographicSize * 2f / 960f; } }
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (p.x - 320f) * Unit, c.y + (p.y - 480f) * Unit, p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((w.x - c.x) / Unit + 320f, (w.y - c.y) / Unit + 480f, w.z - c.z);
+        }
     }
 }

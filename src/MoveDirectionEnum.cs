@@ -1,0 +1,8 @@
+public enum MoveDirectionEnum
+{
+	None,
+	Up,
+	Down,
+	Left,
+	Right
+}

@@ -1,0 +1,6 @@
+public enum SpeedConfigEnum
+{
+	Slow,
+	Normal,
+	Fast
+}

@@ -1,0 +1,5 @@
+public enum TileContainerStateEnum
+{
+	Filled,
+	Unfilled
+}

@@ -1,0 +1,6 @@
+public enum TileMatchDirection
+{
+	None,
+	Horizontal,
+	Vertical
+}
