@@ -8,8 +8,9 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string save = "save", input = null, server = null;
-        int seed = 0;
+        string save = "save", input = null, server = null, serverData = "server-data";
+        int seed = 0, gameServer = 0;
+        bool online = false, social = false;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             switch (args[i])
@@ -18,12 +19,23 @@ static class Program
                 case "--seed": seed = int.Parse(args[i + 1]); break;
                 case "--input": input = args[i + 1]; break;
                 case "--server": server = args[i + 1]; break;
+                case "--online": online = args[i + 1] == "on"; break;
+                case "--social": social = args[i + 1] == "on"; break;
+                case "--game-server": gameServer = int.Parse(args[i + 1]); break;
+                case "--server-data": serverData = args[i + 1]; break;
                 case "--log": if (args[i + 1] == "on") Debug.Output = Console.Out; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
         Application.persistentDataPath = Path.GetFullPath(save);
+        if (gameServer != 0)
+        {
+            GameServer.Start(gameServer, Path.GetFullPath(serverData));
+            server = "http://127.0.0.1:" + gameServer;
+        }
         if (server != null) PlayerPrefs.SetString("ServerUrl", server);
+        PlayerPrefs.SetInt("ConnectServer", online ? 1 : 0);
+        PlayerPrefs.SetInt("FacebookOnPhone", social ? 1 : 0);
         UnityEngine.Random.InitState(seed);
         TextReader commands = input == null ? Console.In : new StreamReader(input);
 

@@ -1,13 +1,25 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Talks to the game server over HTTP. The server's address is the ServerUrl setting when one is
-/// saved, else the one in Config/Server_Config.
+/// saved, else the one in Config/Server_Config. It also fetches pictures and reads and deletes the
+/// app requests friends sent through the social platform.
 /// </summary>
 public class ConnectionCenter : MonoBehaviour
 {
 	private static ConnectionCenter _instance;
+
+	/// <summary>
+	/// Whether the last answer from the server came through.
+	/// </summary>
+	public bool isOnline;
+
+	/// <summary>
+	/// Raised by ClearPicRequestList; a fetch started before the raise calls nobody back.
+	/// </summary>
+	private int _picRequestRound;
 
 	public static ConnectionCenter GetInstance()
 	{
@@ -37,14 +49,25 @@ public class ConnectionCenter : MonoBehaviour
 	/// </summary>
 	public void ServerAPIRequest(string apiPath, int retryTimes, int timeOut, System.Action<string> callback)
 	{
-		StartCoroutine(Request(ServerUrl + apiPath, retryTimes, timeOut, callback));
+		ServerAPIRequest(apiPath, new Dictionary<string, string>(), retryTimes, timeOut, callback);
 	}
 
-	private IEnumerator Request(string url, int retryTimes, int timeOut, System.Action<string> callback)
+	/// <summary>
+	/// The same, posting fields along with the device id.
+	/// </summary>
+	public void ServerAPIRequest(string apiPath, Dictionary<string, string> fields, int retryTimes, int timeOut, System.Action<string> callback)
+	{
+		StartCoroutine(Request(ServerUrl + apiPath, fields, retryTimes, timeOut, callback));
+	}
+
+	private IEnumerator Request(string url, Dictionary<string, string> fields, int retryTimes, int timeOut, System.Action<string> callback)
 	{
 		for(int i = 0 ; i < retryTimes ; i ++){
 			WWWForm form = new WWWForm();
 			form.AddField("uuid", SystemInfo.deviceUniqueIdentifier);
+			foreach(KeyValuePair<string, string> kv in fields){
+				form.AddField(kv.Key, kv.Value);
+			}
 			WWW www = new WWW(url, form);
 			float waited = 0f;
 			while(!www.isDone && waited < timeOut){
@@ -52,11 +75,61 @@ public class ConnectionCenter : MonoBehaviour
 				yield return null;
 			}
 			if(www.isDone && string.IsNullOrEmpty(www.error)){
+				isOnline = true;
 				callback(www.text);
 				yield break;
 			}
 		}
+		isOnline = false;
 		callback(null);
+	}
+
+	/// <summary>
+	/// Fetches a picture; callback gets null when the address is empty or the fetch fails in time.
+	/// </summary>
+	public void GetPicByAddress(string url, float waitTime, float timeOut, System.Action<Texture2D> callback)
+	{
+		if(string.IsNullOrEmpty(url)){
+			callback(null);
+			return;
+		}
+		StartCoroutine(PicRequest(url, timeOut, callback));
+	}
+
+	private IEnumerator PicRequest(string url, float timeOut, System.Action<Texture2D> callback)
+	{
+		int round = _picRequestRound;
+		WWW www = new WWW(url);
+		float waited = 0f;
+		while(!www.isDone && waited < timeOut){
+			waited += Time.deltaTime;
+			yield return null;
+		}
+		if(round == _picRequestRound){
+			callback(www.isDone && string.IsNullOrEmpty(www.error) ? www.texture : null);
+		}
+	}
+
+	/// <summary>
+	/// Drops the pictures still being fetched; their callbacks are not called.
+	/// </summary>
+	public void ClearPicRequestList()
+	{
+		_picRequestRound++;
+	}
+
+	/// <summary>
+	/// callback gets the player's app requests as {"data":[{"id","data","from"}]}, or "" for none.
+	/// </summary>
+	public void CheckAppRequest(System.Action<string> callback)
+	{
+		callback(SocialSdk.Requests());
+	}
+
+	public void DeleteAppRequest(List<string> ids, float waitTime, float timeOut, System.Action<bool> callback)
+	{
+		SocialSdk.DeleteRequests(ids);
+		callback(true);
 	}
 
 	/// <summary>

@@ -105,5 +105,20 @@ public static class EasySaveManager
 			Directory.Delete(dir, true);
 		}
 	}
+	/// <summary>
+	/// Makes a copy of everything saved for one account the other's, replacing what it had.
+	/// </summary>
+	public static void CopyAccount(string from, string to)
+	{
+		DeleteAccount(to);
+		string source = Path.GetDirectoryName(FilePath(from, "any"));
+		string target = Path.GetDirectoryName(FilePath(to, "any"));
+		Directory.CreateDirectory(target);
+		if(Directory.Exists(source)){
+			foreach(string file in Directory.GetFiles(source)){
+				File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
+			}
+		}
+	}
 	#endregion
 }

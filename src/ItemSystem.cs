@@ -38,4 +38,44 @@ public class ItemSystem
 			}
 		}
 	}
+
+	public int GetAllCoin()
+	{
+		return _coinCount;
+	}
+
+	public void AddCoin(int count)
+	{
+		_coinCount += count;
+		EasySaveManager.SaveInt(_coinCount, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Coins");
+	}
+
+	public int GetItemCount(ItemType type)
+	{
+		int count;
+		return _backpack.TryGetValue(type, out count) ? count : 0;
+	}
+
+	public void AddItemNotSentServer(ItemType type, int count)
+	{
+		_backpack[type] = GetItemCount(type) + count;
+		Dictionary<string, string> saved = new Dictionary<string, string>();
+		foreach(KeyValuePair<ItemType, int> kv in _backpack){
+			saved[kv.Key.ToString()] = kv.Value.ToString();
+		}
+		EasySaveManager.SaveDic(saved, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Backpack");
+	}
+
+	public ItemType GetItemTypeByID(int id)
+	{
+		return (ItemType)id;
+	}
+
+	public ItemProperty GetItemPropertyByType(ItemType type)
+	{
+		ItemProperty item = new ItemProperty();
+		item.id = (int)type;
+		item.name = type.ToString();
+		return item;
+	}
 }

@@ -22,6 +22,19 @@ public static class PanelController
 		panel.Open(info ?? new WindowInfo());
 	}
 
+	/// <summary>
+	/// Closes the panel and hides it; a panel not shown is left alone.
+	/// </summary>
+	public static void HidePanel(UIPanelEnum panelEnum)
+	{
+		GameBasePanel panel;
+		if(_panels.TryGetValue(panelEnum, out panel) && panel != null && panel.gameObject.activeSelf)
+		{
+			panel.Close();
+			panel.gameObject.SetActive(false);
+		}
+	}
+
 	private static GameBasePanel GetPanel(UIPanelEnum panelEnum)
 	{
 		GameBasePanel panel;

@@ -36,8 +36,9 @@ public static class SceneBootstrap
 		GameObject go = new GameObject("GameManager");
 		Object.DontDestroyOnLoad(go);
 		TileGameManager tileGameManager = go.AddComponent<TileGameManager>();
-		tileGameManager.isConnectServer = false;
-		tileGameManager.isFacebookOnPhone = false;
+		// Settings the host saves: talk to the game server, sign in through the phone's social SDK.
+		tileGameManager.isConnectServer = PlayerPrefs.GetInt("ConnectServer", 0) == 1;
+		tileGameManager.isFacebookOnPhone = PlayerPrefs.GetInt("FacebookOnPhone", 0) == 1;
 		tileGameManager.idCount = LEVEL_COUNT;
 		go.AddComponent<GameConfigManager>().currentConfigName = GameConfigEnum.Default;
 		go.AddComponent<ConnectionManager>();

@@ -30,4 +30,18 @@ public class TileGameManager : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	/// <summary>
+	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
+	/// (not LevelInfoPanel) asked; the items the last claim gave.
+	/// </summary>
+	public System.Collections.Generic.List<string> giftLevelIds = new System.Collections.Generic.List<string>();
+	public string curGiftLevelId;
+	public bool sentToMap;
+	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
+
+	/// <summary>
+	/// Today's calendar gift was claimed in this session.
+	/// </summary>
+	public bool hasGettedGift;
 }

@@ -22,5 +22,16 @@ public enum UIMessageEnum
 	OnDailyPanelCanOpen,
 	OnOpenLockCloud,
 	OnLastInfoUpdated,
-	OnUserLogined
+	OnUserLogined,
+	OnLevelPackageToLevel,
+	OnLevelPackageToMap,
+	OnLevelPackageFailed,
+	OnClosedGiftPic,
+	OnLevelLeaderboardShow,
+	OnLeaderboardFailed,
+	OnGetFriendsProgress,
+	OnDailyGiftReceiveSuc,
+	OnDayRewardFailed,
+	OnBuySuccessInShop,
+	OnRefreshAreaKey
 }

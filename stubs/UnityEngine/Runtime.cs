@@ -186,8 +186,9 @@ namespace UnityEngine
         public void AddField(string key, int value) { AddField(key, value.ToString()); }
     }
 
-    /// <summary>WWW over real HTTP: the request runs in the background and isDone turns true when
-    /// the answer (or an error) is in.</summary>
+    /// <summary>WWW over real HTTP: the request runs in the background; the first isDone waits for
+    /// the answer (or an error, at most the client's timeout), because the stand-in's frames run
+    /// faster than real time and a game-time timeout would give up before any answer.</summary>
     public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
@@ -205,7 +206,7 @@ namespace UnityEngine
             answer.EnsureSuccessStatusCode();
             return await answer.Content.ReadAsStringAsync();
         }
-        public bool isDone { get { return request.IsCompleted; } }
+        public bool isDone { get { ((IAsyncResult)request).AsyncWaitHandle.WaitOne(); return true; } }
         public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
         public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : request.IsCanceled ? "timeout" : null; } }
         public float progress { get { return isDone ? 1f : 0f; } }
