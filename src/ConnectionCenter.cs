@@ -126,9 +126,27 @@ public class ConnectionCenter : MonoBehaviour
 		callback(SocialSdk.Requests());
 	}
 
+	/// <summary>
+	/// Deletes the app requests once read. Each "Send:Key" among them is an area key a friend gave:
+	/// it is added to the account's keys and the map is told.
+	/// </summary>
 	public void DeleteAppRequest(List<string> ids, float waitTime, float timeOut, System.Action<bool> callback)
 	{
-		SocialSdk.DeleteRequests(ids);
+		int keys = 0;
+		foreach(string data in SocialSdk.DeleteRequests(ids)){
+			if(data == "Send:Key"){
+				keys++;
+			}
+		}
+		if(keys > 0){
+			string account = ConnectionManager.Instance.Account;
+			keys += EasySaveManager.LoadInt(account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount");
+			EasySaveManager.SaveInt(keys, account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount");
+			Dictionary<string, string> dic = new Dictionary<string, string>();
+			dic.Add("areakey", keys.ToString());
+			ConnectionManager.Instance.SentAreaKeyRequest(dic);
+			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnRefreshAreaKey);
+		}
 		callback(true);
 	}
 

@@ -179,7 +179,8 @@ public class ConnectionManager : MonoBehaviour
 
 		Dictionary<string, object> levels = json["levels"] as Dictionary<string, object>;
 		string lastPassed = null;
-		foreach(PlayerLevelData data in levelData.playerLevelDataList){
+		for(int i = 0 ; i < levelData.playerLevelDataList.Count ; i ++){
+			PlayerLevelData data = levelData.playerLevelDataList[i];
 			object level;
 			if(levels.TryGetValue(int.Parse(data.id).ToString(), out level)){
 				Dictionary<string, object> result = (Dictionary<string, object>)level;

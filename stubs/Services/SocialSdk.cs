@@ -66,10 +66,13 @@ public static class SocialSdk
 
     public static void Post(string message) { Posts.Add(message); }
 
-    public static void DeleteRequests(IEnumerable<string> ids)
+    /// <summary>Deletes the requests; answers the data of those it found.</summary>
+    public static List<string> DeleteRequests(IEnumerable<string> ids)
     {
         JObject settings = Settings();
-        foreach (JToken request in settings["requests"].Where(r => ids.Contains((string)r["id"])).ToList()) request.Remove();
+        var found = settings["requests"].Where(r => ids.Contains((string)r["id"])).ToList();
+        foreach (JToken request in found) request.Remove();
         File.WriteAllText(SettingsFile, settings.ToString());
+        return found.Select(r => (string)r["data"]).ToList();
     }
 }
