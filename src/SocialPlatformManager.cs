@@ -109,6 +109,18 @@ public class SocialPlatformManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Sends friends an app request carrying data ("Ask:Life", "Send:Key"...); callback tells
+	/// whether it went.
+	/// </summary>
+	public void SendAppRequest(List<string> friendIds, string data, Action<bool> callback)
+	{
+		bool sent = SocialSdk.SendRequest(friendIds, data);
+		if(callback != null){
+			callback(sent);
+		}
+	}
+
+	/// <summary>
 	/// Shares the message with a shot of the screen; callback, when given, hears whether it went out.
 	/// </summary>
 	public void PostScreen(string message, Action<bool> callback)

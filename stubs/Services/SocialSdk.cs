@@ -66,6 +66,17 @@ public static class SocialSdk
 
     public static void Post(string message) { Posts.Add(message); }
 
+    /// <summary>The app requests the player sent, as "friendId:data".</summary>
+    public static readonly List<string> Sent = new List<string>();
+
+    /// <summary>Sends friends an app request; false without a session.</summary>
+    public static bool SendRequest(IEnumerable<string> friendIds, string data)
+    {
+        if (!HasSession) return false;
+        foreach (string id in friendIds) Sent.Add(id + ":" + data);
+        return true;
+    }
+
     /// <summary>Deletes the requests; answers the data of those it found.</summary>
     public static List<string> DeleteRequests(IEnumerable<string> ids)
     {
