@@ -212,7 +212,7 @@ public class BlockerSpecialStone : BlockerBase
 		ownerBlocker.OnTileNeighbourDestroiedEvent -= OnTileNeighbourDestroied;
 
 		// cache current container.
-		sk = ownerBlocker.GetCurrentContainer();
+		TileContainerBase sk = ownerBlocker.GetCurrentContainer();
 		// explore effect.
 		effect.CrackStone (sk.GetPosition ());
 

@@ -28,4 +28,29 @@ public class EffectLibrary : MonoBehaviour
 		Destroy(effect.gameObject, 1f);
 		return effect.gameObject;
 	}
+
+	/// <summary>
+	/// The board's effects: each shows for a second where it is played, under its own name.
+	/// </summary>
+	private GameObject Play(string effectName, Vector3 position)
+	{
+		GameObject go = new GameObject(effectName);
+		go.transform.position = position;
+		Destroy(go, 1f);
+		return go;
+	}
+
+	public void Cage(Vector3 position) { Play("Cage", position); }
+	public void CrackIce(Vector3 position) { Play("CrackIce", position); }
+	public void CrackStone(Vector3 position) { Play("CrackStone", position); }
+	public void PlayHorizontalEffect(Vector3 position) { Play("PlayHorizontalEffect", position); }
+	public void PlayVerticalEffect(Vector3 position) { Play("PlayVerticalEffect", position); }
+	public void PlaySpecialParticleH(Vector3 position) { Play("PlaySpecialParticleH", position); }
+	public void PlaySpecialParticleV(Vector3 position) { Play("PlaySpecialParticleV", position); }
+	public void PlaySpecialT(Vector3 position) { Play("PlaySpecialT", position); }
+	public void PlaySpecialDoubleT(Vector3 position) { Play("PlaySpecialDoubleT", position); }
+	public void PlayTileDestroy(Vector3 position) { Play("PlayTileDestroy", position); }
+	public void ShowRemindEffect(Vector3 position) { Play("ShowRemindEffect", position); }
+	public void PlayFiveRotate(Vector3 position, int count) { Play("PlayFiveRotate", position); }
+	public void PlayFive2(Vector3 from, Vector3 to) { Play("PlayFive2", to); }
 }

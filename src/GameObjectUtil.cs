@@ -32,4 +32,13 @@ public static class GameObjectUtil
 	{
 		return Object.FindObjectsOfType<T>();
 	}
+
+	/// <summary>
+	/// The active object carrying that tag (the enum name), or null.
+	/// </summary>
+	public static Transform FindTransformWithTag(GameTagEnum tag)
+	{
+		GameObject go = GameObject.FindGameObjectWithTag(tag.ToString());
+		return go == null ? null : go.transform;
+	}
 }

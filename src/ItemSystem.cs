@@ -78,4 +78,14 @@ public class ItemSystem
 		item.name = type.ToString();
 		return item;
 	}
+
+	/// <summary>
+	/// Uses one of the item on the board (the board's smallest version; the shop's replaces it).
+	/// </summary>
+	public void UseItem(ItemType type, ItemStateDate state)
+	{
+		if(_backpack.ContainsKey(type) && _backpack[type] > 0){
+			_backpack[type]--;
+		}
+	}
 }

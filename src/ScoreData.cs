@@ -14,4 +14,12 @@ public class ScoreData
 	public int destroySpecialAndFive;
 	public int destroyTAndFive;
 	public float defaultDogAttack;
+
+	/// <summary>
+	/// A blocker hit scores as a plain match.
+	/// </summary>
+	public int GetDestroyScoreByBlockerType(BlockerTypeEnum blockerType)
+	{
+		return matchNormal;
+	}
 }

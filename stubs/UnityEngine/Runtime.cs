@@ -52,6 +52,7 @@ namespace UnityEngine
             set { persistent = value; Directory.CreateDirectory(value); }
         }
         public static string loadedLevelName { get; internal set; } = "";
+        public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static void LoadLevel(string name) { Player.RequestScene(name); }
         public static void Quit()
@@ -116,7 +117,15 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int w, int h) { width = w; height = h; }
     }
-    public class Material : Object { public Texture mainTexture; }
+    public class Material : Object
+    {
+        public Texture mainTexture;
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
+    }
+    /// <summary>Particles are not simulated; the type exists for the game's lookups.</summary>
+    public class ParticleSystem : Component { }
     public class AudioClip : Object { }
 
     public static class Resources
