@@ -4,7 +4,8 @@ using UnityEngine;
 /// The tile is destroyed: it scores data.score (a plain match's score when none is given) times
 /// the cascade combo, tells its cell and the cells around it, counts as collected, and after
 /// destroyPause (and once a sweep it started is over) leaves the board and goes back to the pool.
-/// The kinds that set something off on destruction do it in Fire.
+/// The kinds that set something off on destruction do it in Fire, unless a combination of two
+/// special tiles takes their place.
 /// </summary>
 public class TileDestroyState : TileBaseState
 {
@@ -42,7 +43,10 @@ public class TileDestroyState : TileBaseState
 			TileGameManager.Instance.IncreaseItemCount(tile.itemType);
 			TileGameManager.totalTileDestroyCount++;
 		}
-		Fire();
+		if (tile.doubleSpecialType == DoubleSpecialEnum.None)
+		{
+			Fire();
+		}
 	}
 
 	/// <summary>

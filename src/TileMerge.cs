@@ -358,8 +358,8 @@ public class TileMerge
 	}
 
 	/// <summary>
-	/// Two special tiles swapped together: the pairing is named on both tiles and each one goes
-	/// off (a rainbow tile clears the other tile's colour).
+	/// Two special tiles swapped together: the pairing is named on both tiles and its combination
+	/// runs in their place.
 	/// </summary>
 	private void MergeDoubleSpecial(Tile a, Tile b)
 	{
@@ -374,16 +374,19 @@ public class TileMerge
 		currentMatchedTiles.Clear();
 		currentMatchedTiles.Add(a);
 		currentMatchedTiles.Add(b);
-		TileStateData dataA = new TileStateData();
-		dataA.sourceTile = b;
-		dataA.switchTile = a;
-		dataA.isDoubleSpecial = true;
-		TileStateData dataB = new TileStateData();
-		dataB.sourceTile = a;
-		dataB.switchTile = b;
-		dataB.isDoubleSpecial = true;
-		a.GoDestroyState(dataA);
-		b.GoDestroyState(dataB);
+		// A fresh combination for each swap, at the moved tile's cell (at the stripe or T beside a
+		// rainbow tile); a moved T fires its cross on a stripe, a moved stripe widens over a T.
+		Tile centre = IsFive(a) && !IsFive(b) ? b : a;
+		DoubleSpecialMatchBase match = pairing == DoubleSpecialEnum.TwoSpecial ? new StripeMatch(centre)
+			: pairing == DoubleSpecialEnum.SpecialAndT ? (a.tileType == TileTypeEnum.MatchT ? new CombinationCrossMatch(centre) : (DoubleSpecialMatchBase)new StriptnTMatch(centre))
+			: pairing == DoubleSpecialEnum.TwoT ? new DoubleTCrossMatch(centre)
+			: pairing == DoubleSpecialEnum.TwoFive ? new ClearScreenMatch(centre)
+			: (DoubleSpecialMatchBase)new ConvertSameColorToSpecialMatch(centre);
+		TileStateData data = new TileStateData();
+		data.sourceTile = centre;
+		data.switchTile = centre == a ? b : a;
+		data.isDoubleSpecial = true;
+		match.DoubleSpecialMerge(data);
 	}
 
 	/// <summary>
