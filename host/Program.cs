@@ -60,17 +60,50 @@ static class Program
                     break;
                 case "show":
                     Console.Write(PlayerInput.Show());
+                    Console.Write(SceneBootstrap.BoardText());
+                    break;
+                case "level":
+                    Loader.LoadScene("Lv_" + arg);
+                    Player.Run(0.5f);
+                    break;
+                case "swipe":
+                    Console.WriteLine(SwipeCell(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)));
+                    break;
+                case "tap":
+                    string[] cell = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (cell.Length != 2 || !OnBoard(cell[0], cell[1])) { Console.WriteLine("tap ROW COL (a cell of the board)"); break; }
+                    EasyTouch.Tap(SceneBootstrap.CellScreenPoint(int.Parse(cell[0]), int.Parse(cell[1])));
+                    Console.WriteLine("tapped " + arg);
                     break;
                 case "quit":
                     Application.Quit();
                     return 0;
                 default:
-                    Console.WriteLine("commands: click NAME | wait SECONDS | show | quit");
+                    Console.WriteLine("commands: click NAME | wait SECONDS | show | level ID | swipe ROW COL up|down|left|right | tap ROW COL | quit");
                     break;
             }
             Report();
         }
         return 0;
+    }
+
+    static bool OnBoard(string row, string column)
+    {
+        var rows = TileGameManager.Instance == null ? null : TileGameManager.Instance.containerRowList;
+        return int.TryParse(row, out int r) && int.TryParse(column, out int c) && rows != null && r >= 0 && r < rows.Count && c >= 0 && c < rows[r].rowContainers.Count;
+    }
+
+    /// <summary>A finger drawn from a board cell one cell's width in a direction, then frames run
+    /// until the move has settled (30 s at most).</summary>
+    static string SwipeCell(string[] words)
+    {
+        var directions = new System.Collections.Generic.Dictionary<string, Vector2> { { "up", Vector2.up }, { "down", -Vector2.up }, { "left", -Vector2.right }, { "right", Vector2.right } };
+        if (words.Length != 3 || !OnBoard(words[0], words[1]) || !directions.ContainsKey(words[2])) return "swipe ROW COL up|down|left|right (a cell of the board)";
+        Vector2 from = SceneBootstrap.CellScreenPoint(int.Parse(words[0]), int.Parse(words[1]));
+        EasyTouch.Swipe(from, from + directions[words[2]] * 60f, 0.1f);
+        for (int frame = 0; frame < 1800 && TileGameManager.Instance.inMoveState; frame++) Player.Step();
+        Player.Run(0.1f);
+        return "swiped " + string.Join(" ", words);
     }
 
     static string scene = "";

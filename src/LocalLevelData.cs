@@ -25,4 +25,9 @@ public class LocalLevelData
 	public List<ItemTypeEnum> princessElements;
 	public List<ItemTypeEnum> witchElements;
 	public bool isTurnEnd;
+	/// <summary>
+	/// The level's board, one string a row from the top, one character a cell (the legend is in
+	/// the README).
+	/// </summary>
+	public List<string> board;
 }

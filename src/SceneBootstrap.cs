@@ -1,10 +1,12 @@
 using UnityEngine;
+using System.Collections.Generic;
+using System.Text;
 
 /// <summary>
 /// Builds each scene's root objects when the engine loads it by name, as the scene files would:
 /// the login scene first (with the managers that live for the whole game), then "UITest" (the
-/// map). Every scene has an NGUI root with its camera and a CurveLibrary holding the exception
-/// toast.
+/// map) and "Lv_<id>" (a level: its board from the level's entry in Config/Level_Config). Every
+/// scene has an NGUI root with its camera and a CurveLibrary holding the exception toast.
 /// </summary>
 public static class SceneBootstrap
 {
@@ -17,7 +19,16 @@ public static class SceneBootstrap
 
 	public static void Build(string sceneName)
 	{
-		if(sceneName == FirstScene)
+		if(TileGameManager.Instance != null && !sceneName.StartsWith("Lv_"))
+		{
+			TileGameManager.Instance.ExitLevel();
+		}
+		if(sceneName.StartsWith("Lv_"))
+		{
+			BuildUI();
+			BuildLevel(sceneName.Substring(3));
+		}
+		else if(sceneName == FirstScene)
 		{
 			BuildManagers();
 			BuildUI();
@@ -72,5 +83,203 @@ public static class SceneBootstrap
 		curves.curve03 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.6f, 1.2f), new Keyframe(1f, 1f));
 		curves.curve04 = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 		curves.curve05 = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+	}
+
+	/// <summary>
+	/// The level layout's cell characters: a colour letter places a tile of that colour.
+	/// </summary>
+	private const string COLOURS = "FLMSTW";
+
+	/// <summary>
+	/// A level scene: its cameras, the object tagged GameManager with the board's TileConfigData
+	/// and ConditionConfig, the cells under ContainerGroup on the TileContainer layer (a spawner
+	/// atop each column that reaches the top), the placed tiles (random colours, making no line,
+	/// where the layout leaves the colour open) and an empty BlockerGroup.
+	/// </summary>
+	private static void BuildLevel(string id)
+	{
+		LocalLevelData local = null;
+		TextAsset ta = Resources.Load("Config/Level_Config") as TextAsset;
+		foreach(LocalLevelData data in UniShare.Json.JsonReader.Deserialize<LocalLevelData[]>(ta.text))
+		{
+			if(data.id == id)
+			{local = data;}
+		}
+		LevelInfoData info = ConfigContext.Instance == null ? null : ConfigContext.Instance.GetLevelInfoByID(id);
+		if(info == null)
+		{
+			info = new LevelInfoData();
+			info.id = id;
+			info.Copy(local, 0);
+		}
+
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>().orthographicSize = 7f;
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		GameObject bottomCamera = new GameObject("ButtomCamera");
+		bottomCamera.tag = "ButtomCamera";
+		bottomCamera.AddComponent<Camera>();
+
+		GameObject manager = new GameObject("TileConfig");
+		manager.tag = GameTagEnum.GameManager.ToString();
+		manager.SetActive(false);
+		TileConfigData config = manager.AddComponent<TileConfigData>();
+		config.speedMode = SpeedConfigEnum.Normal;
+		SpeedConfigModel speed = new SpeedConfigModel();
+		speed.speedScheme = SpeedConfigEnum.Normal;
+		speed.spawnPause = 0.05f;
+		speed.dropPause = 0.05f;
+		speed.destroyPause = 0.2f;
+		speed.slidePause = 0.05f;
+		speed.slideCheckPause = 0.05f;
+		speed.matchCheckPause = 0.1f;
+		config.speedSchemes = new List<SpeedConfigModel> { speed };
+		config.hintTime = 5f;
+		ConditionConfig condition = manager.AddComponent<ConditionConfig>();
+		condition.tileElementCount = info.tileElementCount;
+		condition.levelType = info.levelType;
+		manager.SetActive(true);
+
+		TileGameManager.Instance.InitLevel(info, config);
+		AssetLibrary.Instance.InitObjectPool();
+
+		List<string> rows = local == null || local.board == null || local.board.Count == 0 ? new List<string> { "........", "........", "........", "........", "........", "........", "........", "........" } : local.board;
+		int width = rows[0].Length;
+		GameObject group = new GameObject("ContainerGroup");
+		group.AddComponent<ContainerGroup>();
+		for(int c = 0; c < width; c++)
+		{
+			if(rows[0][c] != '#')
+			{
+				TileContainerBase spawnerCell = AddCell(group, -1, c, rows.Count, width, TileContainerTypeEnum.Spawner);
+				PlaceTile(spawnerCell, TileTypeEnum.Spawner, TileElementEnum.None);
+			}
+		}
+		TileElementEnum[,] placed = new TileElementEnum[rows.Count, width];
+		for(int r = 0; r < rows.Count; r++)
+		{
+			ContainerRow row = new ContainerRow();
+			TileGameManager.Instance.containerRowList.Add(row);
+			for(int c = 0; c < width; c++)
+			{
+				char cell = rows[r][c];
+				TileContainerBase container = AddCell(group, r, c, rows.Count, width, cell == '#' ? TileContainerTypeEnum.Solid : TileContainerTypeEnum.Normal);
+				row.rowContainers.Add(container);
+				if(cell == '#' || cell == ' ')
+				{continue;}
+				TileTypeEnum type = cell == '-' ? TileTypeEnum.SpecialHorizon : cell == '|' ? TileTypeEnum.SpecialVertical
+					: cell == '+' ? TileTypeEnum.MatchT : cell == '*' ? TileTypeEnum.MatchFive : TileTypeEnum.Normal;
+				TileElementEnum element = COLOURS.IndexOf(cell) >= 0 ? (TileElementEnum)(COLOURS.IndexOf(cell) + 1) : TileElementEnum.None;
+				if(element == TileElementEnum.None && type != TileTypeEnum.MatchFive)
+				{
+					do
+					{element = condition.RandomElement();}
+					while((c >= 2 && placed[r, c - 1] == element && placed[r, c - 2] == element) || (r >= 2 && placed[r - 1, c] == element && placed[r - 2, c] == element));
+				}
+				placed[r, c] = element;
+				PlaceTile(container, type, element);
+			}
+		}
+		new GameObject("BlockerGroup").AddComponent<BlockerGroup>();
+		TileGameManager.Instance.CountBlockers(new List<BlockerTypeEnum>());
+	}
+
+	private static TileContainerBase AddCell(GameObject group, int r, int c, int height, int width, TileContainerTypeEnum type)
+	{
+		GameObject cell = new GameObject("Container " + r + " " + c);
+		cell.layer = LayerMask.NameToLayer(LayerMaskEnum.TileContainer.ToString());
+		cell.transform.parent = group.transform;
+		cell.transform.position = CellPosition(r, c, height, width);
+		cell.AddComponent<BoxCollider2D>().size = new Vector2(0.9f, 0.9f);
+		TileContainerBase container = cell.AddComponent<TileContainerBase>();
+		container.containerType = type;
+		return container;
+	}
+
+	private static void PlaceTile(TileContainerBase container, TileTypeEnum type, TileElementEnum element)
+	{
+		GameObject go = ObjectPoolManager.Spawn(AssetLibrary.Instance.GetTilePrefab().gameObject);
+		go.transform.position = Vector3Helper.ModifyZ(container.GetPosition(), TileGameManager.Instance.configData.tileLayer);
+		Tile tile = go.GetComponent<Tile>();
+		tile.SetInitSpawn(type, element);
+		if(type != TileTypeEnum.Spawner)
+		{TileGameManager.Instance.activeTiles.Add(tile);}
+	}
+
+	private static Vector3 CellPosition(int r, int c, int height, int width)
+	{
+		return new Vector3(c - (width - 1) * 0.5f, (height - 1) * 0.5f - r, 0f);
+	}
+
+	/// <summary>
+	/// Where a board cell (row and column from the top left) shows on the screen.
+	/// </summary>
+	public static Vector2 CellScreenPoint(int row, int column)
+	{
+		List<ContainerRow> rows = TileGameManager.Instance.containerRowList;
+		return Camera.main.WorldToScreenPoint(rows[row].rowContainers[column].GetPosition());
+	}
+
+	/// <summary>
+	/// The board as a player sees it: the score, the moves (or seconds) left, one mark a cell (a
+	/// colour letter, then - | + for a stripe or T tile; * the rainbow tile, # a hole, . an empty
+	/// cell) and the hinted move once one shows.
+	/// </summary>
+	public static string BoardText()
+	{
+		TileGameManager manager = TileGameManager.Instance;
+		if(manager == null || manager.containerRowList.Count == 0)
+		{return "";}
+		StringBuilder text = new StringBuilder();
+		bool timed = manager.levelInfoData.countType == CountEnum.Times;
+		text.AppendLine("board: score " + manager.score + "  " + (timed ? "time left " + (manager.GetLimit() - manager.elapsedTime) : "moves left " + (manager.GetLimit() - manager.moves)));
+		text.Append("   ");
+		for(int c = 0; c < manager.containerRowList[0].rowContainers.Count; c++)
+		{text.Append(" " + c.ToString().PadRight(2));}
+		text.AppendLine();
+		Tile[,] board = manager.tileMerge.ReadBoard();
+		for(int r = 0; r < manager.containerRowList.Count; r++)
+		{
+			text.Append(r.ToString().PadLeft(2) + " ");
+			for(int c = 0; c < manager.containerRowList[r].rowContainers.Count; c++)
+			{
+				TileContainerBase cell = manager.containerRowList[r].rowContainers[c];
+				text.Append(" " + (cell.containerType == TileContainerTypeEnum.Solid ? "# " : Mark(board[r, c])));
+			}
+			text.AppendLine();
+		}
+		if(manager.hintTiles != null)
+		{text.AppendLine("hint: " + Where(manager.hintTiles[0]) + " with " + Where(manager.hintTiles[1]));}
+		return text.ToString();
+	}
+
+	private static string Mark(Tile t)
+	{
+		if(t == null)
+		{return ". ";}
+		string colour = t.tileElementType >= TileElementEnum.TileFire && t.tileElementType <= TileElementEnum.TileWater ? COLOURS[(int)t.tileElementType - 1].ToString() : "";
+		switch(t.tileType)
+		{
+			case TileTypeEnum.Normal: return colour + " ";
+			case TileTypeEnum.SpecialHorizon: return colour + "-";
+			case TileTypeEnum.SpecialVertical: return colour + "|";
+			case TileTypeEnum.MatchT: return colour + "+";
+			case TileTypeEnum.MatchFive:
+			case TileTypeEnum.Super: return "* ";
+			default: return t.tileType.ToString().Substring(0, 2).ToLower();
+		}
+	}
+
+	private static string Where(Tile t)
+	{
+		List<ContainerRow> rows = TileGameManager.Instance.containerRowList;
+		for(int r = 0; r < rows.Count; r++)
+		{
+			int c = rows[r].rowContainers.IndexOf(t.GetCurrentContainer());
+			if(c >= 0)
+			{return r + " " + c;}
+		}
+		return "?";
 	}
 }

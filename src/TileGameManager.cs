@@ -367,6 +367,7 @@ public class TileGameManager : MonoBehaviour
 	{
 		_swapped = new Tile[] { a, b };
 		_switching = 2;
+		isTileMoveing = true;
 		TileStateData dataA = new TileStateData();
 		dataA.sourceTile = a;
 		dataA.switchTile = b;
@@ -579,6 +580,11 @@ public class TileGameManager : MonoBehaviour
 		{
 			OnNoMatchedCompleteEvent();
 		}
+	}
+
+	void OnDestroy()
+	{
+		ExitLevel();
 	}
 
 	/// <summary>

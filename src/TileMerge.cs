@@ -40,12 +40,12 @@ public class TileMerge
 	}
 
 	/// <summary>
-	/// A tile at rest that the player may swap: not a web, star, quicksand, obstacle or spawner,
+	/// A tile at rest (or taking the swipe) that the player may swap: not a web, star, quicksand, obstacle or spawner,
 	/// and not caged.
 	/// </summary>
 	public static bool IsSwappable(Tile t)
 	{
-		if (t == null || t.isBlocked || !t.currentTile.TestStationaryState())
+		if (t == null || t.isBlocked || !(t.currentTile.TestStationaryState() || t.stateMachine.currentState is TileMoveState))
 		{
 			return false;
 		}
