@@ -62,4 +62,50 @@ public class BoardTests
         Assert.Equal(score, Board.score);
         Assert.Empty(Player.Errors);
     }
+
+    [Fact]
+    public void FourMakesAStripeAtTheMovedTileAndAStripeClearsItsRow()
+    {
+        StartLevel("002");
+        Swipe(2, 2, Down);
+        Assert.Equal("SFF-SSLS", Rows()[2]);
+
+        int destroyed = TileGameManager.totalTileDestroyCount;
+        Swipe(1, 3, Down);
+        // F F- F: the stripe goes off and takes the whole row of seven.
+        Assert.True(TileGameManager.totalTileDestroyCount - destroyed >= 7, "destroyed " + (TileGameManager.totalTileDestroyCount - destroyed));
+        Assert.DoesNotContain("-", string.Concat(Rows()));
+        Assert.Equal(new[] { "LMLLFMF", "MLSMMSL" }, Rows().Skip(3).Take(2).ToArray());
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void LMakesATTileThatClearsItsSurroundings()
+    {
+        StartLevel("004");
+        Swipe(2, 2, Down);
+        Assert.Equal("SMM+STLS", Rows()[5]);
+
+        int destroyed = TileGameManager.totalTileDestroyCount;
+        Swipe(4, 3, Down);
+        // M M+ M: the T tile takes the eight cells around it.
+        Assert.True(TileGameManager.totalTileDestroyCount - destroyed >= 9, "destroyed " + (TileGameManager.totalTileDestroyCount - destroyed));
+        Assert.DoesNotContain("+", string.Concat(Rows()));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void FiveMakesTheRainbowTileThatClearsTheColourItIsSwappedWith()
+    {
+        StartLevel("006");
+        Swipe(4, 5, Vector2.right);
+        Assert.EndsWith("*", Rows()[6]);
+
+        int suns = string.Concat(Rows()).Count(ch => ch == 'S');
+        int destroyed = TileGameManager.totalTileDestroyCount;
+        Swipe(6, 6, -Vector2.right);
+        Assert.True(TileGameManager.totalTileDestroyCount - destroyed >= suns + 1, "destroyed " + (TileGameManager.totalTileDestroyCount - destroyed) + " of " + suns);
+        Assert.DoesNotContain("*", string.Concat(Rows()));
+        Assert.Empty(Player.Errors);
+    }
 }
