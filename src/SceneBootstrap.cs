@@ -15,7 +15,7 @@ public static class SceneBootstrap
 	/// <summary>
 	/// The number of levels in Config/Level_Config; it must change with that file.
 	/// </summary>
-	private const int LEVEL_COUNT = 6;
+	private const int LEVEL_COUNT = 7;
 
 	public static void Build(string sceneName)
 	{
