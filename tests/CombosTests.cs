@@ -58,7 +58,7 @@ public class CombosTests
         Assert.True(Board.score >= comboScore + want.Count * Points.matchNormal, "score " + Board.score);
         Assert.Equal(1, Board.GetCollectedCount(item));
         Assert.Equal(1, Board.moves);
-        Assert.False(Board.IsBusy() || Board.isDoubleSpecial || Board.inMoveState);
+        Assert.True(Board.CanMoveTiles() && !Board.isDoubleSpecial);
         Assert.DoesNotContain(". ", SceneBootstrap.BoardText());
         Assert.Empty(Player.Errors);
         return cleared;
