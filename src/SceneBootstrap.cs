@@ -224,7 +224,7 @@ public static class SceneBootstrap
 	/// <summary>
 	/// The board as a player sees it: the score, the moves (or seconds) left, one mark a cell (a
 	/// colour letter, then - | + for a stripe or T tile; * the rainbow tile, # a hole, . an empty
-	/// cell) and the hinted move once one shows.
+	/// cell), a board with no move being reshuffled, and the hinted move once one shows.
 	/// </summary>
 	public static string BoardText()
 	{
@@ -249,6 +249,8 @@ public static class SceneBootstrap
 			}
 			text.AppendLine();
 		}
+		if(manager.reshuffling)
+		{text.AppendLine("no possible move: reshuffling");}
 		if(manager.hintTiles != null)
 		{text.AppendLine("hint: " + Where(manager.hintTiles[0]) + " with " + Where(manager.hintTiles[1]));}
 		return text.ToString();

@@ -119,6 +119,10 @@ public class TileGameManager : MonoBehaviour
 	/// The two tiles a hint points at, once the player has waited hintTime.
 	/// </summary>
 	public Tile[] hintTiles;
+	/// <summary>
+	/// True from the report of a board with no move until its reshuffle.
+	/// </summary>
+	public bool reshuffling;
 
 	private int _iceDestroied;
 	private int _stoneDestroied;
@@ -129,7 +133,6 @@ public class TileGameManager : MonoBehaviour
 	private int _startFrame;
 	private float _idleTime;
 	private float _clock;
-	private bool _reshuffling;
 	private Tile _touchedTile;
 	private Tile[] _swapped;
 	private int _switching;
@@ -162,7 +165,7 @@ public class TileGameManager : MonoBehaviour
 		princessCollectionCount = witchCollectionCount = 0;
 		hintTiles = null;
 		_idleTime = _clock = 0f;
-		_reshuffling = false;
+		reshuffling = false;
 		_swapped = null;
 		_touchedTile = null;
 		_startFrame = Time.frameCount;
@@ -311,7 +314,7 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	public bool CanMoveTiles()
 	{
-		return _inLevel && !inMoveState && !moveLock && !_reshuffling && gameStateEnum == GameStateEnum.None
+		return _inLevel && !inMoveState && !moveLock && !reshuffling && gameStateEnum == GameStateEnum.None
 			&& Time.frameCount > _startFrame + 2 && !IsBusy();
 	}
 
@@ -450,7 +453,7 @@ public class TileGameManager : MonoBehaviour
 		{
 			return;
 		}
-		if (levelInfoData != null && levelInfoData.countType == CountEnum.Times && !_reshuffling)
+		if (levelInfoData != null && levelInfoData.countType == CountEnum.Times && !reshuffling)
 		{
 			_clock += Time.deltaTime;
 			if (_clock >= 1f && elapsedTime < GetLimit())
@@ -535,14 +538,14 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	private void IdleCheck()
 	{
-		if (_reshuffling || activeTiles.Count == 0)
+		if (reshuffling || activeTiles.Count == 0)
 		{
 			return;
 		}
 		Tile[] move = tileMerge.FindPotentialMove();
 		if (move == null)
 		{
-			_reshuffling = true;
+			reshuffling = true;
 			hintTiles = null;
 			if (OnShowNoMatchedEvent != null)
 			{
@@ -574,7 +577,7 @@ public class TileGameManager : MonoBehaviour
 			return;
 		}
 		tileMerge.Reshuffle();
-		_reshuffling = false;
+		reshuffling = false;
 		_idleTime = 0f;
 		if (OnNoMatchedCompleteEvent != null)
 		{

@@ -17,6 +17,7 @@ public class BoardTests
         PlayerInput.Click("TouristButton");
         Player.Step();
         Loader.LoadScene("Lv_" + id);
+        Player.Step();
         Player.Run(0.5f);
     }
 
@@ -107,5 +108,53 @@ public class BoardTests
         Assert.True(TileGameManager.totalTileDestroyCount - destroyed >= suns + 1, "destroyed " + (TileGameManager.totalTileDestroyCount - destroyed) + " of " + suns);
         Assert.DoesNotContain("*", string.Concat(Rows()));
         Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ABoardWithNoMoveIsReportedAndReshuffledIntoOneWithAMoveAndNoLine()
+    {
+        int done = 0;
+        GameRun.Start(GameRun.NewSaveFolder());
+        Player.Run(0.5f);
+        PlayerInput.Click("TouristButton");
+        Player.Step();
+        Loader.LoadScene("Lv_003");
+        Player.Step();
+        Board.OnNoMatchedCompleteEvent += () => done++;
+        Player.Run(0.2f);
+        string before = string.Concat(Rows());
+        Assert.Contains("no possible move", SceneBootstrap.BoardText());
+        Assert.Equal(0, done);
+
+        // With no HUD to show the message, the board reshuffles by itself 1.3 s later.
+        Player.Run(1.5f);
+
+        Assert.Equal(1, done);
+        string after = string.Concat(Rows());
+        Assert.NotEqual(before, after);
+        Assert.Equal(before.OrderBy(ch => ch), after.OrderBy(ch => ch));
+        Assert.NotNull(Board.tileMerge.FindPotentialMove());
+        Assert.Empty(Board.tileMerge.FindMatches(Board.tileMerge.ReadBoard(), null));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AfterIdleTimeAHintShowsAMoveThatMakesALine()
+    {
+        StartLevel("001");
+        Player.Run(4f);
+        Assert.DoesNotContain("hint:", SceneBootstrap.BoardText());
+        Player.Run(1.5f);
+        string hint = SceneBootstrap.BoardText().Split('\n').First(line => line.StartsWith("hint:"));
+        Assert.Equal("hint: 0 3 with 1 3", hint.Trim());
+    }
+
+    [Fact]
+    public void ATimedLevelCountsDownItsClock()
+    {
+        StartLevel("005");
+        Player.Run(3f);
+        Assert.Contains("time left 57", SceneBootstrap.BoardText());
+        Assert.Equal(0, Board.moves);
     }
 }
