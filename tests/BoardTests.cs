@@ -157,4 +157,72 @@ public class BoardTests
         Assert.Contains("time left 57", SceneBootstrap.BoardText());
         Assert.Equal(0, Board.moves);
     }
+
+    static void Paint(Tile[,] board, TileElementEnum colour, params int[] cells)
+    {
+        for (int i = 0; i < cells.Length; i += 2) board[cells[i], cells[i + 1]].tileElementType = colour;
+    }
+
+    [Fact]
+    public void LinesInRowsAndColumnsAndLAndTShapesAreFoundWithTheirKinds()
+    {
+        StartLevel("005");
+        Tile[,] board = Board.tileMerge.ReadBoard();
+        TileElementEnum w = TileElementEnum.TileWater;
+        Paint(board, w, 0, 0, 0, 1, 0, 2);
+        Paint(board, w, 0, 6, 1, 6, 2, 6, 3, 6);
+        Paint(board, w, 1, 0, 1, 1, 1, 2, 1, 3, 1, 4);
+        Paint(board, w, 4, 0, 5, 0, 6, 0, 6, 1, 6, 2);
+        Paint(board, w, 4, 3, 4, 4, 4, 5, 5, 4, 6, 4);
+
+        var found = Board.tileMerge.FindMatches(board, null)
+            .Select(m => m.matchType + " " + m.direction + " " + m.matchedTiles.Count + (m.convertTileIndex < 0 ? "" : " at " + Array(board, m.matchedTiles[m.convertTileIndex])))
+            .OrderBy(x => x, System.StringComparer.Ordinal).ToArray();
+        Assert.Equal(new[] { "Five Horizontal 5 at 1 1", "Four Vertical 4 at 1 6", "TShape Horizontal 5 at 4 4", "TShape Horizontal 5 at 6 0", "Three Horizontal 3" }, found);
+    }
+
+    static string Array(Tile[,] board, TileBehaviour t)
+    {
+        for (int r = 0; r < board.GetLength(0); r++)
+            for (int c = 0; c < board.GetLength(1); c++)
+                if (board[r, c] == t) return r + " " + c;
+        return "?";
+    }
+
+    [Fact]
+    public void CellsUnderAHoleFillBySlidingAndAColumnRefillsAsManyTilesAsItLost()
+    {
+        StartLevel("005");
+        Tile[,] board = Board.tileMerge.ReadBoard();
+        int tiles = Board.activeTiles.Count;
+        string column0 = string.Concat(Rows().Select(r => r[0]));
+        board[6, 3].Destruct();
+        board[4, 0].Destruct();
+        board[5, 0].Destruct();
+        board[6, 0].Destruct();
+        Player.Run(3f);
+
+        Assert.DoesNotContain(".", string.Concat(Rows()));
+        Assert.Equal(tiles, Board.activeTiles.Count);
+        // The tiles of column 0 fell three cells; three new ones came from its spawner.
+        Assert.Equal(column0.Substring(0, 4), string.Concat(Rows().Select(r => r[0])).Substring(3));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ACellHeldByASweepIsNotRefilledAndTheBoardDoesNotSettleUntilItIsFreed()
+    {
+        StartLevel("005");
+        TileContainerBase cell = Board.containerRowList[6].rowContainers[1];
+        Board.tileMerge.containersToBeProcessed.Add(cell);
+        cell.GetCurrentTile().Destruct();
+        Player.Run(1f);
+        Assert.Null(cell.GetCurrentTile());
+        Assert.True(Board.destroying);
+
+        Board.tileMerge.containersToBeProcessed.Remove(cell);
+        Player.Run(1f);
+        Assert.NotNull(cell.GetCurrentTile());
+        Assert.False(Board.destroying);
+    }
 }
