@@ -134,6 +134,11 @@ public class TileGameManager : MonoBehaviour
 	private float _idleTime;
 	private float _clock;
 	private Tile _touchedTile;
+	/// <summary>
+	/// The tile state changes the idle checks last saw, and the move they found then.
+	/// </summary>
+	private int _checkedChanges = -1;
+	private Tile[] _potentialMove;
 	private Tile[] _swapped;
 	private int _switching;
 	private bool _swappingBack;
@@ -169,6 +174,7 @@ public class TileGameManager : MonoBehaviour
 		_swapped = null;
 		_touchedTile = null;
 		_startFrame = Time.frameCount;
+		_checkedChanges = -1;
 		if (!_inLevel)
 		{
 			EasyTouch.On_SwipeStart += OnSwipeStart;
@@ -482,6 +488,11 @@ public class TileGameManager : MonoBehaviour
 			_idleTime = 0f;
 			return;
 		}
+		if (!inMoveState && !_moveCounted && _checkedChanges == TileStateMachine.changes)
+		{
+			IdleCheck();
+			return;
+		}
 		isInMergePostCheckRoutine = true;
 		if (tileMerge.FillStep())
 		{
@@ -542,7 +553,12 @@ public class TileGameManager : MonoBehaviour
 		{
 			return;
 		}
-		Tile[] move = tileMerge.FindPotentialMove();
+		if (_checkedChanges != TileStateMachine.changes)
+		{
+			_checkedChanges = TileStateMachine.changes;
+			_potentialMove = tileMerge.FindPotentialMove();
+		}
+		Tile[] move = _potentialMove;
 		if (move == null)
 		{
 			reshuffling = true;
@@ -578,6 +594,7 @@ public class TileGameManager : MonoBehaviour
 		}
 		tileMerge.Reshuffle();
 		reshuffling = false;
+		_checkedChanges = -1;
 		_idleTime = 0f;
 		if (OnNoMatchedCompleteEvent != null)
 		{

@@ -55,11 +55,13 @@ public class TileSpawner : TileNormal
 	}
 
 	/// <summary>
-	/// The cell's tile is gone: its column is refilled once the running destruction is over.
+	/// The cell's tile is gone: its column is refilled once the running destruction is over (the
+	/// board counts it as a change, so an idle board looks again).
 	/// </summary>
 	public void OnContainerTileDestroy(TileContainerBase container)
 	{
 		container.groundContainer.column.changed = true;
+		TileStateMachine.changes++;
 	}
 
 	/// <summary>

@@ -4,6 +4,11 @@
 /// </summary>
 public class TileStateMachine
 {
+	/// <summary>
+	/// State changes of all tiles so far; while it stays the same the board has not moved.
+	/// </summary>
+	public static int changes;
+
 	public TileBaseState currentState { get; private set; }
 	public TileBaseState previousState { get; private set; }
 
@@ -13,6 +18,7 @@ public class TileStateMachine
 		{
 			currentState.OnExit();
 		}
+		changes++;
 		previousState = currentState;
 		currentState = next;
 		next.OnEnter(data);
