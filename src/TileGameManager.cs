@@ -179,6 +179,7 @@ public class TileGameManager : MonoBehaviour
 		{
 			EasyTouch.On_SwipeStart += OnSwipeStart;
 			EasyTouch.On_Swipe += OnSwipe;
+			EasyTouch.On_SimpleTap += OnTap;
 			_inLevel = true;
 		}
 	}
@@ -344,6 +345,43 @@ public class TileGameManager : MonoBehaviour
 			data.sourceTile = tile;
 			tile.GoMoveState(data);
 		}
+	}
+
+	/// <summary>
+	/// A tap on a tile while an item is chosen uses the item there, as a tap on an empty blocked
+	/// cell does through its Blocker; magic sticks take only plain, discolour and time-bonus tiles.
+	/// </summary>
+	private void OnTap(Gesture gesture)
+	{
+		if (moveLock || inMoveState)
+		{
+			return;
+		}
+		Tile tile = TileAt(gesture.position);
+		if (tile == null || tile.GetCurrentContainer() == null)
+		{
+			return;
+		}
+		ItemType item;
+		switch (gameStateEnum)
+		{
+			case GameStateEnum.UseHammerItem: item = ItemType.Hammer; break;
+			case GameStateEnum.UseHorizontalMagicStickItem: item = ItemType.HorizontalMagicStick; break;
+			case GameStateEnum.UseVerticalMagicStickItem: item = ItemType.VerticalMagicStick; break;
+			case GameStateEnum.UseCrossMagicStickItem: item = ItemType.CrossMagicStick; break;
+			case GameStateEnum.UseSwappingItem: item = ItemType.SwappingItem; break;
+			default: return;
+		}
+		bool plain = tile.tileType == TileTypeEnum.Normal || tile.tileType == TileTypeEnum.DiscolourTile || tile.tileType == TileTypeEnum.TimeBonus;
+		if (!plain && item != ItemType.Hammer && item != ItemType.SwappingItem)
+		{
+			return;
+		}
+		ItemStateDate state = new ItemStateDate();
+		state.tileContainerBase = tile.GetCurrentContainer();
+		state.gesture = gesture;
+		state.useInGame = true;
+		GameManager.Instance().ItemSystem.UseItem(item, state);
 	}
 
 	/// <summary>
@@ -616,6 +654,7 @@ public class TileGameManager : MonoBehaviour
 		{
 			EasyTouch.On_SwipeStart -= OnSwipeStart;
 			EasyTouch.On_Swipe -= OnSwipe;
+			EasyTouch.On_SimpleTap -= OnTap;
 			_inLevel = false;
 		}
 		activeTiles.Clear();
