@@ -50,6 +50,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); destroyQueue.Clear();
             Errors.Clear();
             Time.Reset();
+            Input.Reset();
             Resources.ClearCache();
             PlayerPrefs.Reload();
             sceneBuilder = buildScene;

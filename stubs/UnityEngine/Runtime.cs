@@ -233,6 +233,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
+        public Vector3 center;
     }
     public class Renderer : Component
     {
@@ -243,5 +244,21 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
+        public float depth;
+        /// <summary>An orthographic view of a 640x960 screen: half the screen's height spans
+        /// orthographicSize world units, looking along the camera's forward.</summary>
+        public float orthographicSize = 5f;
+        public int pixelWidth { get { return 640; } }
+        public int pixelHeight { get { return 960; } }
+        float Unit { get { return orthographicSize * 2f / pixelHeight; } }
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            return new Ray(transform.position + transform.right * ((p.x - pixelWidth / 2f) * Unit) + transform.up * ((p.y - pixelHeight / 2f) * Unit), transform.forward);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
+            return new Vector3(l.x / Unit + pixelWidth / 2f, l.y / Unit + pixelHeight / 2f, l.z);
+        }
     }
 }
