@@ -42,6 +42,10 @@ static class Program
                     Console.WriteLine(PlayerInput.Click(arg) ? "clicked " + arg : "no control to click named " + arg);
                     Player.Step();
                     break;
+                case "touch":
+                    Console.WriteLine(PlayerInput.Touch(arg) ? "touched " + arg : "nothing to touch named " + arg);
+                    Player.Step();
+                    break;
                 case "wait":
                     Player.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
                     Console.WriteLine("waited " + arg + " s");
@@ -53,7 +57,7 @@ static class Program
                     Application.Quit();
                     return 0;
                 default:
-                    Console.WriteLine("commands: click NAME | wait SECONDS | show | quit");
+                    Console.WriteLine("commands: click NAME | touch NAME | wait SECONDS | show | quit");
                     break;
             }
             Report();

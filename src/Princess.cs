@@ -187,12 +187,12 @@ public class Princess : Actor
             switch (itemType)
             {
                 case ItemTypeEnum.Cake:
-                    if (_petStateMachine.currentStateName == StateEnum.Magic1 && _petStateMachine.currentStateName == StateEnum.Magic2)
+                    if (_petStateMachine.currentStateName == StateEnum.Magic1 || _petStateMachine.currentStateName == StateEnum.Magic2)
                         continue;
                     Magic1();
                     break;
                 case ItemTypeEnum.FryingPan:
-                    if (_petStateMachine.currentStateName == StateEnum.Magic1 && _petStateMachine.currentStateName == StateEnum.Magic2)
+                    if (_petStateMachine.currentStateName == StateEnum.Magic1 || _petStateMachine.currentStateName == StateEnum.Magic2)
                         continue;
                     Magic2();
                     break;

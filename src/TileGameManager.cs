@@ -30,4 +30,14 @@ public class TileGameManager : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	/// <summary>
+	/// The level being played.
+	/// </summary>
+	public LevelInfoData levelInfoData;
+
+	/// <summary>
+	/// True once the witch's last hit is on its way; the princess then takes no more hits.
+	/// </summary>
+	public bool enemyWillDie;
 }

@@ -19,6 +19,23 @@ public static class PlayerInput
         return false;
     }
 
+    /// <summary>Taps the middle of the active 3D collider of that name (the actors' touch
+    /// colliders) as seen from the battle camera (tagged "ButtomCamera", else the main camera); the
+    /// game sees the button go down in the next frame. False when there is no such collider.</summary>
+    public static bool Touch(string name)
+    {
+        GameObject battle = GameObject.FindGameObjectWithTag("ButtomCamera");
+        Camera camera = battle != null ? battle.GetComponent<Camera>() : Camera.main;
+        if (camera == null) return false;
+        foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            if (box.enabled && (box.name == name || box.name == name + "(Clone)"))
+            {
+                Input.Tap(camera.WorldToScreenPoint(box.transform.TransformPoint(box.center)));
+                return true;
+            }
+        return false;
+    }
+
     public static string Show()
     {
         var text = new StringBuilder();
@@ -47,6 +64,8 @@ public static class PlayerInput
         foreach (UISprite s in t.GetComponents<UISprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName);
         foreach (UILabel l in t.GetComponents<UILabel>()) if (l.enabled && l.text != "") parts.Add("\"" + l.text + "\"");
         foreach (TextMeshPro m in t.GetComponents<TextMeshPro>()) if (m.enabled && m.text != "") parts.Add("\"" + m.text + "\"");
+        Animator animator = t.GetComponent<Animator>();
+        if (animator != null && animator.enabled && animator.StateName != "") parts.Add("animation " + animator.StateName);
         int next = depth;
         if (parts.Count > 0) { lines.Add(new string(' ', depth * 2) + string.Join("  ", parts)); next++; }
         foreach (Transform child in t) Describe(child, next, lines);
