@@ -19,13 +19,13 @@ public class CharacterTests
     HudProbe hud;
     Transform battleCamera;
 
-    /// <summary>A new player's battle level: the level's settings, its battle camera and the two
-    /// actors under one parent, linked once they have started.</summary>
-    void StartBattle()
+    /// <summary>A new player's level (003 is a battle): the level's settings, its battle camera and
+    /// the two actors under one parent, linked once they have started.</summary>
+    void StartBattle(string level = "003")
     {
         GameRun.Start(GameRun.NewSaveFolder());
-        TileGameManager.Instance.levelInfoData = ConfigContext.Instance.GetLevelInfoByID("003");
-        new GameObject("ConditionConfig").AddComponent<ConditionConfig>().levelType = LevelEnum.Battle;
+        TileGameManager.Instance.levelInfoData = ConfigContext.Instance.GetLevelInfoByID(level);
+        new GameObject("ConditionConfig").AddComponent<ConditionConfig>().levelType = TileGameManager.Instance.levelInfoData.levelType;
         new GameObject("ConditionManager").AddComponent<ConditionManager>();
         hud = new GameObject("Hud").AddComponent<HudProbe>();
         GameObject camera = new GameObject("BattleCamera");
@@ -37,10 +37,11 @@ public class CharacterTests
 
         Transform root = new GameObject("Actors").transform;
         princess = Spawn("Actors/Princess", root, -2f).GetComponent<Princess>();
-        witch = Spawn("Actors/Witch", root, 2f).GetComponent<Witch>();
+        bool battle = level == "003";
+        if (battle) witch = Spawn("Actors/Witch", root, 2f).GetComponent<Witch>();
         Player.Step();
         princess.Init();
-        witch.Init();
+        if (battle) witch.Init();
     }
 
     static Transform Spawn(string path, Transform root, float x)
@@ -92,6 +93,51 @@ public class CharacterTests
         PlayerInput.Touch("MiddleCollider");
         Player.Step();
         Assert.Equal(StateEnum.EmptyState, PrincessState);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void OutsideBattleThePrincessFacesFrontAndReactsToHerMiddleCollider()
+    {
+        StartBattle("001");
+        Player.Run(0.5f);
+        Assert.Contains("animation Idle_Front", PlayerInput.Show());
+        PlayerInput.Touch("PetCollider");
+        Player.Step();
+        Assert.Equal(StateEnum.EmptyState, PrincessState);
+
+        PlayerInput.Touch("MiddleCollider");
+        Player.Run(0.5f);
+        Assert.Equal(StateEnum.PerfState, PrincessState);
+        Assert.Contains("animation Perf_Front", PlayerInput.Show());
+        Player.Run(1.5f);
+        // The second tap in turn shows off again outside battle.
+        PlayerInput.Touch("MiddleCollider");
+        Player.Run(0.5f);
+        Assert.Contains("animation Perf_Front", PlayerInput.Show());
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ACalmPrincessIsSurprisedByAComboAndTheWitchAnnoyedHalfASecondLater()
+    {
+        StartBattle();
+        princess.Combo(2);
+        witch.Combo(2);
+        Player.Step();
+        Assert.Equal(StateEnum.Surprise, PrincessState);
+        Assert.Equal(WitchStateEnum.EmptyState, WitchState);
+        Player.Run(0.5f);
+        Assert.Equal(WitchStateEnum.AnnoyedState, WitchState);
+
+        Player.Run(2f);
+        princess.SendMessage("Attack2");
+        witch.SendMessage("HitByAttack2");
+        princess.Combo(2);
+        witch.Combo(2);
+        Player.Run(0.6f);
+        Assert.Equal(StateEnum.Attack2, PrincessState);
+        Assert.Equal(WitchStateEnum.HitByAttack2, WitchState);
         Assert.Empty(Player.Errors);
     }
 
