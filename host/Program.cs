@@ -54,6 +54,10 @@ static class Program
                     Console.WriteLine(PlayerInput.Click(arg) ? "clicked " + arg : "no control to click named " + arg);
                     Player.Step();
                     break;
+                case "touch":
+                    Console.WriteLine(PlayerInput.Touch(arg) ? "touched " + arg : "nothing to touch named " + arg);
+                    Player.Step();
+                    break;
                 case "wait":
                     Player.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
                     Console.WriteLine("waited " + arg + " s");
@@ -79,7 +83,7 @@ static class Program
                     Application.Quit();
                     return 0;
                 default:
-                    Console.WriteLine("commands: click NAME | wait SECONDS | show | level ID | swipe ROW COL up|down|left|right | tap ROW COL | quit");
+                    Console.WriteLine("commands: click NAME | touch NAME | wait SECONDS | show | level ID | swipe ROW COL up|down|left|right | tap ROW COL | quit");
                     break;
             }
             Report();

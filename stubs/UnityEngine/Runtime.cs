@@ -243,6 +243,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
+        public Vector3 center;
     }
     public class Renderer : Component
     {
@@ -253,19 +254,26 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
-        /// <summary>An orthographic view of a 640x960 screen centred on the camera: half the
-        /// screen's height spans orthographicSize world units.</summary>
+        public float depth;
+        /// <summary>An orthographic view of a 640x960 screen: half the screen's height spans
+        /// orthographicSize world units, looking along the camera's forward.</summary>
         public float orthographicSize = 5f;
-        float Unit { get { return orthographicSize * 2f / 960f; } }
+        public int pixelWidth { get { return 640; } }
+        public int pixelHeight { get { return 960; } }
+        float Unit { get { return orthographicSize * 2f / pixelHeight; } }
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            return new Ray(transform.position + transform.right * ((p.x - pixelWidth / 2f) * Unit) + transform.up * ((p.y - pixelHeight / 2f) * Unit), transform.forward);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
+            return new Vector3(l.x / Unit + pixelWidth / 2f, l.y / Unit + pixelHeight / 2f, l.z);
+        }
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             Vector3 c = transform.position;
             return new Vector3(c.x + (p.x - 320f) * Unit, c.y + (p.y - 480f) * Unit, p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 c = transform.position;
-            return new Vector3((w.x - c.x) / Unit + 320f, (w.y - c.y) / Unit + 480f, w.z - c.z);
         }
     }
 }
