@@ -597,5 +597,21 @@ public class TileGameManager : MonoBehaviour
 		obstacleContainers.Clear();
 		AssetLibrary.Instance.Clear();
 	}
+
+	/// <summary>
+	/// A time bonus was destroyed in a timed level: the player has that many seconds more.
+	/// </summary>
+	public void AwardTime(int seconds)
+	{
+		elapsedTime -= seconds;
+		if (OnTimeChangedEvent != null)
+		{
+			OnTimeChangedEvent(elapsedTime);
+		}
+		if (OnShowAwardTimeEvent != null)
+		{
+			OnShowAwardTimeEvent();
+		}
+	}
 	#endregion
 }
