@@ -28,7 +28,15 @@ public class TileContainerBase : MonoBehaviour
 	public bool triggeredToSpawn;
 
 	public Tile registeredTile;
-	public TileSpawner currentSpawner;
+	/// <summary>
+	/// Found on first use: the spawner tile takes its kind after the cells start.
+	/// </summary>
+	public TileSpawner currentSpawner
+	{
+		get { if (_currentSpawner == null) { InitCurrentSpawner(); } return _currentSpawner; }
+		set { _currentSpawner = value; }
+	}
+	private TileSpawner _currentSpawner;
 	public TileContainerBase groundContainer;
 	/// <summary>
 	/// This cell's column, as the ground cell of a column keeps it.
@@ -126,7 +134,7 @@ public class TileContainerBase : MonoBehaviour
 			if (upwardContainers[i].containerType == TileContainerTypeEnum.Spawner)
 			{
 				Tile t = upwardContainers[i].GetCurrentTile();
-				currentSpawner = t == null ? null : t.currentTile as TileSpawner;
+				_currentSpawner = t == null ? null : t.currentTile as TileSpawner;
 				return;
 			}
 		}
