@@ -30,4 +30,9 @@ public class LocalLevelData
 	/// the README).
 	/// </summary>
 	public List<string> board;
+	/// <summary>
+	/// The blockers over the board's cells, one string a row, one character a cell (legend in the
+	/// README).
+	/// </summary>
+	public List<string> blockers;
 }

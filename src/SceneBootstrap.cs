@@ -177,12 +177,74 @@ public static class SceneBootstrap
 					{element = condition.RandomElement();}
 					while((c >= 2 && placed[r, c - 1] == element && placed[r, c - 2] == element) || (r >= 2 && placed[r - 1, c] == element && placed[r - 2, c] == element));
 				}
+				ItemTypeEnum item = ItemTypeEnum.None;
+				type = KindAt(cell, type, ref element, ref item);
 				placed[r, c] = element;
-				PlaceTile(container, type, element);
+				PlaceTile(container, type, element, item);
 			}
 		}
 		new GameObject("BlockerGroup").AddComponent<BlockerGroup>();
-		TileGameManager.Instance.CountBlockers(new List<BlockerTypeEnum>());
+		PlaceBlockers(local == null ? null : local.blockers);
+	}
+
+	/// <summary>
+	/// The layout's characters for the blocker tiles and the cells of other kinds, and for the drop
+	/// items (legend in the README). A lower-case colour letter places a colour star of that colour.
+	/// </summary>
+	private const string KINDS = "@~%!?&";
+	private static readonly TileTypeEnum[] KIND_TYPES = { TileTypeEnum.SpiderWeb, TileTypeEnum.QuickSand, TileTypeEnum.DoubleObstacle, TileTypeEnum.TimeBomb, TileTypeEnum.TimeBonus, TileTypeEnum.DiscolourTile };
+	private const string ITEMS = "achkp";
+	private static readonly ItemTypeEnum[] ITEM_TYPES = { ItemTypeEnum.Apple, ItemTypeEnum.Carrot, ItemTypeEnum.Heart, ItemTypeEnum.Cake, ItemTypeEnum.FryingPan };
+	/// <summary>
+	/// The blocker layer: ice, heavy ice, stone, cracked stone, cage, evil eye; a digit is a special
+	/// stone that takes that many hits.
+	/// </summary>
+	private const string BLOCKERS = "iIsxce";
+	private static readonly BlockerTypeEnum[] BLOCKER_TYPES = { BlockerTypeEnum.Ice, BlockerTypeEnum.HeavyIce, BlockerTypeEnum.Stone, BlockerTypeEnum.CrackedStone, BlockerTypeEnum.Cage, BlockerTypeEnum.EvilEye };
+
+	private static TileTypeEnum KindAt(char cell, TileTypeEnum type, ref TileElementEnum element, ref ItemTypeEnum item)
+	{
+		if(COLOURS.ToLower().IndexOf(cell) >= 0)
+		{
+			element = (TileElementEnum)(COLOURS.ToLower().IndexOf(cell) + 1);
+			return TileTypeEnum.ColorStar;
+		}
+		if(ITEMS.IndexOf(cell) >= 0)
+		{
+			item = ITEM_TYPES[ITEMS.IndexOf(cell)];
+			type = TileTypeEnum.Item;
+		}
+		type = KINDS.IndexOf(cell) >= 0 ? KIND_TYPES[KINDS.IndexOf(cell)] : type;
+		if(type == TileTypeEnum.SpiderWeb || type == TileTypeEnum.QuickSand || type == TileTypeEnum.DoubleObstacle || type == TileTypeEnum.Item)
+		{element = TileElementEnum.None;}
+		return type;
+	}
+
+	/// <summary>
+	/// A blocker from the pool over each marked cell of the blocker layer; the ice and stone the
+	/// level takes to clear are counted from them.
+	/// </summary>
+	private static void PlaceBlockers(List<string> layer)
+	{
+		List<BlockerTypeEnum> placed = new List<BlockerTypeEnum>();
+		for(int r = 0; layer != null && r < layer.Count; r++)
+		{
+			for(int c = 0; c < layer[r].Length; c++)
+			{
+				char mark = layer[r][c];
+				if(BLOCKERS.IndexOf(mark) < 0 && !char.IsDigit(mark))
+				{continue;}
+				GameObject go = AssetLibrary.Instance.GetTileBlockerList().Find(b => !b.activeSelf);
+				go.transform.position = TileGameManager.Instance.containerRowList[r].rowContainers[c].GetPosition();
+				Blocker blocker = go.GetComponent<Blocker>();
+				blocker.durability = char.IsDigit(mark) ? mark - '0' : 1;
+				go.SetActive(true);
+				blocker.SetEditorBlockerType(char.IsDigit(mark) ? BlockerTypeEnum.SpecialStone : BLOCKER_TYPES[BLOCKERS.IndexOf(mark)]);
+				for(int i = 0; i < blocker.durability; i++)
+				{placed.Add(blocker.blockerType);}
+			}
+		}
+		TileGameManager.Instance.CountBlockers(placed);
 	}
 
 	private static TileContainerBase AddCell(GameObject group, int r, int c, int height, int width, TileContainerTypeEnum type)
@@ -197,12 +259,12 @@ public static class SceneBootstrap
 		return container;
 	}
 
-	private static void PlaceTile(TileContainerBase container, TileTypeEnum type, TileElementEnum element)
+	private static void PlaceTile(TileContainerBase container, TileTypeEnum type, TileElementEnum element, ItemTypeEnum item = ItemTypeEnum.None)
 	{
 		GameObject go = ObjectPoolManager.Spawn(AssetLibrary.Instance.GetTilePrefab().gameObject);
 		go.transform.position = Vector3Helper.ModifyZ(container.GetPosition(), TileGameManager.Instance.configData.tileLayer);
 		Tile tile = go.GetComponent<Tile>();
-		tile.SetInitSpawn(type, element);
+		tile.SetInitSpawn(type, element, item);
 		if(type != TileTypeEnum.Spawner)
 		{TileGameManager.Instance.activeTiles.Add(tile);}
 	}
@@ -249,9 +311,41 @@ public static class SceneBootstrap
 			}
 			text.AppendLine();
 		}
+		text.Append(BlockerText());
 		if(manager.hintTiles != null)
 		{text.AppendLine("hint: " + Where(manager.hintTiles[0]) + " with " + Where(manager.hintTiles[1]));}
 		return text.ToString();
+	}
+
+	/// <summary>
+	/// The blockers on the board's cells in the blocker layer's characters (a special stone by the
+	/// hits it still takes), with the ice and stone hits left of the level's; nothing when the board
+	/// has none.
+	/// </summary>
+	private static string BlockerText()
+	{
+		StringBuilder text = new StringBuilder();
+		int ice = 0, stone = 0;
+		bool any = false;
+		foreach(ContainerRow row in TileGameManager.Instance.containerRowList)
+		{
+			text.Append("   ");
+			foreach(TileContainerBase cell in row.rowContainers)
+			{
+				string marks = "";
+				foreach(Blocker b in cell.GetCurrentBlockers())
+				{
+					int hits = b.blockerType == BlockerTypeEnum.SpecialStone ? b._currentBlocker.durability : b.blockerType == BlockerTypeEnum.HeavyIce || b.blockerType == BlockerTypeEnum.Stone ? 2 : 1;
+					ice += b.blockerType == BlockerTypeEnum.Ice || b.blockerType == BlockerTypeEnum.HeavyIce ? hits : 0;
+					stone += b.blockerType == BlockerTypeEnum.Stone || b.blockerType == BlockerTypeEnum.CrackedStone || b.blockerType == BlockerTypeEnum.SpecialStone ? hits : 0;
+					marks += b.blockerType == BlockerTypeEnum.SpecialStone ? hits.ToString() : BLOCKERS[System.Array.IndexOf(BLOCKER_TYPES, b.blockerType)].ToString();
+				}
+				any |= marks.Length > 0;
+				text.Append(" " + marks.PadRight(2));
+			}
+			text.AppendLine();
+		}
+		return any ? "blockers: ice left " + ice + " of " + TileGameManager.Instance.GetIceCount() + ", stone left " + stone + " of " + TileGameManager.Instance.GetStoneCount() + "\n" + text : "";
 	}
 
 	private static string Mark(Tile t)
@@ -267,7 +361,9 @@ public static class SceneBootstrap
 			case TileTypeEnum.MatchT: return colour + "+";
 			case TileTypeEnum.MatchFive:
 			case TileTypeEnum.Super: return "* ";
-			default: return t.tileType.ToString().Substring(0, 2).ToLower();
+			case TileTypeEnum.ColorStar: return colour.ToLower() + "*";
+			case TileTypeEnum.Item: return ITEMS[System.Array.IndexOf(ITEM_TYPES, t.itemType) < 0 ? 0 : System.Array.IndexOf(ITEM_TYPES, t.itemType)] + " ";
+			default: return System.Array.IndexOf(KIND_TYPES, t.tileType) < 0 ? t.tileType.ToString().Substring(0, 2).ToLower() : KINDS[System.Array.IndexOf(KIND_TYPES, t.tileType)] + colour.PadRight(1);
 		}
 	}
 

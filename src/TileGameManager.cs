@@ -245,6 +245,7 @@ public class TileGameManager : MonoBehaviour
 			if (b == BlockerTypeEnum.HeavyIce) _iceTotal += 2;
 			if (b == BlockerTypeEnum.CrackedStone) _stoneTotal += 1;
 			if (b == BlockerTypeEnum.Stone) _stoneTotal += 2;
+			if (b == BlockerTypeEnum.SpecialStone) _stoneTotal += 1;
 		}
 	}
 
