@@ -178,7 +178,7 @@ public static class SceneBootstrap
 					while((c >= 2 && placed[r, c - 1] == element && placed[r, c - 2] == element) || (r >= 2 && placed[r - 1, c] == element && placed[r - 2, c] == element));
 				}
 				ItemTypeEnum item = ItemTypeEnum.None;
-				type = KindAt(cell, type, ref element, ref item);
+				type = KindAt(cell, local == null || local.blockers == null || r >= local.blockers.Count || c >= local.blockers[r].Length ? '.' : local.blockers[r][c], type, ref element, ref item);
 				placed[r, c] = element;
 				PlaceTile(container, type, element, item);
 			}
@@ -188,8 +188,9 @@ public static class SceneBootstrap
 	}
 
 	/// <summary>
-	/// The layout's characters for the blocker tiles and the cells of other kinds, and for the drop
-	/// items (legend in the README). A lower-case colour letter places a colour star of that colour.
+	/// The layout's characters for the blocker tiles and the drop items, and the blocker layer's
+	/// marks that make a coloured tile a time bomb, time bonus or discolour tile (legend in the
+	/// README). A lower-case colour letter places a colour star of that colour.
 	/// </summary>
 	private const string KINDS = "@~%!?&";
 	private static readonly TileTypeEnum[] KIND_TYPES = { TileTypeEnum.SpiderWeb, TileTypeEnum.QuickSand, TileTypeEnum.DoubleObstacle, TileTypeEnum.TimeBomb, TileTypeEnum.TimeBonus, TileTypeEnum.DiscolourTile };
@@ -202,7 +203,7 @@ public static class SceneBootstrap
 	private const string BLOCKERS = "iIsxce";
 	private static readonly BlockerTypeEnum[] BLOCKER_TYPES = { BlockerTypeEnum.Ice, BlockerTypeEnum.HeavyIce, BlockerTypeEnum.Stone, BlockerTypeEnum.CrackedStone, BlockerTypeEnum.Cage, BlockerTypeEnum.EvilEye };
 
-	private static TileTypeEnum KindAt(char cell, TileTypeEnum type, ref TileElementEnum element, ref ItemTypeEnum item)
+	private static TileTypeEnum KindAt(char cell, char over, TileTypeEnum type, ref TileElementEnum element, ref ItemTypeEnum item)
 	{
 		if(COLOURS.ToLower().IndexOf(cell) >= 0)
 		{
@@ -214,7 +215,8 @@ public static class SceneBootstrap
 			item = ITEM_TYPES[ITEMS.IndexOf(cell)];
 			type = TileTypeEnum.Item;
 		}
-		type = KINDS.IndexOf(cell) >= 0 ? KIND_TYPES[KINDS.IndexOf(cell)] : type;
+		type = KINDS.IndexOf(cell) >= 0 && KINDS.IndexOf(cell) < 3 ? KIND_TYPES[KINDS.IndexOf(cell)] : type;
+		type = KINDS.IndexOf(over) >= 3 && type == TileTypeEnum.Normal ? KIND_TYPES[KINDS.IndexOf(over)] : type;
 		if(type == TileTypeEnum.SpiderWeb || type == TileTypeEnum.QuickSand || type == TileTypeEnum.DoubleObstacle || type == TileTypeEnum.Item)
 		{element = TileElementEnum.None;}
 		return type;
@@ -319,8 +321,9 @@ public static class SceneBootstrap
 
 	/// <summary>
 	/// The blockers on the board's cells in the blocker layer's characters (a special stone by the
-	/// hits it still takes), with the ice and stone hits left of the level's; nothing when the board
-	/// has none.
+	/// hits it still takes; z marks a tile the evil eye froze, !N a time bomb's moves left), with
+	/// the ice and stone hits left of the level's (nothing when the board shows none), and the drop
+	/// items collected.
 	/// </summary>
 	private static string BlockerText()
 	{
@@ -340,12 +343,18 @@ public static class SceneBootstrap
 					stone += b.blockerType == BlockerTypeEnum.Stone || b.blockerType == BlockerTypeEnum.CrackedStone || b.blockerType == BlockerTypeEnum.SpecialStone ? hits : 0;
 					marks += b.blockerType == BlockerTypeEnum.SpecialStone ? hits.ToString() : BLOCKERS[System.Array.IndexOf(BLOCKER_TYPES, b.blockerType)].ToString();
 				}
+				Tile frozen = cell.GetCurrentTile();
+				marks += frozen != null && frozen.isBlocked ? "z" : "";
+				marks += frozen != null && frozen.tileType == TileTypeEnum.TimeBomb ? "!" + frozen.durability : "";
 				any |= marks.Length > 0;
 				text.Append(" " + marks.PadRight(2));
 			}
 			text.AppendLine();
 		}
-		return any ? "blockers: ice left " + ice + " of " + TileGameManager.Instance.GetIceCount() + ", stone left " + stone + " of " + TileGameManager.Instance.GetStoneCount() + "\n" + text : "";
+		string collected = "";
+		foreach(ItemTypeEnum item in ITEM_TYPES)
+		{collected += TileGameManager.Instance.GetCollectedCount(item) > 0 ? "collected " + item + " " + TileGameManager.Instance.GetCollectedCount(item) + "\n" : "";}
+		return (any ? "blockers: ice left " + ice + " of " + TileGameManager.Instance.GetIceCount() + ", stone left " + stone + " of " + TileGameManager.Instance.GetStoneCount() + "\n" + text : "") + collected;
 	}
 
 	private static string Mark(Tile t)
