@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Blockers and the other cell kinds on the shipped levels 002, 004 and 005, whose layouts fix
+// every tile so that the swipes below make the lines they are named for.
+public class BlockerTests
+{
+    static TileGameManager Board { get { return TileGameManager.Instance; } }
+
+    static void StartLevel(string id)
+    {
+        GameRun.Start(GameRun.NewSaveFolder());
+        Random.InitState(1);
+        Player.Run(0.5f);
+        Assert.True(PlayerInput.Click("TouristButton"));
+        Player.Step();
+        Loader.LoadScene("Lv_" + id);
+        Player.Run(1f);
+    }
+
+    static TileContainerBase Cell(int r, int c) { return Board.containerRowList[r].rowContainers[c]; }
+    static Tile At(int r, int c) { return Cell(r, c).GetCurrentTile(); }
+    static List<BlockerTypeEnum> BlockersAt(int r, int c) { return Cell(r, c).GetCurrentBlockers().Select(b => b.blockerType).ToList(); }
+    static bool AnyTile(TileTypeEnum type) { return Board.activeTiles.Any(t => t.gameObject.activeSelf && t.tileType == type); }
+
+    /// <summary>A finger drawn from a cell one cell's width in a direction, then frames until
+    /// the board has settled.</summary>
+    static void Swipe(int r, int c, Vector2 direction)
+    {
+        Vector2 from = SceneBootstrap.CellScreenPoint(r, c);
+        EasyTouch.Swipe(from, from + direction * 60f, 0.1f);
+        for (int frame = 0; frame < 1800 && (Board.inMoveState || frame < 30); frame++) Player.Step();
+        Player.Run(0.5f);
+    }
+
+    [Fact]
+    public void IceCracksUnderAMatchHeavyIceFirstToIceStoneCracksBesideItAndTheCountsFallOncePerHit()
+    {
+        StartLevel("004");
+        Assert.Equal(3, Board.GetIceCount());
+        Assert.Equal(6, Board.GetStoneCount());
+        List<int> ice = new List<int>(), stone = new List<int>();
+        Board.OnIceChangeEvent += ice.Add;
+        Board.OnStoneChangeEvent += stone.Add;
+
+        Swipe(6, 2, -Vector2.up);
+
+        Assert.Equal(1, Board.moves);
+        Assert.Empty(BlockersAt(7, 0));
+        Assert.Equal(new[] { BlockerTypeEnum.Ice }, BlockersAt(7, 1));
+        Assert.Equal(new[] { BlockerTypeEnum.CrackedStone }, BlockersAt(7, 3));
+        Assert.Equal(new[] { 1, 2 }, ice);
+        Assert.Equal(new[] { 1 }, stone);
+        // the stone's cell stays empty under it while the cells beside it refill
+        Assert.Null(At(7, 3));
+        Assert.NotNull(At(7, 0));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ACagedTileCannotMoveAMatchFreesItStonesWearDownAndTheEvilEyeFreezesAndThawsWithTheMoves()
+    {
+        StartLevel("004");
+        Tile caged = At(2, 6);
+        Swipe(2, 6, -Vector2.up);
+        Assert.Equal(0, Board.moves);
+        Assert.Same(caged, At(2, 6));
+
+        Swipe(6, 2, -Vector2.up);
+        Assert.True(At(5, 6).isBlocked);
+        Assert.True(Cell(4, 4).isObstacle);
+        Swipe(5, 6, -Vector2.right);
+        Assert.Equal(1, Board.moves);
+
+        Swipe(3, 5, Vector2.up);
+        Assert.Equal(2, Board.moves);
+        Assert.Empty(BlockersAt(2, 6));
+        Assert.Same(caged, At(2, 6));
+        Assert.False(Cell(2, 6).isCaged);
+        Assert.Empty(BlockersAt(1, 5));
+        Assert.NotNull(At(1, 5));
+        Assert.DoesNotContain(Cell(1, 5), Board.obstacleContainers);
+        Assert.Equal(2, Cell(1, 7).GetCurrentBlockers()[0]._currentBlocker.durability);
+        Player.Run(1f);
+        Assert.False(At(5, 6).isBlocked);
+        Assert.False(Cell(4, 4).isObstacle);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AStripesSweepTakesQuicksandCracksTheDoubleObstacleAndStopsAtTheWebItClears()
+    {
+        StartLevel("002");
+        Swipe(5, 2, Vector2.up);
+        Assert.Equal(TileTypeEnum.SpecialHorizon, At(4, 2).tileType);
+        Tile beyondWeb = At(4, 7);
+        Tile obstacle = At(4, 5);
+
+        Swipe(6, 2, Vector2.up);
+
+        Assert.False(AnyTile(TileTypeEnum.SpiderWeb));
+        Assert.False(Cell(4, 6).isSpidered);
+        Assert.False(AnyTile(TileTypeEnum.QuickSand));
+        Assert.Same(beyondWeb, At(4, 7));
+        Assert.Same(obstacle, At(4, 5));
+        Assert.Equal(TileTypeEnum.DoubleObstacle, obstacle.tileType);
+        obstacle.Destruct(new TileStateData());
+        Player.Run(1f);
+        Assert.False(AnyTile(TileTypeEnum.DoubleObstacle));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ADropItemReachingTheBottomIsCollectedAndAColourClearTakesTheStarOfItsColour()
+    {
+        StartLevel("002");
+        Swipe(6, 5, -Vector2.up);
+        Assert.Equal(1, Board.GetCollectedCount(ItemTypeEnum.Cake));
+        Assert.False(AnyTile(TileTypeEnum.Item));
+
+        StartLevel("002");
+        Assert.Equal(TileElementEnum.TileMashroom, At(0, 6).tileElementType);
+        Swipe(0, 7, -Vector2.right);
+        Assert.False(AnyTile(TileTypeEnum.ColorStar));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ATimeBonusGivesTimeTheDiscolourTileChangesAndTheTimeBombBurnsDownAndGoesOff()
+    {
+        StartLevel("005");
+        int awards = 0;
+        Board.OnShowAwardTimeEvent += () => awards++;
+        Tile bomb = At(0, 3);
+        Tile discolour = At(4, 0);
+        TileElementEnum colour = discolour.tileElementType;
+        int left = Board.GetLimit() - Board.elapsedTime;
+
+        Swipe(6, 2, -Vector2.up);
+
+        Assert.Equal(1, awards);
+        Assert.True(Board.GetLimit() - Board.elapsedTime > left);
+        Assert.Equal(colour, discolour.previousElement);
+        Assert.NotEqual(colour, discolour.tileElementType);
+        Assert.Equal(4, bomb.durability);
+
+        bomb.durability = 1;
+        Swipe(3, 5, Vector2.up);
+        Assert.False(AnyTile(TileTypeEnum.TimeBomb));
+        Assert.Empty(Player.Errors);
+    }
+}
