@@ -224,7 +224,7 @@ public static class SceneBootstrap
 
 	/// <summary>
 	/// A blocker from the pool over each marked cell of the blocker layer; the ice and stone the
-	/// level takes to clear are counted from them.
+	/// level takes to clear are counted from them, and are the level's targets when it has any.
 	/// </summary>
 	private static void PlaceBlockers(List<string> layer)
 	{
@@ -247,6 +247,8 @@ public static class SceneBootstrap
 			}
 		}
 		TileGameManager.Instance.CountBlockers(placed);
+		ConditionConfig.Instance.collectIce = TileGameManager.Instance.GetIceCount() > 0;
+		ConditionConfig.Instance.collectStone = TileGameManager.Instance.GetStoneCount() > 0;
 	}
 
 	private static TileContainerBase AddCell(GameObject group, int r, int c, int height, int width, TileContainerTypeEnum type)
