@@ -26,4 +26,12 @@ public class TileBlockerColorStar : TileNormal
 	{
 		SetTileElementType(_tile.TileToBlockerType(elementType).ToString());
 	}
+
+	/// <summary>
+	/// The star keeps its star's sprite when the tile is given its colour's item.
+	/// </summary>
+	protected override void SetTileItemType(ItemTypeEnum itemType)
+	{
+		SetTileElementType(_tile.tileElementType);
+	}
 }
