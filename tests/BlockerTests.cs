@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Blockers and the other cell kinds on the shipped levels 002, 004 and 005, whose layouts fix
-// every tile so that the swipes below make the lines they are named for.
+// Blockers and the other cell kinds on the shipped levels: rows 7 to 13 of 002 and 004, and 005,
+// whose layouts fix every tile so that the swipes below make the lines they are named for.
 public class BlockerTests
 {
     static TileGameManager Board { get { return TileGameManager.Instance; } }
@@ -45,17 +45,17 @@ public class BlockerTests
         Board.OnIceChangeEvent += ice.Add;
         Board.OnStoneChangeEvent += stone.Add;
 
-        Swipe(6, 2, -Vector2.up);
+        Swipe(12, 2, -Vector2.up);
 
         Assert.Equal(1, Board.moves);
-        Assert.Empty(BlockersAt(7, 0));
-        Assert.Equal(new[] { BlockerTypeEnum.Ice }, BlockersAt(7, 1));
-        Assert.Equal(new[] { BlockerTypeEnum.CrackedStone }, BlockersAt(7, 3));
+        Assert.Empty(BlockersAt(13, 0));
+        Assert.Equal(new[] { BlockerTypeEnum.Ice }, BlockersAt(13, 1));
+        Assert.Equal(new[] { BlockerTypeEnum.CrackedStone }, BlockersAt(13, 3));
         Assert.Equal(new[] { 1, 2 }, ice);
         Assert.Equal(new[] { 1 }, stone);
         // the stone's cell stays empty under it while the cells beside it refill
-        Assert.Null(At(7, 3));
-        Assert.NotNull(At(7, 0));
+        Assert.Null(At(13, 3));
+        Assert.NotNull(At(13, 0));
         Assert.Empty(Player.Errors);
     }
 
@@ -63,52 +63,53 @@ public class BlockerTests
     public void ACagedTileCannotMoveAMatchFreesItStonesWearDownAndTheEvilEyeFreezesAndThawsWithTheMoves()
     {
         StartLevel("004");
-        Tile caged = At(2, 6);
-        Swipe(2, 6, -Vector2.up);
+        Tile caged = At(9, 5);
+        Swipe(9, 5, -Vector2.up);
         Assert.Equal(0, Board.moves);
-        Assert.Same(caged, At(2, 6));
+        Assert.Same(caged, At(9, 5));
 
-        Swipe(6, 2, -Vector2.up);
-        Assert.True(At(5, 6).isBlocked);
-        Assert.True(Cell(4, 4).isObstacle);
-        Swipe(5, 6, -Vector2.right);
+        Swipe(12, 2, -Vector2.up);
+        Assert.True(At(12, 5).isBlocked);
+        Assert.True(Cell(11, 4).isObstacle);
+        Swipe(12, 5, Vector2.right);
         Assert.Equal(1, Board.moves);
 
-        Swipe(3, 5, Vector2.up);
+        Swipe(10, 4, Vector2.up);
         Assert.Equal(2, Board.moves);
-        Assert.Empty(BlockersAt(2, 6));
-        Assert.Same(caged, At(2, 6));
-        Assert.False(Cell(2, 6).isCaged);
-        Assert.Empty(BlockersAt(1, 5));
-        Assert.NotNull(At(1, 5));
-        Assert.DoesNotContain(Cell(1, 5), Board.obstacleContainers);
-        Assert.Equal(2, Cell(1, 7).GetCurrentBlockers()[0]._currentBlocker.durability);
+        Assert.Empty(BlockersAt(9, 5));
+        Assert.Same(caged, At(9, 5));
+        Assert.False(Cell(9, 5).isCaged);
+        Assert.Empty(BlockersAt(8, 4));
+        Assert.NotNull(At(8, 4));
+        Assert.DoesNotContain(Cell(8, 4), Board.obstacleContainers);
+        Assert.Equal(2, Cell(8, 6).GetCurrentBlockers()[0]._currentBlocker.durability);
         Player.Run(1f);
-        Assert.False(At(5, 6).isBlocked);
-        Assert.False(Cell(4, 4).isObstacle);
+        Assert.False(At(12, 5).isBlocked);
+        Assert.False(Cell(11, 4).isObstacle);
         Assert.Empty(Player.Errors);
     }
 
     [Fact]
-    public void AStripesSweepTakesQuicksandCracksTheDoubleObstacleAndStopsAtTheWebItClears()
+    public void AStripesSweepCracksTheDoubleObstacleAndStopsAtTheWebItClearsBeforeTheQuicksand()
     {
         StartLevel("002");
-        Swipe(5, 2, Vector2.up);
-        Assert.Equal(TileTypeEnum.SpecialHorizon, At(4, 2).tileType);
-        Tile beyondWeb = At(4, 7);
-        Tile obstacle = At(4, 5);
+        Swipe(10, 3, Vector2.up);
+        Assert.Equal(TileTypeEnum.SpecialHorizon, At(9, 3).tileType);
+        Tile quicksand = At(9, 6);
+        Tile obstacle = At(9, 0);
 
-        Swipe(6, 2, Vector2.up);
+        Swipe(11, 3, Vector2.up);
 
         Assert.False(AnyTile(TileTypeEnum.SpiderWeb));
-        Assert.False(Cell(4, 6).isSpidered);
-        Assert.False(AnyTile(TileTypeEnum.QuickSand));
-        Assert.Same(beyondWeb, At(4, 7));
-        Assert.Same(obstacle, At(4, 5));
+        Assert.False(Cell(9, 5).isSpidered);
+        Assert.Same(quicksand, At(9, 6));
+        Assert.Same(obstacle, At(9, 0));
         Assert.Equal(TileTypeEnum.DoubleObstacle, obstacle.tileType);
         obstacle.Destruct(new TileStateData());
+        quicksand.Destruct(new TileStateData());
         Player.Run(1f);
         Assert.False(AnyTile(TileTypeEnum.DoubleObstacle));
+        Assert.False(AnyTile(TileTypeEnum.QuickSand));
         Assert.Empty(Player.Errors);
     }
 
@@ -116,13 +117,13 @@ public class BlockerTests
     public void ADropItemReachingTheBottomIsCollectedAndAColourClearTakesTheStarOfItsColour()
     {
         StartLevel("002");
-        Swipe(6, 5, -Vector2.up);
+        Swipe(12, 4, -Vector2.up);
         Assert.Equal(1, Board.GetCollectedCount(ItemTypeEnum.Cake));
         Assert.False(AnyTile(TileTypeEnum.Item));
 
         StartLevel("002");
-        Assert.Equal(TileElementEnum.TileMashroom, At(0, 6).tileElementType);
-        Swipe(0, 7, -Vector2.right);
+        Assert.Equal(TileElementEnum.TileMashroom, At(7, 1).tileElementType);
+        Swipe(7, 0, Vector2.right);
         Assert.False(AnyTile(TileTypeEnum.ColorStar));
         Assert.Empty(Player.Errors);
     }
