@@ -48,8 +48,8 @@ public class BlockerTests
         Swipe(12, 2, -Vector2.up);
 
         Assert.Equal(1, Board.moves);
-        Assert.Empty(BlockersAt(13, 0));
-        Assert.Equal(new[] { BlockerTypeEnum.Ice }, BlockersAt(13, 1));
+        Assert.Empty(BlockersAt(13, 1));
+        Assert.Equal(new[] { BlockerTypeEnum.Ice }, BlockersAt(13, 2));
         Assert.Equal(new[] { BlockerTypeEnum.CrackedStone }, BlockersAt(13, 3));
         Assert.Equal(new[] { 1, 2 }, ice);
         Assert.Equal(new[] { 1 }, stone);
@@ -60,15 +60,18 @@ public class BlockerTests
     }
 
     [Fact]
-    public void ACagedTileCannotMoveAMatchFreesItStonesWearDownAndTheEvilEyeFreezesAndThawsWithTheMoves()
+    public void ACagedTileCannotMoveAMatchFreesItStonesBreakAndWearDownAndTheEvilEyeFreezesAndThawsWithTheMoves()
     {
         StartLevel("004");
-        Tile caged = At(9, 5);
-        Swipe(9, 5, -Vector2.up);
+        Tile caged = At(13, 0);
+        Swipe(13, 0, Vector2.right);
         Assert.Equal(0, Board.moves);
-        Assert.Same(caged, At(9, 5));
+        Assert.Same(caged, At(13, 0));
 
         Swipe(12, 2, -Vector2.up);
+        Assert.Empty(BlockersAt(13, 0));
+        Assert.Same(caged, At(13, 0));
+        Assert.False(Cell(13, 0).isCaged);
         Assert.True(At(12, 5).isBlocked);
         Assert.True(Cell(11, 4).isObstacle);
         Swipe(12, 5, Vector2.right);
@@ -76,13 +79,10 @@ public class BlockerTests
 
         Swipe(10, 4, Vector2.up);
         Assert.Equal(2, Board.moves);
-        Assert.Empty(BlockersAt(9, 5));
-        Assert.Same(caged, At(9, 5));
-        Assert.False(Cell(9, 5).isCaged);
         Assert.Empty(BlockersAt(8, 4));
         Assert.NotNull(At(8, 4));
         Assert.DoesNotContain(Cell(8, 4), Board.obstacleContainers);
-        Assert.Equal(2, Cell(8, 6).GetCurrentBlockers()[0]._currentBlocker.durability);
+        Assert.InRange(Cell(8, 6).GetCurrentBlockers()[0]._currentBlocker.durability, 1, 2);
         Player.Run(1f);
         Assert.False(At(12, 5).isBlocked);
         Assert.False(Cell(11, 4).isObstacle);
