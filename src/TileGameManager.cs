@@ -119,6 +119,10 @@ public class TileGameManager : MonoBehaviour
 	/// The two tiles a hint points at, once the player has waited hintTime.
 	/// </summary>
 	public Tile[] hintTiles;
+	/// <summary>
+	/// True from the report of a board with no move until its reshuffle.
+	/// </summary>
+	public bool reshuffling;
 
 	private int _iceDestroied;
 	private int _stoneDestroied;
@@ -129,8 +133,12 @@ public class TileGameManager : MonoBehaviour
 	private int _startFrame;
 	private float _idleTime;
 	private float _clock;
-	private bool _reshuffling;
 	private Tile _touchedTile;
+	/// <summary>
+	/// The tile state changes the idle checks last saw, and the move they found then.
+	/// </summary>
+	private int _checkedChanges = -1;
+	private Tile[] _potentialMove;
 	private Tile[] _swapped;
 	private int _switching;
 	private bool _swappingBack;
@@ -162,10 +170,11 @@ public class TileGameManager : MonoBehaviour
 		princessCollectionCount = witchCollectionCount = 0;
 		hintTiles = null;
 		_idleTime = _clock = 0f;
-		_reshuffling = false;
+		reshuffling = false;
 		_swapped = null;
 		_touchedTile = null;
 		_startFrame = Time.frameCount;
+		_checkedChanges = -1;
 		if (!_inLevel)
 		{
 			EasyTouch.On_SwipeStart += OnSwipeStart;
@@ -312,7 +321,7 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	public bool CanMoveTiles()
 	{
-		return _inLevel && !inMoveState && !moveLock && !_reshuffling && gameStateEnum == GameStateEnum.None
+		return _inLevel && !inMoveState && !moveLock && !reshuffling && gameStateEnum == GameStateEnum.None
 			&& Time.frameCount > _startFrame + 2 && !IsBusy();
 	}
 
@@ -451,7 +460,7 @@ public class TileGameManager : MonoBehaviour
 		{
 			return;
 		}
-		if (levelInfoData != null && levelInfoData.countType == CountEnum.Times && !_reshuffling)
+		if (levelInfoData != null && levelInfoData.countType == CountEnum.Times && !reshuffling)
 		{
 			_clock += Time.deltaTime;
 			if (_clock >= 1f && elapsedTime < GetLimit())
@@ -478,6 +487,11 @@ public class TileGameManager : MonoBehaviour
 		if (destroying || isDroping || isSliding)
 		{
 			_idleTime = 0f;
+			return;
+		}
+		if (!inMoveState && !_moveCounted && _checkedChanges == TileStateMachine.changes)
+		{
+			IdleCheck();
 			return;
 		}
 		isInMergePostCheckRoutine = true;
@@ -536,14 +550,19 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	private void IdleCheck()
 	{
-		if (_reshuffling || activeTiles.Count == 0)
+		if (reshuffling || activeTiles.Count == 0)
 		{
 			return;
 		}
-		Tile[] move = tileMerge.FindPotentialMove();
+		if (_checkedChanges != TileStateMachine.changes)
+		{
+			_checkedChanges = TileStateMachine.changes;
+			_potentialMove = tileMerge.FindPotentialMove();
+		}
+		Tile[] move = _potentialMove;
 		if (move == null)
 		{
-			_reshuffling = true;
+			reshuffling = true;
 			hintTiles = null;
 			if (OnShowNoMatchedEvent != null)
 			{
@@ -575,7 +594,8 @@ public class TileGameManager : MonoBehaviour
 			return;
 		}
 		tileMerge.Reshuffle();
-		_reshuffling = false;
+		reshuffling = false;
+		_checkedChanges = -1;
 		_idleTime = 0f;
 		if (OnNoMatchedCompleteEvent != null)
 		{

@@ -3,8 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Blockers and the other cell kinds on the shipped levels: rows 7 to 13 of 002 and 004, and 005,
-// whose layouts fix every tile so that the swipes below make the lines they are named for.
+// Blockers and the other cell kinds on the shipped levels: rows 7 to 13 of 002 and 004, whose
+// layouts fix every tile so that the swipes below make the lines they are named for, and the
+// timed level 005.
 public class BlockerTests
 {
     static TileGameManager Board { get { return TileGameManager.Instance; } }
@@ -128,27 +129,39 @@ public class BlockerTests
         Assert.Empty(Player.Errors);
     }
 
+    /// <summary>Swipes the first of the two tiles the board would hint toward the second.</summary>
+    static void PlayAMove()
+    {
+        Tile[] move = Board.tileMerge.FindPotentialMove();
+        Vector3 d = move[1].GetPosition() - move[0].GetPosition();
+        TileContainerBase from = move[0].GetCurrentContainer();
+        int r = Board.containerRowList.FindIndex(row => row.rowContainers.Contains(from));
+        Swipe(r, Board.containerRowList[r].rowContainers.IndexOf(from), new Vector2(d.x, d.y));
+    }
+
     [Fact]
     public void ATimeBonusGivesTimeTheDiscolourTileChangesAndTheTimeBombBurnsDownAndGoesOff()
     {
         StartLevel("005");
         int awards = 0;
         Board.OnShowAwardTimeEvent += () => awards++;
-        Tile bomb = At(0, 3);
-        Tile discolour = At(4, 0);
+        Tile bomb = Board.activeTiles.Single(t => t.tileType == TileTypeEnum.TimeBomb);
+        Tile discolour = Board.activeTiles.Single(t => t.tileType == TileTypeEnum.DiscolourTile);
         TileElementEnum colour = discolour.tileElementType;
         int left = Board.GetLimit() - Board.elapsedTime;
 
-        Swipe(6, 2, -Vector2.up);
-
+        Board.activeTiles.Single(t => t.tileType == TileTypeEnum.TimeBonus).Destruct(new TileStateData());
+        Player.Run(0.5f);
         Assert.Equal(1, awards);
-        Assert.True(Board.GetLimit() - Board.elapsedTime > left);
+        Assert.InRange(Board.GetLimit() - Board.elapsedTime, left + 4, left + 5);
+
+        PlayAMove();
         Assert.Equal(colour, discolour.previousElement);
         Assert.NotEqual(colour, discolour.tileElementType);
         Assert.Equal(4, bomb.durability);
 
         bomb.durability = 1;
-        Swipe(3, 5, Vector2.up);
+        PlayAMove();
         Assert.False(AnyTile(TileTypeEnum.TimeBomb));
         Assert.Empty(Player.Errors);
     }
