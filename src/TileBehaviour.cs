@@ -1072,7 +1072,7 @@ public class TileBehaviour: MonoBehaviour
     Queue<TileContainerBase> containersTToBeKilled = new Queue<TileContainerBase>();
     /// <summary>
     /// A container whose hit returns true is taken off the merge process list two frames later.
-    /// Empty containers and skipped tiles are taken off at once.
+    /// Empty containers, skipped tiles and a web that was hit are taken off at once.
     /// </summary>
     private void KillTilesAround()
     {
@@ -1115,6 +1115,8 @@ public class TileBehaviour: MonoBehaviour
                         RemoveContainerFromProcessList(container);                        
                     });
                 }
+                else
+                    RemoveContainerFromProcessList(container);
 
             }
             

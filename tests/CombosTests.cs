@@ -98,19 +98,16 @@ public class CombosTests
     public void TwoRainbowTilesClearTheBoard()
     {
         StartLevel();
-        Combine(5, 5, 1, ItemTypeEnum.MatchTwoFive, Points.destroyTwoFive, Enumerable.Range(0, Size).SelectMany(r => Line(r, 0, 0, 1)));
+        // All but the web at (6, 3), which a clear of the board passes over.
+        var board = Enumerable.Range(0, Size).SelectMany(r => Line(r, 0, 0, 1)).Where(cell => cell != (6, 3));
+        Combine(5, 5, 1, ItemTypeEnum.MatchTwoFive, Points.destroyTwoFive, board);
     }
 
     [Fact]
     public void ARainbowTileTurnsTheStripesColourIntoStripesAndFiresThem()
     {
         StartLevel();
-        Tile[,] board = Board.tileMerge.ReadBoard();
-        TileElementEnum colour = board[5, 2].tileElementType;
-        var sameColour = new List<(int, int)> { (5, 1), (5, 2) };
-        for (int r = 0; r < Size; r++)
-            for (int c = 0; c < Size; c++)
-                if (board[r, c].tileType == TileTypeEnum.Normal && board[r, c].tileElementType == colour) sameColour.Add((r, c));
+        var sameColour = SameColour(5, 2);
         var types = new List<TileTypeEnum>();
         foreach (var (r, c) in sameColour.Skip(2))
             Board.containerRowList[r].rowContainers[c].OnTileDestriedEvent += t => { if (Board.isDoubleSpecial) types.Add(t.tileType); };
@@ -119,6 +116,29 @@ public class CombosTests
         Assert.Equal(sameColour.Count - 2, types.Count);
         Assert.All(types, type => Assert.True(type == TileTypeEnum.SpecialHorizon || type == TileTypeEnum.SpecialVertical, type.ToString()));
         Assert.True(cleared.Count > sameColour.Count + 8, "cleared " + cleared.Count);
+    }
+
+    /// <summary>The pair at (row, column - 1) and (row, column), then the plain tiles of the colour
+    /// of the special at (row, column).</summary>
+    static List<(int, int)> SameColour(int row, int column)
+    {
+        Tile[,] board = Board.tileMerge.ReadBoard();
+        var cells = new List<(int, int)> { (row, column - 1), (row, column) };
+        for (int r = 0; r < Size; r++)
+            for (int c = 0; c < Size; c++)
+                if (board[r, c] != null && board[r, c].tileType == TileTypeEnum.Normal && board[r, c].tileElementType == board[row, column].tileElementType) cells.Add((r, c));
+        return cells;
+    }
+
+    [Fact]
+    public void ARainbowTileTurnsTheTsColourIntoTsThatGoOffAndOneBesideAWebFreesItsCell()
+    {
+        StartLevel();
+        var sameColour = SameColour(7, 2);
+        // A tile of each colour touches the web at (6, 3): one of the new T tiles goes off beside it
+        // and takes it, and the board still settles.
+        Assert.Contains(sameColour.Skip(2), cell => System.Math.Abs(cell.Item1 - 6) <= 1 && System.Math.Abs(cell.Item2 - 3) <= 1);
+        Combine(7, 1, 1, ItemTypeEnum.MatchTAndFive, Points.destroyTAndFive, sameColour.Append((6, 3)));
     }
 
     [Fact]
