@@ -37,6 +37,11 @@ public class GameManager : MonoBehaviour
 		_instance = this;
 	}
 
+	void Update()
+	{
+		_energySystem.UpdateEnergy(Time.deltaTime);
+	}
+
 	// The event goes out a frame after the scene's start, once its panels have started and
 	// subscribed.
 	IEnumerator Start()

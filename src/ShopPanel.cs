@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 public enum ShopTypeEnum
 {
-    Item, Coin,
+    None, Item, Coin,
 }
 public class ShopPanel : GameBasePanel
 {
