@@ -66,4 +66,21 @@ public class ConnectionCenter : MonoBehaviour
 	{
 		return info;
 	}
+
+	/// <summary>
+	/// Whether ads and the online features are on; off in this build.
+	/// </summary>
+	public bool isOnline;
+
+	/// <summary>
+	/// Fetches a profile picture; with no picture service the callback gets null.
+	/// </summary>
+	public void GetPicByAddress(string address, float retry, float timeOut, System.Action<Texture2D> callback)
+	{
+		callback(null);
+	}
+
+	public void ClearPicRequestList()
+	{
+	}
 }

@@ -74,4 +74,54 @@ public class ConnectionManager : MonoBehaviour
 	public void SentAreaKeyRequest(Dictionary<string, string> dic)
 	{
 	}
+
+	/// <summary>
+	/// Ads are shown until the player removes them.
+	/// </summary>
+	public bool advEnabled = true;
+	public bool isRecivingGift;
+
+	/// <summary>
+	/// Asks the server for a level's gift package; without a server there is none.
+	/// </summary>
+	public void SentLevelpackageRequest(Dictionary<string, string> dic)
+	{
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnLevelPackageFailed, false);
+	}
+
+	/// <summary>
+	/// Asks the server for a level's leaderboard; without a server it fails.
+	/// </summary>
+	public void SentLevelLeaderboardRequest(Dictionary<string, string> dic)
+	{
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnLeaderboardFailed);
+	}
+
+	/// <summary>
+	/// Reports a coin change already made on the device; offline there is no one to tell.
+	/// </summary>
+	public void SentAddCoinsRequest(Dictionary<string, string> dic)
+	{
+	}
+
+	/// <summary>
+	/// Asks the server to credit a paid coin pack; offline there is no one to credit it.
+	/// </summary>
+	public void SentRechargeRequest(Dictionary<string, string> dic)
+	{
+	}
+
+	/// <summary>
+	/// Reports that ads were removed; offline there is no one to tell.
+	/// </summary>
+	public void SentDeleteAdvRequest(Dictionary<string, string> dic)
+	{
+	}
+
+	/// <summary>
+	/// Reports a level result or an item used; offline there is no one to tell.
+	/// </summary>
+	public void SentLevelInfoRequest(Dictionary<string, string> dic)
+	{
+	}
 }

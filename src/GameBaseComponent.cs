@@ -99,4 +99,63 @@ public abstract class GameBaseComponent : MonoBehaviour
 			}
 		});
 	}
+
+	/// <summary>
+	/// Tweens tranObj's local x from fromValue to toValue over timeObj, eased by curveObj.
+	/// </summary>
+	protected void MoveHorizontalTranByCurve(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		TweenByCurve(info, delegate(float v) { tran.localPosition = new Vector3(v, tran.localPosition.y, tran.localPosition.z); });
+	}
+
+	/// <summary>
+	/// Tweens tranObj's local y from fromValue to toValue over timeObj, eased by curveObj.
+	/// </summary>
+	protected void MoveVerticalTran(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		TweenByCurve(info, delegate(float v) { tran.localPosition = new Vector3(tran.localPosition.x, v, tran.localPosition.z); });
+	}
+
+	/// <summary>
+	/// Tweens the y offset of tranObj's UIAnchor (a top bar).
+	/// </summary>
+	protected void MoveAnchorByTop(CurveInfo info)
+	{
+		UIAnchor anchor = info.tranObj.GetComponent<UIAnchor>();
+		if(anchor == null)
+		{return;}
+		TweenByCurve(info, delegate(float v) { anchor.pixelOffset = new Vector2(anchor.pixelOffset.x, v); });
+	}
+
+	/// <summary>
+	/// Tweens the y offset of tranObj's UIAnchor (a bottom bar).
+	/// </summary>
+	protected void MoveAnchorByButtom(CurveInfo info)
+	{
+		MoveAnchorByTop(info);
+	}
+
+	/// <summary>
+	/// Tweens the alpha of tranObj's widget or panel.
+	/// </summary>
+	protected void PlayAlphaByCurve(CurveInfo info)
+	{
+		UIRect rect = info.tranObj.GetComponent<UIRect>();
+		if(rect == null)
+		{return;}
+		TweenByCurve(info, delegate(float v) { rect.alpha = v; });
+	}
+
+	private void TweenByCurve(CurveInfo info, System.Action<float> apply)
+	{
+		if(info.tranObj == null)
+		{return;}
+		LTDescr tween = LeanTween.value(info.tranObj.gameObject, apply, info.fromValue, info.toValue, info.timeObj).setDelay(info.delayObj);
+		if(info.curveObj != null)
+		{
+			tween.setEase(info.curveObj);
+		}
+	}
 }

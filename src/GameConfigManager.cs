@@ -21,6 +21,11 @@ public class GameConfigManager : MonoBehaviour
 	public AdvNativeX nativeX;
 	public AdvVungle vungle;
 
+	public bool toggleInterstitial { get { return configData != null && configData.toggleInterstitial; } }
+	public bool toggleVideo { get { return configData != null && configData.toggleVideo; } }
+	public bool toggleOfferwall { get { return configData != null && configData.toggleOfferWall; } }
+	public bool canPay { get { return configData != null && configData.canPay; } }
+
 	void Awake()
 	{
 		Instance = this;

@@ -30,6 +30,18 @@ public class NotificationManager
 		return notify;
 	}
 
+	public PRILANEXLocalNotification CreateAndScheduleNotification(int secondsFromNow, string title, string body, bool sound, int badge)
+	{
+		PRILANEXLocalNotification notify = new PRILANEXLocalNotification();
+		notify.secondsFromNow = secondsFromNow;
+		notify.title = title;
+		notify.body = body;
+		notify.badge = badge;
+		_scheduled.Add(notify);
+		Debug.Log("Notification in " + secondsFromNow + "s: " + title);
+		return notify;
+	}
+
 	public void CancelNotification(BBFLocalNotification notify)
 	{
 		_scheduled.Remove(notify);

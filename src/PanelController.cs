@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public static class PanelController
 {
 	private static Dictionary<UIPanelEnum, GameBasePanel> _panels = new Dictionary<UIPanelEnum, GameBasePanel>();
+	private static HashSet<UIPanelEnum> _opened = new HashSet<UIPanelEnum>();
 
 	public static void DisplayPanel(UIPanelEnum panelEnum, WindowInfo info = null)
 	{
@@ -19,7 +20,33 @@ public static class PanelController
 		}
 		panel.gameObject.SetActive(true);
 		panel.transform.SetAsLastSibling();
+		_opened.Add(panelEnum);
 		panel.Open(info ?? new WindowInfo());
+	}
+
+	/// <summary>
+	/// Closes and hides an open panel; a panel that is not open is left alone.
+	/// </summary>
+	public static void HidePanel(UIPanelEnum panelEnum)
+	{
+		GameBasePanel panel;
+		if(!HasPanelOpened(panelEnum) || !_panels.TryGetValue(panelEnum, out panel) || panel == null)
+		{
+			_opened.Remove(panelEnum);
+			return;
+		}
+		_opened.Remove(panelEnum);
+		panel.Close();
+		panel.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// True between DisplayPanel and HidePanel, while the panel lives.
+	/// </summary>
+	public static bool HasPanelOpened(UIPanelEnum panelEnum)
+	{
+		GameBasePanel panel;
+		return _opened.Contains(panelEnum) && _panels.TryGetValue(panelEnum, out panel) && panel != null;
 	}
 
 	private static GameBasePanel GetPanel(UIPanelEnum panelEnum)

@@ -39,4 +39,17 @@ public class SocialPlatformManager
 	public void Loggout()
 	{
 	}
+
+	/// <summary>
+	/// The friends who play the game; none without a social session.
+	/// </summary>
+	public System.Collections.Generic.List<string> GetInGameFriendsIds(int limit = 0)
+	{
+		return null;
+	}
+
+	public SocialPlayerInfo GetFriendInfoById(string id)
+	{
+		return null;
+	}
 }

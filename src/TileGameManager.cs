@@ -30,4 +30,23 @@ public class TileGameManager : MonoBehaviour
 	{
 		Instance = this;
 	}
+
+	/// <summary>
+	/// The level being played and the boosters picked for it.
+	/// </summary>
+	public string currentID = string.Empty;
+	public System.Collections.Generic.List<ItemData> itemDataList = new System.Collections.Generic.List<ItemData>();
+	public int playTimes;
+	public bool isBackFromGame;
+	public GameStateEnum gameStateEnum;
+
+	/// <summary>
+	/// Levels whose gift package waits on the server, and where its panel opens.
+	/// </summary>
+	public System.Collections.Generic.List<string> giftLevelIds = new System.Collections.Generic.List<string>();
+	public bool sentToMap;
+	public string curGiftLevelId;
+	public bool hasDailyGiftToGet;
+	public bool hasGettedGift;
+	public bool openedDailyPanel;
 }

@@ -22,5 +22,11 @@ public enum UIMessageEnum
 	OnDailyPanelCanOpen,
 	OnOpenLockCloud,
 	OnLastInfoUpdated,
-	OnUserLogined
+	OnUserLogined,
+	OnUpdateTimeToResumeLabel,
+	OnBuySuccessInShop,
+	OnLevelPackageToLevel,
+	OnLevelPackageFailed,
+	OnLevelLeaderboardShow,
+	OnLeaderboardFailed
 }

@@ -5,4 +5,19 @@
 public class WindowInfo
 {
 	public UIPanelEnum parentPanel = UIPanelEnum.BasePanel;
+	/// <summary>
+	/// The panel the shop flow started from, carried through the shop and its confirmations.
+	/// </summary>
+	public UIPanelEnum discernPanel;
+	/// <summary>
+	/// A level id ("007").
+	/// </summary>
+	public string id;
+	public ShopTypeEnum shopTypeEnum;
+	public ItemType itemType;
+	public string coinId;
+	/// <summary>
+	/// What AskRequestPanel asks for: "Life" or "Key".
+	/// </summary>
+	public object data;
 }
