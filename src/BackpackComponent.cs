@@ -19,7 +19,6 @@ public class BackpackComponent : GameBaseComponent
 			LevelItemComponent com = GameObjectUtil.InstantiateObject(prefab).GetComponent<LevelItemComponent>();
 			com.transform.parent = _grid.transform;
 			com.transform.localScale = Vector3.one;
-			com.name = "BackpackItem" + item.itemType;
 			com.UpdateComponent(item);
 			_itemList.Add(com);
 			UIEventListener.Get(com.gameObject).onClick += OnClickEvent;

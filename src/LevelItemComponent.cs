@@ -3,11 +3,12 @@ using UnityEngine;
 /// <summary>
 /// A booster button: the item's icon and how many the player owns, a tick when it is picked for the
 /// next level, and a lock (forbit) the level bar can show. As a gift row it shows how many come in
-/// the gift instead.
+/// the gift instead. It is named after its item ("LevelItemHammer").
 /// </summary>
 public class LevelItemComponent : GameBaseComponent
 {
 	public UITexture _icon;
+	public TextMeshProController _nameLabel;
 	public TextMeshProController _countLabel;
 	public UISprite _checkSprite;
 	public UISprite forbit;
@@ -54,6 +55,8 @@ public class LevelItemComponent : GameBaseComponent
 	{
 		id = data.id;
 		itemType = data.itemType;
+		name = "LevelItem" + itemType;
+		_nameLabel.text = Language.Get(data.name);
 		_icon.mainTexture = ConfigContext.Instance.GetTexture2D(data.texture);
 	}
 }
