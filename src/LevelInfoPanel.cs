@@ -256,6 +256,7 @@ public class LevelInfoPanel : GameBasePanel {
 					info.shopTypeEnum = ShopTypeEnum.None;
 					PanelController.DisplayPanel(UIPanelEnum.SureBuyPanel, info);
 				}
+				canClickOrDrag = true;
 				return;
 			}
 		}

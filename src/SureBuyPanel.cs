@@ -501,6 +501,8 @@ public class SureBuyPanel : GameBasePanel
 		// The request kind is passed to AskRequestPanel as the string "Life".
 		winInfo.data = "Life";
 		PanelController.DisplayPanel(UIPanelEnum.AskRequestPanel,winInfo);
+		// This panel stays up under the request, so its buttons must work again after it.
+		canClickOrDrag = true;
 	}
 	
 	private void AddLifeSizeHandle(GameObject go)

@@ -123,6 +123,7 @@ public class SureUsePanel:GameBasePanel
         WindowInfo info = new WindowInfo();
         info.parentPanel = UIPanelEnum.SureUsePanel;
         PanelController.DisplayPanel(UIPanelEnum.AskRequestPanel, info);
+        canClickOrDrag = true;
     }
     private void UseHandle(GameObject go)
     {

@@ -2,33 +2,182 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Level info, lives, the shop, the backpack and ad removal (issue 7). Until the map's tap
+/// is in, each test opens the panel the map would open, with the WindowInfo it would pass.</summary>
 public class ShopTests
 {
-	/// <summary>A new guest on the map with level 001's info open, as the map's tap opens it.</summary>
-	static void OpenLevelInfo(string save = null)
+	static ItemSystem Items { get { return GameManager.Instance().ItemSystem; } }
+	static EnergySystem Lives { get { return GameManager.Instance().EnergySystem; } }
+
+	/// <summary>A new guest on the map.</summary>
+	static void EnterMap(string save = null)
 	{
 		GameRun.Start(save ?? GameRun.NewSaveFolder());
 		Player.Run(0.5f);
 		Assert.True(PlayerInput.Click("TouristButton"));
 		Player.Step();
+		Assert.Equal("UITest", Player.LoadedScene);
+	}
+
+	static void Open(UIPanelEnum panel, string id = null)
+	{
 		WindowInfo info = new WindowInfo();
-		info.id = "001";
+		info.id = id;
 		info.parentPanel = UIPanelEnum.MapPanel;
-		PanelController.DisplayPanel(UIPanelEnum.LevelInfoPanel, info);
+		PanelController.DisplayPanel(panel, info);
 		Player.Run(1f);
 	}
 
-	[Fact]
-	public void PlaySpendsOneLifeAndLoadsTheLevelScene()
+	static void Click(string name)
 	{
-		OpenLevelInfo();
+		Assert.True(PlayerInput.Click(name), "no control " + name);
+		Player.Run(1f);
+	}
+
+	/// <summary>The lines of the screen under the panel's heading.</summary>
+	static string Panel(string name)
+	{
 		string screen = PlayerInput.Show();
-		System.Console.WriteLine(screen);
-		Assert.Contains("\"Level 1\"", screen);
-		Assert.True(PlayerInput.Click("StartButton"));
-		Player.Run(2f);
+		int start = screen.IndexOf("[" + name + "]");
+		if (start < 0) return "";
+		int end = screen.IndexOf("\n[", start + 1);
+		return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
+	}
+
+	[Fact]
+	public void LevelInfoShowsTheLevelAndItsBoostersAndPlaySpendsOneLifeAndLoadsTheLevel()
+	{
+		EnterMap();
+		Open(UIPanelEnum.LevelInfoPanel, "002");
+
+		string info = Panel("LevelInfoPanel");
+		Assert.Contains("\"Level 2\"", info);
+		Assert.Contains("\"5\"", info);
+		Assert.Contains("\"Full\"", info);
+		Assert.Contains("button LevelItemEnergyBallFiveDestroyer", info);
+		Assert.Contains("\"Energy Ball\"", info);
+		Assert.Contains("button LevelItemRaiseTenPerDestroyer", info);
+
+		Click("StartButton");
+		Player.Run(1f);
+
+		Assert.Equal("Lv_002", Player.LoadedScene);
+		Assert.Equal("002", TileGameManager.Instance.currentID);
+		Assert.Equal(4, Lives.GetCurrentEnergyCount());
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ABoosterNotOwnedIsBoughtWithCoinsThenTappingItPicksItForTheLevel()
+	{
+		EnterMap();
+		Items.AddCoin(120);
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+
+		Click("LevelItemRandomDestroyer");
+		string buy = Panel("SureBuyPanel");
+		Assert.Contains("\"Random Blast\"", buy);
+		Assert.Contains("\"50\"", buy);
+		Assert.DoesNotContain("MoreLivesButton", buy);
+		Click("BuyButton");
+
+		Assert.Equal(70, Items.GetAllCoin());
+		Assert.Equal(1, Items.GetItemCount(ItemType.RandomDestroyer));
+		Assert.False(PanelController.HasPanelOpened(UIPanelEnum.SureBuyPanel));
+		Click("LevelItemRandomDestroyer");
+		Click("StartButton");
+		Player.Run(1f);
+		Assert.Equal(12, TileGameManager.Instance.itemDataList.Single().itemID);
 		Assert.Equal("Lv_001", Player.LoadedScene);
-		Assert.Equal(4, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void WithNoLivesPlayOffersALifeItemOwnedAndUsingItStartsTheLevel()
+	{
+		EnterMap();
+		Lives.RemoveEnergy(5);
+		Items.AddItemNotSentServer(ItemType.FiveMoreLife, 1);
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+
+		Click("StartButton");
+		Assert.Contains("\"5 Lives\"", Panel("SureUsePanel"));
+		Assert.NotEqual("Lv_001", Player.LoadedScene);
+		Click("UseButton");
+		Player.Run(1f);
+
+		Assert.Equal("Lv_001", Player.LoadedScene);
+		Assert.Equal(4, Lives.GetCurrentEnergyCount());
+		Assert.Equal(0, Items.GetItemCount(ItemType.FiveMoreLife));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void WithNoLivesAndNoLifeItemPlayOffersLivesForCoinsFriendsAndAHigherCap()
+	{
+		EnterMap();
+		Lives.RemoveEnergy(5);
+		Items.AddCoin(200);
+		ConnectionManager.Instance.connectFacebookSuc = true;
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+
+		Click("StartButton");
+		string noLives = Panel("SureBuyPanel");
+		Assert.Contains("\"x 78\"", noLives);
+		Assert.Contains("button AskFriendButton", noLives);
+		Assert.DoesNotContain("button BuyButton", noLives);
+
+		Click("AskFriendButton");
+		Assert.Contains("\"Ask friends for a life\"", Panel("AskRequestPanel"));
+		Click("AskRequestCloseButton");
+		Click("SureBuyCloseButton");
+		Assert.False(PanelController.HasPanelOpened(UIPanelEnum.SureBuyPanel));
+
+		Click("StartButton");
+		Click("AddLifeSizeButton");
+		Assert.Contains("\"Keep up to 6 lives\"", Panel("AddLifeForeverPanel"));
+		Click("AddLifeForeverBuyButton");
+		Assert.Equal(6, Lives.GetCurrentEnergySize());
+		Assert.Equal(100, Items.GetAllCoin());
+
+		Click("StartButton");
+		Click("MoreLivesButton");
+		Player.Run(1f);
+		Assert.Equal(22, Items.GetAllCoin());
+		Assert.Equal(28, Lives.GetCurrentEnergyCount());
+		Assert.Equal("Lv_001", Player.LoadedScene);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void LivesComeBackOneAnIntervalUpToTheCapWithACountdownAndAfterARestart()
+	{
+		string save = GameRun.NewSaveFolder();
+		EnterMap(save);
+		Assert.True(ConfigContext.Instance.configFiles.WaitTime.lifeRecoverSeconds > 0);
+		int interval = ConfigContext.Instance.configFiles.WaitTime.lifeRecoverSeconds = 120;
+		Lives.RemoveEnergy(3);
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+
+		Player.Run(interval - 61);
+		Assert.Equal(2, Lives.GetCurrentEnergyCount());
+		Assert.Contains("\"01:00\"", Panel("LevelInfoPanel"));
+		Player.Run(61);
+		Assert.Equal(3, Lives.GetCurrentEnergyCount());
+		Assert.Contains("\"3\"", Panel("LevelInfoPanel"));
+
+		Player.Run(interval * 2 + 10);
+		Assert.Equal(5, Lives.GetCurrentEnergyCount());
+		Assert.Contains("\"Full\"", Panel("LevelInfoPanel"));
+
+		// Away for 1900 s with 120 s to go: one life of the config's 1800 s comes back.
+		Lives.RemoveEnergy(2);
+		string account = ConnectionManager.Instance.Account;
+		long savedAt = long.Parse(EasySaveManager.LoadString(account, "PlayerInfo", "EnergySavedAt"));
+		EasySaveManager.SaveString((savedAt - 1900).ToString(), account, "PlayerInfo", "EnergySavedAt");
+		EnterMap(save);
+		Assert.Equal(1800, ConfigContext.Instance.configFiles.WaitTime.lifeRecoverSeconds);
+		Assert.Equal(4, Lives.GetCurrentEnergyCount());
 		Assert.Empty(Player.Errors);
 	}
 }
