@@ -110,7 +110,8 @@ public class ItemSystem
 	}
 
 	/// <summary>
-	/// Uses one owned item: its count falls by one. A life item adds its lives (5 or 29) at once.
+	/// Uses one owned item: its count falls by one (the backpack hears OnBackpackGameItem). A life
+	/// item adds its lives (5 or 29) at once.
 	/// </summary>
 	public void UseItem(ItemType type, ItemStateDate state)
 	{
@@ -119,6 +120,7 @@ public class ItemSystem
 		}
 		_backpack[type] = GetItemCount(type) - 1;
 		SerializeBackpack();
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnBackpackGameItem, type);
 		if(type == ItemType.FiveMoreLife){
 			GameManager.Instance().EnergySystem.AddEnergy(5);
 		}else if(type == ItemType.TwityNineMoreLife){

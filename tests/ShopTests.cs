@@ -180,4 +180,131 @@ public class ShopTests
 		Assert.Equal(4, Lives.GetCurrentEnergyCount());
 		Assert.Empty(Player.Errors);
 	}
+
+	[Fact]
+	public void TheCoinTabListsThePacksAndAnUnpaidPurchaseGrantsNothing()
+	{
+		EnterMap();
+		Items.AddCoin(5);
+		Open(UIPanelEnum.BackpackPanel);
+		Click("MoreButton");
+
+		string shop = Panel("ShopPanel");
+		Assert.Contains("\"100 Coins\"", shop);
+		Assert.Contains("\"$9.99\"", shop);
+		Assert.DoesNotContain("Remove Ads", shop);
+		Assert.DoesNotContain("\"Hammer\"", shop);
+		Click("CoinComponent1");
+
+		Assert.Equal(5, Items.GetAllCoin());
+		Assert.Contains("\"5\"", Panel("ShopPanel"));
+		Click("CoinComponent2");
+		Assert.Equal(5, Items.GetAllCoin());
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void TheItemTabBuysWithCoinsAndTooFewCoinsLeadToTheCoinTab()
+	{
+		EnterMap();
+		Items.AddCoin(40);
+		Open(UIPanelEnum.BackpackPanel);
+		Click("MoreButton");
+		Click("ItemTab");
+		Assert.Contains("\"Hammer\"", Panel("ShopPanel"));
+
+		Click("ItemComponent3");
+		Assert.Contains("\"Hammer\"", Panel("SureBuyPanel"));
+		Click("BuyButton");
+		Assert.Equal(10, Items.GetAllCoin());
+		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
+		Assert.Contains("\"10\"", Panel("ShopPanel"));
+
+		Click("ItemComponent3");
+		Click("BuyButton");
+		Assert.Equal(10, Items.GetAllCoin());
+		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
+		Assert.False(PanelController.HasPanelOpened(UIPanelEnum.ShopPanel));
+		Click("TipsYesButton");
+		Assert.Contains("\"100 Coins\"", Panel("ShopPanel"));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void CoinsNeverGoBelowZero()
+	{
+		EnterMap();
+		Items.AddCoin(30);
+		Items.RemoveCoin(78);
+		Assert.Equal(0, Items.GetAllCoin());
+		EnterMap();
+		Assert.Equal(0, Items.GetAllCoin());
+	}
+
+	[Fact]
+	public void TheBackpackListsItemsOwnedAndALifeItemAddsLivesUnlessTheyAreFull()
+	{
+		EnterMap();
+		Items.AddItemNotSentServer(ItemType.TwityNineMoreLife, 2);
+		Items.AddItemNotSentServer(ItemType.Hammer, 3);
+		Open(UIPanelEnum.BackpackPanel);
+
+		string backpack = Panel("BackpackPanel");
+		Assert.Contains("\"29 Lives\"", backpack);
+		Assert.Contains("\"2\"", backpack);
+		Assert.True(backpack.IndexOf("Hammer") < backpack.IndexOf("5 Lives"));
+
+		Click("LevelItemTwityNineMoreLife");
+		Click("UseButton");
+		Assert.Equal(2, Items.GetItemCount(ItemType.TwityNineMoreLife));
+		Assert.Equal(5, Lives.GetCurrentEnergyCount());
+		Assert.Contains("\"Your lives are full.\"", Panel("SureUsePanel"));
+
+		Click("SureUseCloseButton");
+		Lives.RemoveEnergy(1);
+		Click("LevelItemTwityNineMoreLife");
+		Click("UseButton");
+		Assert.Equal(1, Items.GetItemCount(ItemType.TwityNineMoreLife));
+		Assert.Equal(33, Lives.GetCurrentEnergyCount());
+		Assert.Contains("\"1\"", Panel("BackpackPanel"));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void RemoveAdsAnswersUnpaidAndARestoreFindsNothingSoAdsStayOn()
+	{
+		EnterMap();
+		Open(UIPanelEnum.RemoveAdsPanel);
+
+		Click("RemoveButton");
+		Assert.Contains("\"The purchase did not go through.\"", Panel("RemoveAdsPanel"));
+		Assert.True(ConnectionManager.Instance.advEnabled);
+		Click("RestoreButton");
+		Assert.Contains("\"No purchase to restore.\"", Panel("RemoveAdsPanel"));
+		Assert.True(ConnectionManager.Instance.advEnabled);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void APaidPurchaseRemovesAdsAndARestoreFindsIt()
+	{
+		try
+		{
+			Billing.answerPaid = true;
+			EnterMap();
+			Open(UIPanelEnum.RemoveAdsPanel);
+			Click("RemoveButton");
+			Assert.False(ConnectionManager.Instance.advEnabled);
+
+			EnterMap();
+			Open(UIPanelEnum.RemoveAdsPanel);
+			Click("RestoreButton");
+			Assert.Contains("\"Your purchases are restored.\"", Panel("RemoveAdsPanel"));
+			Assert.False(ConnectionManager.Instance.advEnabled);
+		}
+		finally
+		{
+			Billing.answerPaid = false;
+		}
+	}
 }
