@@ -21,7 +21,7 @@ public class LeaderboardComponent : GameBaseComponent
 	{
 		info = data;
 		_rankLabel.text = data.rank.ToString();
-		_nameLabel.text = data.nickName;
+		_nameLabel.text = data.nickname;
 		_scoreLabel.text = data.score.ToString();
 	}
 }

@@ -1,10 +1,10 @@
 /// <summary>
-/// One row of a level's leaderboard from the server.
+/// One row of a level's leaderboard: rank (from 1), the player's social id, name and best score.
 /// </summary>
 public class LeaderboardData
 {
 	public int rank;
 	public string openid;
-	public string nickName;
+	public string nickname;
 	public int score;
 }

@@ -15,12 +15,14 @@ public static class Billing
     public static void Purchase(string productId, Action<bool> answer)
     {
         if (answerPaid) paidProducts.Add(productId);
+        UnityEngine.Debug.Log("billing: " + productId + (answerPaid ? " paid" : " not paid"));
         answer(answerPaid);
     }
 
     /// <summary>The ids of the products bought earlier.</summary>
     public static void Restore(Action<List<string>> answer)
     {
+        UnityEngine.Debug.Log("billing: restore found " + (answerPaid ? paidProducts.Count : 0) + " purchases");
         answer(answerPaid ? new List<string>(paidProducts) : new List<string>());
     }
 }
