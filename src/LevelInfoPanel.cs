@@ -156,6 +156,7 @@ public class LevelInfoPanel : GameBasePanel {
 		
 		// A best score of zero or less hides the label instead of showing 0.
 		if(_temp.highScore > 0){
+			_highScoreLabel.enabled = true;
 			_highScoreLabel.text = _temp.highScore.ToString();
 		}else{
 			_highScoreLabel.enabled = false;

@@ -48,10 +48,16 @@ public class ShopTests
 	public void LevelInfoShowsTheLevelAndItsBoostersAndPlaySpendsOneLifeAndLoadsTheLevel()
 	{
 		EnterMap();
+		ConfigContext.Instance.GetPlayerInfoByID("002").highScore = 4200;
+		ConfigContext.Instance.GetPlayerInfoByID("002").star = 2;
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+		Assert.DoesNotContain("sprite Star", Panel("LevelInfoPanel"));
 		Open(UIPanelEnum.LevelInfoPanel, "002");
 
 		string info = Panel("LevelInfoPanel");
 		Assert.Contains("\"Level 2\"", info);
+		Assert.Contains("\"4200\"", info);
+		Assert.Equal(2, info.Split("sprite Star").Length - 1);
 		Assert.Contains("\"5\"", info);
 		Assert.Contains("\"Full\"", info);
 		Assert.Contains("button LevelItemEnergyBallFiveDestroyer", info);
