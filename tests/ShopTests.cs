@@ -130,6 +130,7 @@ public class ShopTests
 		Click("StartButton");
 		string noLives = Panel("SureBuyPanel");
 		Assert.Contains("\"x 78\"", noLives);
+		Assert.Contains("\"29:5", noLives);
 		Assert.Contains("button AskFriendButton", noLives);
 		Assert.DoesNotContain("button BuyButton", noLives);
 
