@@ -85,7 +85,7 @@ public class ShopTests
 		Assert.Contains("\"Random Blast\"", buy);
 		Assert.Contains("\"50\"", buy);
 		Assert.DoesNotContain("MoreLivesButton", buy);
-		Click("BuyButton");
+		Click("SureBuyButton");
 
 		Assert.Equal(70, Items.GetAllCoin());
 		Assert.Equal(1, Items.GetItemCount(ItemType.RandomDestroyer));
@@ -131,10 +131,10 @@ public class ShopTests
 		string noLives = Panel("SureBuyPanel");
 		Assert.Contains("\"x 78\"", noLives);
 		Assert.Contains("\"29:5", noLives);
-		Assert.Contains("button AskFriendButton", noLives);
-		Assert.DoesNotContain("button BuyButton", noLives);
+		Assert.Contains("button SureBuyAskFriendButton", noLives);
+		Assert.DoesNotContain("button SureBuyButton", noLives);
 
-		Click("AskFriendButton");
+		Click("SureBuyAskFriendButton");
 		Assert.Contains("\"Ask friends for a life\"", Panel("AskRequestPanel"));
 		Click("AskRequestCloseButton");
 		Click("SureBuyCloseButton");
@@ -222,13 +222,13 @@ public class ShopTests
 
 		Click("ItemComponent3");
 		Assert.Contains("\"Hammer\"", Panel("SureBuyPanel"));
-		Click("BuyButton");
+		Click("SureBuyButton");
 		Assert.Equal(10, Items.GetAllCoin());
 		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
 		Assert.Contains("\"10\"", Panel("ShopPanel"));
 
 		Click("ItemComponent3");
-		Click("BuyButton");
+		Click("SureBuyButton");
 		Assert.Equal(10, Items.GetAllCoin());
 		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
 		Assert.False(PanelController.HasPanelOpened(UIPanelEnum.ShopPanel));
