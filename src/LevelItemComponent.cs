@@ -54,7 +54,7 @@ public class LevelItemComponent : GameBaseComponent
 	private void SetItem(ItemProperty data)
 	{
 		id = data.id;
-		itemType = data.itemType;
+		itemType = GameManager.Instance().ItemSystem.GetItemTypeByID(data.id);
 		name = "LevelItem" + itemType;
 		_nameLabel.text = Language.Get(data.name);
 		_icon.mainTexture = ConfigContext.Instance.GetTexture2D(data.texture);

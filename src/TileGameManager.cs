@@ -41,12 +41,18 @@ public class TileGameManager : MonoBehaviour
 	public GameStateEnum gameStateEnum;
 
 	/// <summary>
-	/// Levels whose gift package waits on the server, and where its panel opens.
+	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
+	/// (not LevelInfoPanel) asked; the items the last claim gave.
 	/// </summary>
 	public System.Collections.Generic.List<string> giftLevelIds = new System.Collections.Generic.List<string>();
-	public bool sentToMap;
 	public string curGiftLevelId;
-	public bool hasDailyGiftToGet;
+	public bool sentToMap;
+	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
+
+	/// <summary>
+	/// Today's calendar gift was claimed in this session; one waits; its panel was opened.
+	/// </summary>
 	public bool hasGettedGift;
+	public bool hasDailyGiftToGet;
 	public bool openedDailyPanel;
 }

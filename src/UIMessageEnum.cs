@@ -28,5 +28,11 @@ public enum UIMessageEnum
 	OnLevelPackageToLevel,
 	OnLevelPackageFailed,
 	OnLevelLeaderboardShow,
-	OnLeaderboardFailed
+	OnLeaderboardFailed,
+	OnLevelPackageToMap,
+	OnClosedGiftPic,
+	OnGetFriendsProgress,
+	OnDailyGiftReceiveSuc,
+	OnDayRewardFailed,
+	OnRefreshAreaKey
 }
