@@ -314,4 +314,43 @@ public class ShopTests
 			Billing.answerPaid = false;
 		}
 	}
+
+	[Fact]
+	public void SignedInTheLevelInfoShowsTheLevelsLeaderboardAndAPaidCoinPackIsCredited()
+	{
+		string folder = System.IO.Path.Combine(GameRun.NewSaveFolder(), "server");
+		GameServer server = GameServer.Start(GameServer.FreePort(), folder);
+		try
+		{
+			Billing.answerPaid = true;
+			string save = GameRun.NewSaveFolder();
+			System.IO.Directory.CreateDirectory(save);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(save, "PlayerPrefs.json"),
+				"{\"ServerUrl\":\"http://127.0.0.1:" + server.Port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":1}");
+			GameRun.Start(save);
+			Player.Run(0.5f);
+			Assert.True(PlayerInput.Click("FacebookButton"));
+			Player.Run(0.2f);
+			string record = System.IO.Path.Combine(folder, "players", "fb-1000001.json");
+			System.IO.File.WriteAllText(record, System.IO.File.ReadAllText(record).Replace("\"levels\": {}", "\"levels\": {\"1\":{\"star\":2,\"score\":900}}"));
+
+			Open(UIPanelEnum.LevelInfoPanel, "001");
+			string info = Panel("LevelInfoPanel");
+			Assert.Contains("\"Ann\"", info);
+			Assert.Contains("\"900\"", info);
+
+			int coins = Items.GetAllCoin();
+			Open(UIPanelEnum.BackpackPanel);
+			Click("MoreButton");
+			Click("CoinComponent1");
+			Assert.True(Items.GetAllCoin() > coins);
+			Assert.Contains("\"Thank you for your purchase!\"", Panel("ShopPanel"));
+			Assert.Empty(Player.Errors);
+		}
+		finally
+		{
+			Billing.answerPaid = false;
+			server.Stop();
+		}
+	}
 }
