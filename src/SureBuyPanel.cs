@@ -70,8 +70,8 @@ public class SureBuyPanel : GameBasePanel
 	protected override void Awake()
 	{
 		base.Awake();
-		// Every button handler clears this flag on the first accepted tap. Nothing in this class
-		// sets it back to true after Awake.
+		// Every button handler clears this flag on the first accepted tap. Only asking friends,
+		// which leaves this panel up, sets it back to true.
 		canClickOrDrag = true;		
 		UIEventListener.Get(_buyButton.gameObject).onClick += OnClickEvent;
 		UIEventListener.Get(_buyButton.gameObject).onDrag += OnDragEvent;
