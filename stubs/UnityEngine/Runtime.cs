@@ -206,7 +206,10 @@ namespace UnityEngine
             answer.EnsureSuccessStatusCode();
             return await answer.Content.ReadAsStringAsync();
         }
-        public bool isDone { get { ((IAsyncResult)request).AsyncWaitHandle.WaitOne(); return true; } }
+        readonly int startFrame = Time.frameCount;
+        /// <summary>As in the engine, never done in the frame that sent it; from the next frame on
+        /// it waits for the answer.</summary>
+        public bool isDone { get { if (Time.frameCount <= startFrame) return false; ((IAsyncResult)request).AsyncWaitHandle.WaitOne(); return true; } }
         public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
         public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : request.IsCanceled ? "timeout" : null; } }
         public float progress { get { return isDone ? 1f : 0f; } }
