@@ -6,7 +6,7 @@ using UnityEngine;
 public class AskRequestPanel : GameBasePanel
 {
 	public Transform _closeButton;
-	public TextMeshProController _titleLabel;
+	public TextMeshProController _desLabel;
 
 	protected override void Awake()
 	{
@@ -17,7 +17,7 @@ public class AskRequestPanel : GameBasePanel
 	public override void Open(WindowInfo info)
 	{
 		base.Open(info);
-		_titleLabel.text = Language.Get("AskRequestPanel.Label." + info.data);
+		_desLabel.text = Language.Get("AskRequestPanel.Label.Ask" + info.data);
 	}
 
 	protected override void EventButtonGroup(GameObject go)

@@ -1,20 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// A tab button with two images: while SelectButton is true the tab can be chosen and shows its
-/// normal image; while false it is the current tab and shows its chosen image.
+/// A tab button. SelectButton true means the tab can be chosen (it is not the current one); the
+/// current tab shows its selected image.
 /// </summary>
 public class ImageButtonComponent : MonoBehaviour
 {
-	public UISprite _normalSprite;
-	public UISprite _chosenSprite;
+	public UISprite _selectedSprite;
 
 	public bool SelectButton
 	{
 		set
 		{
-			_normalSprite.enabled = value;
-			_chosenSprite.enabled = !value;
+			if(_selectedSprite != null)
+			{
+				_selectedSprite.enabled = !value;
+			}
 		}
 	}
 }

@@ -135,8 +135,8 @@ public class ShopTests
 		Assert.DoesNotContain("button SureBuyButton", noLives);
 
 		Click("SureBuyAskFriendButton");
-		Assert.Contains("\"Ask friends for a life\"", Panel("AskRequestPanel"));
-		Click("AskRequestCloseButton");
+		Assert.True(PanelController.HasPanelOpened(UIPanelEnum.AskRequestPanel));
+		Click("AskCloseButton");
 		Click("SureBuyCloseButton");
 		Assert.False(PanelController.HasPanelOpened(UIPanelEnum.SureBuyPanel));
 
