@@ -15,7 +15,7 @@ public static class Billing
     public static void Purchase(string productId, Action<bool> answer)
     {
         if (answerPaid) paidProducts.Add(productId);
-        UnityEngine.Debug.Log("billing: " + productId + (answerPaid ? " paid" : " not paid"));
+        Console.WriteLine("billing: " + productId + (answerPaid ? " paid" : " not paid"));
         answer(answerPaid);
     }
 
