@@ -22,7 +22,7 @@ public static class Billing
     /// <summary>The ids of the products bought earlier.</summary>
     public static void Restore(Action<List<string>> answer)
     {
-        UnityEngine.Debug.Log("billing: restore found " + (answerPaid ? paidProducts.Count : 0) + " purchases");
+        Console.WriteLine("billing: restore found " + (answerPaid ? paidProducts.Count : 0) + " purchases");
         answer(answerPaid ? new List<string>(paidProducts) : new List<string>());
     }
 }
