@@ -1,6 +1,7 @@
 // Stand-in for the app stores' billing SDKs (App Store, Google Play, Unibill and the others the
 // game config can name): no money changes hands here. Every purchase answers unpaid and a restore
-// finds no earlier purchase. Only code among the tests sets answerPaid, to try the paid path.
+// finds no earlier purchase; each answer is printed, as a store's own dialog would show it. Only
+// code among the tests sets answerPaid, to try the paid path.
 using System;
 using System.Collections.Generic;
 
