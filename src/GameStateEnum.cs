@@ -1,8 +1,13 @@
 /// <summary>
-/// What the board accepts: None is normal play; CantMoveTiles holds it while a panel is over it.
+/// None lets the player move tiles; the Use…Item states make the next tap apply that item.
 /// </summary>
 public enum GameStateEnum
 {
 	None,
-	CantMoveTiles
+	CantMoveTiles,
+	UseHammerItem,
+	UseHorizontalMagicStickItem,
+	UseVerticalMagicStickItem,
+	UseCrossMagicStickItem,
+	UseSwappingItem
 }

@@ -1,7 +1,9 @@
 /// <summary>
-/// How an item is used: in a level (on the board) or outside one.
+/// Where and how an item is used on the board: the tapped cell and the tap.
 /// </summary>
 public class ItemStateDate
 {
+	public TileContainerBase tileContainerBase;
+	public Gesture gesture;
 	public bool useInGame;
 }
