@@ -99,4 +99,93 @@ public abstract class GameBaseComponent : MonoBehaviour
 			}
 		});
 	}
+	/// <summary>
+	/// Tweens a value from fromValue to toValue over timeObj after delayObj, shaped by curveObj
+	/// (linear without one), handing each step to apply.
+	/// </summary>
+	private LTDescr TweenValue(CurveInfo info, System.Action<float> apply)
+	{
+		LTDescr d = LeanTween.value(info.tranObj.gameObject, apply, info.fromValue, info.toValue, info.timeObj).setDelay(info.delayObj);
+		if(info.curveObj != null)
+		{
+			d.setEase(info.curveObj);
+		}
+		return d;
+	}
+
+	protected void MoveVerticalTran(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		TweenValue(info, delegate(float v) {
+			tran.localPosition = new Vector3(tran.localPosition.x, v, tran.localPosition.z);
+		});
+	}
+
+	protected void MoveHorizontalTranByCurve(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		TweenValue(info, delegate(float v) {
+			tran.localPosition = new Vector3(v, tran.localPosition.y, tran.localPosition.z);
+		});
+	}
+
+	protected void MoveAnchorByTop(CurveInfo info)
+	{
+		UIAnchor anchor = info.tranObj.GetComponent<UIAnchor>();
+		TweenValue(info, delegate(float v) {
+			if(anchor != null)
+			{
+				anchor.pixelOffset.y = v;
+			}
+		});
+	}
+
+	protected void MoveAnchorByButtom(CurveInfo info)
+	{
+		MoveAnchorByTop(info);
+	}
+
+	protected void MoveAnchorByRight(CurveInfo info)
+	{
+		UIAnchor anchor = info.tranObj.GetComponent<UIAnchor>();
+		TweenValue(info, delegate(float v) {
+			if(anchor != null)
+			{
+				anchor.pixelOffset.x = v;
+			}
+		});
+	}
+
+	protected void PlayAlphaByCurve(CurveInfo info)
+	{
+		UIRect rect = info.tranObj.GetComponent<UIRect>();
+		TweenValue(info, delegate(float v) {
+			if(rect != null)
+			{
+				rect.alpha = v;
+			}
+		});
+	}
+
+	/// <summary>
+	/// Scales tranObj by the curve over timeObj after delayObj: the curve itself grows or shrinks.
+	/// </summary>
+	protected void PlayCurveByScale(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		AnimationCurve curve = info.curveObj;
+		LeanTween.value(tran.gameObject, delegate(float v) {
+			tran.localScale = Vector3.one * (curve == null ? v : curve.Evaluate(v));
+		}, 0f, 1f, info.timeObj).setDelay(info.delayObj);
+	}
+
+	/// <summary>
+	/// The step of a LeanTween.value whose parameter holds the widget under "tranObj": its top
+	/// anchor moves to v.
+	/// </summary>
+	protected void UpdateTopValueByAnchor(float v, object hash)
+	{
+		Transform tran = (Transform)((System.Collections.Hashtable)hash)["tranObj"];
+		tran.GetComponent<UIWidget>().topAnchor.absolute = (int)v;
+	}
 }

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public static class PanelController
 {
 	private static Dictionary<UIPanelEnum, GameBasePanel> _panels = new Dictionary<UIPanelEnum, GameBasePanel>();
+	private static HashSet<UIPanelEnum> _opened = new HashSet<UIPanelEnum>();
 
 	public static void DisplayPanel(UIPanelEnum panelEnum, WindowInfo info = null)
 	{
@@ -19,7 +20,30 @@ public static class PanelController
 		}
 		panel.gameObject.SetActive(true);
 		panel.transform.SetAsLastSibling();
+		_opened.Add(panelEnum);
 		panel.Open(info ?? new WindowInfo());
+	}
+
+	/// <summary>
+	/// Closes and hides the panel if it is open; a panel never opened is left alone.
+	/// </summary>
+	public static void HidePanel(UIPanelEnum panelEnum)
+	{
+		GameBasePanel panel;
+		if(!HasPanelOpened(panelEnum) || !_panels.TryGetValue(panelEnum, out panel))
+		{return;}
+		_opened.Remove(panelEnum);
+		panel.Close();
+		panel.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// True between DisplayPanel and HidePanel, while the panel's scene lasts.
+	/// </summary>
+	public static bool HasPanelOpened(UIPanelEnum panelEnum)
+	{
+		GameBasePanel panel;
+		return _opened.Contains(panelEnum) && _panels.TryGetValue(panelEnum, out panel) && panel != null;
 	}
 
 	private static GameBasePanel GetPanel(UIPanelEnum panelEnum)
@@ -42,6 +66,7 @@ public static class PanelController
 		tran.localScale = Vector3.one;
 		panel = tran.GetComponent<GameBasePanel>();
 		_panels[panelEnum] = panel;
+		_opened.Remove(panelEnum);
 		return panel;
 	}
 }
