@@ -66,4 +66,32 @@ public class ConnectionCenter : MonoBehaviour
 	{
 		return info;
 	}
+	/// <summary>
+	/// Whether the game is online; ads and the rate prompt need it.
+	/// </summary>
+	public bool isOnline;
+
+	/// <summary>
+	/// Answers the player's app requests as JSON {"data":[{"id","data"}...]}, or "" for none.
+	/// </summary>
+	public void CheckAppRequest(System.Action<string> callback)
+	{
+		callback("");
+	}
+
+	public void DeleteAppRequest(System.Collections.Generic.List<string> ids, float retry, float timeOut, System.Action<bool> callback)
+	{
+		if(callback != null){
+			callback(false);
+		}
+	}
+
+	public void GetPicByAddress(string address, float retry, float timeOut, System.Action<Texture2D> callback)
+	{
+		callback(null);
+	}
+
+	public void ClearPicRequestList()
+	{
+	}
 }

@@ -74,4 +74,45 @@ public class ConnectionManager : MonoBehaviour
 	public void SentAreaKeyRequest(Dictionary<string, string> dic)
 	{
 	}
+	public bool advEnabled;
+
+	/// <summary>
+	/// The seven-day gift calendar from the server: today's day, the next day to reward, whether
+	/// the calendar came and whether a claim was answered.
+	/// </summary>
+	public List<GiftInfoData> GiftInfoList = new List<GiftInfoData>();
+	public int Today_n;
+	public int Reward_n;
+	public bool gettedGiftConfig;
+	public bool isRecivingGift;
+
+	public LevelGiftData levelGiftData = new LevelGiftData();
+
+	public void SentAreaLockRequest(Dictionary<string, string> dic)
+	{
+	}
+
+	public void SentAddCoinsRequest(Dictionary<string, string> dic)
+	{
+	}
+
+	public void SentFriendProgressRequest(Dictionary<string, string> dic)
+	{
+	}
+
+	/// <summary>
+	/// Claims a level's gift package; offline the claim fails.
+	/// </summary>
+	public void SentLevelpackageRequest(Dictionary<string, string> dic)
+	{
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnLevelPackageFailed, false);
+	}
+
+	/// <summary>
+	/// Claims today's gift; offline the claim fails.
+	/// </summary>
+	public void SentDayRewardRequest()
+	{
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnDayRewardFailed);
+	}
 }

@@ -41,4 +41,19 @@ public class EnergySystem
 		EasySaveManager.SaveInt(_energyCount, account, FileEnum.PlayerInfo.ToString(), "EnergyCount");
 		EasySaveManager.SaveInt(_energySize, account, FileEnum.PlayerInfo.ToString(), "EnergySize");
 	}
+	public int GetCurrentEnergyCount()
+	{
+		return _energyCount;
+	}
+
+	public bool IsEnergySpaceFull()
+	{
+		return _energyCount >= _energySize;
+	}
+
+	public void AddEnergy(int count)
+	{
+		_energyCount += count;
+		SerializeEnergy();
+	}
 }

@@ -21,8 +21,38 @@ public class GameConfigManager : MonoBehaviour
 	public AdvNativeX nativeX;
 	public AdvVungle vungle;
 
+	/// <summary>
+	/// The config the game server gave at start, when the game talks to its server.
+	/// </summary>
+	public GameConfigData remoteConfigData;
+
+	/// <summary>
+	/// The version of the config file shipped with the game.
+	/// </summary>
+	public string localVersion;
+
+	public bool toggleInterstitial { get { return configData.toggleInterstitial; } }
+	public bool toggleAppWall { get { return configData.toggleAppWall; } }
+	public bool toggleVideo { get { return configData.toggleVideo; } }
+	public bool toggleOfferwall { get { return configData.toggleOfferWall; } }
+	public bool toggleRateMe { get { return configData.toggleRateMe; } }
+	public bool canPay { get { return configData.canPay; } }
+
 	void Awake()
 	{
 		Instance = this;
+	}
+
+	public string GetLocalVersion()
+	{
+		return localVersion;
+	}
+
+	/// <summary>
+	/// The server config's version; empty when the game has none.
+	/// </summary>
+	public string GetRemoteVersion()
+	{
+		return remoteConfigData == null ? string.Empty : remoteConfigData.version;
 	}
 }

@@ -38,4 +38,14 @@ public class ItemSystem
 			}
 		}
 	}
+	public int GetAllCoin()
+	{
+		return _coinCount;
+	}
+
+	public void RemoveCoin(int count)
+	{
+		_coinCount -= count;
+		EasySaveManager.SaveInt(_coinCount, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Coins");
+	}
 }

@@ -39,4 +39,27 @@ public class SocialPlatformManager
 	public void Loggout()
 	{
 	}
+	/// <summary>
+	/// The signed-in player's friends who play the game; null without a session.
+	/// </summary>
+	public System.Collections.Generic.List<string> GetInGameFriendsIds(int limit = 0)
+	{
+		return null;
+	}
+
+	public SocialPlayerInfo GetFriendInfoById(string id)
+	{
+		return null;
+	}
+
+	/// <summary>
+	/// Sends friends an app request carrying data ("Ask:Life", "Send:Key"...); callback tells
+	/// whether it went.
+	/// </summary>
+	public void SendAppRequest(System.Collections.Generic.List<string> friendIds, string data, Action<bool> callback)
+	{
+		if(callback != null){
+			callback(false);
+		}
+	}
 }

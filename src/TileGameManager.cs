@@ -26,6 +26,38 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	public bool lockingArea;
 
+	/// <summary>
+	/// The level last chosen or played, and whether the map opens as after a fresh start of it
+	/// or a return from it.
+	/// </summary>
+	public string currentID = "001";
+	public bool isNewStart;
+	public bool isBackFromGame;
+	public int playTimes;
+	public GameStateEnum gameStateEnum;
+
+	/// <summary>
+	/// Map taps: a map button was just tapped; the player has tapped the map once.
+	/// </summary>
+	public bool hasClickedMapButton;
+	public bool hasClickedPlayerButton;
+
+	/// <summary>
+	/// The daily gift: its panel was opened, a gift waits to be claimed, today's gift was taken.
+	/// </summary>
+	public bool openedDailyPanel;
+	public bool hasDailyGiftToGet;
+	public bool hasGettedGift;
+
+	/// <summary>
+	/// Level gifts: the levels with an unclaimed gift, the one asked for, whether the map asked,
+	/// and the items the last claim gave.
+	/// </summary>
+	public System.Collections.Generic.List<string> giftLevelIds = new System.Collections.Generic.List<string>();
+	public string curGiftLevelId;
+	public bool sentToMap;
+	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
+
 	void Awake()
 	{
 		Instance = this;

@@ -22,5 +22,16 @@ public enum UIMessageEnum
 	OnDailyPanelCanOpen,
 	OnOpenLockCloud,
 	OnLastInfoUpdated,
-	OnUserLogined
+	OnUserLogined,
+	OnUpdateTimeToResumeLabel,
+	OnDailyGiftReceiveSuc,
+	OnDayRewardFailed,
+	OnLevelPackageToMap,
+	OnLevelPackageFailed,
+	OnGetFriendsProgress,
+	OnShowFriendInfo,
+	OnUnShowFriendInfo,
+	OnRefreshAreaKey,
+	OnClosedGiftPic,
+	OnUpdateStarLabel
 }

@@ -51,6 +51,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); timers.Clear(); pollers.Clear(); destroyQueue.Clear();
             Errors.Clear();
             Time.Reset();
+            Application.hasQuit = false;
             Resources.ClearCache();
             PlayerPrefs.Reload();
             sceneBuilder = buildScene;

@@ -54,8 +54,11 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static void LoadLevel(string name) { Player.RequestScene(name); }
+        /// <summary>Set once the game has asked to quit; the host then ends.</summary>
+        public static bool hasQuit { get; internal set; }
         public static void Quit()
         {
+            hasQuit = true;
             foreach (GameObject go in Player.RootObjects())
                 go.BroadcastMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
         }
@@ -243,5 +246,18 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
+        public float orthographicSize = 5f;
+        /// <summary>An orthographic view of a 640x960 screen centred on the camera.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, p.z);
+        }
+    }
+    public static class Screen
+    {
+        public static int width { get { return 640; } }
+        public static int height { get { return 960; } }
     }
 }

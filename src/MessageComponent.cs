@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// A friend's request in the mail list, "Verb:Kind" with Kind Life or Key. Accepting a sent life
+/// or key takes it; accepting an ask sends one back. The request is then deleted.
+/// </summary>
+public class MessageComponent : MonoBehaviour
+{
+	public MessagePanel mPanel;
+	public UILabel _messageLabel;
+	public Transform _acceptButton;
+
+	private string _requestId;
+	private string _verb;
+	private string _kind;
+	private string _from;
+
+	void Awake()
+	{
+		UIEventListener.Get(_acceptButton.gameObject).onClick += AcceptHandle;
+	}
+
+	public void SetMessage(Dictionary<string, object> appRequest)
+	{
+		object obj;
+		_requestId = appRequest.TryGetValue("id", out obj) ? obj as string : null;
+		_from = appRequest.TryGetValue("from", out obj) ? obj as string : "";
+		string[] data = (appRequest["data"] as string).Split(':');
+		_verb = data[0];
+		_kind = data[1];
+		_messageLabel.text = Language.Get("MessageComponent.Label." + _verb + _kind, _from);
+	}
+
+	private void AcceptHandle(GameObject go)
+	{
+		SoundManager.PlaySFX(SoundManager.LoadFromGroup("Button"));
+		UIEventListener.Get(_acceptButton.gameObject).onClick -= AcceptHandle;
+		if(_verb == "Send" && _kind == "Life")
+		{
+			GameManager.Instance().EnergySystem.AddEnergy(1);
+			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUpdateLivesLabel);
+		}
+		else if(_verb == "Send" && _kind == "Key")
+		{
+			string account = ConnectionManager.Instance.Account;
+			int keys = 0;
+			if(EasySaveManager.IsInfoExist(account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount"))
+			{
+				keys = EasySaveManager.LoadInt(account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount");
+			}
+			EasySaveManager.SaveInt(keys + 1, account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount");
+			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnRefreshAreaKey);
+		}
+		else if(_verb == "Ask")
+		{
+			List<string> to = new List<string>();
+			to.Add(_from);
+			SocialPlatformManager.GetInstance().SendAppRequest(to, "Send:" + _kind, null);
+		}
+
+		List<string> ids = new List<string>();
+		ids.Add(_requestId);
+		ConnectionCenter.GetInstance().DeleteAppRequest(ids, 5f, 10f, null);
+		mPanel.DeleteMessage(this);
+	}
+}
