@@ -46,6 +46,19 @@ static class Program
                     Player.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
                     Console.WriteLine("waited " + arg + " s");
                     break;
+                case "swipe":
+                    string[] swipe = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (swipe.Length == 0 || (swipe[0] != "up" && swipe[0] != "down"))
+                    {
+                        Console.WriteLine("swipe up|down [SECONDS]");
+                        break;
+                    }
+                    float length = swipe.Length > 1 ? float.Parse(swipe[1], System.Globalization.CultureInfo.InvariantCulture) : 0.2f;
+                    float from = swipe[0] == "up" ? 300f : 660f;
+                    EasyTouch.Swipe(new Vector2(320f, from), new Vector2(320f, 960f - from), length);
+                    Player.Run(1f);
+                    Console.WriteLine("swiped " + swipe[0]);
+                    break;
                 case "show":
                     Console.Write(PlayerInput.Show());
                     break;
@@ -53,10 +66,15 @@ static class Program
                     Application.Quit();
                     return 0;
                 default:
-                    Console.WriteLine("commands: click NAME | wait SECONDS | show | quit");
+                    Console.WriteLine("commands: click NAME | wait SECONDS | swipe up|down [SECONDS] | show | quit");
                     break;
             }
             Report();
+            if (Application.hasQuit)
+            {
+                Console.WriteLine("the game quit");
+                return 0;
+            }
         }
         return 0;
     }

@@ -13,6 +13,11 @@ public class LevelChoose : MonoBehaviour
 
 	public PlayerLevelData playerInfo;
 
+	void Awake()
+	{
+		SetIsBattle(false);
+	}
+
 	void Start()
 	{
 		BackGroundControl control = GameObjectUtil.FindObjectByType<BackGroundControl>();

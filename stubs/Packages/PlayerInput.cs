@@ -26,6 +26,9 @@ public static class PlayerInput
         foreach (GameObject root in Player.RootObjects())
         {
             if (!root.activeInHierarchy) continue;
+            Camera camera = root.GetComponent<Camera>();
+            if (camera != null && root.GetComponent<UICamera>() == null)
+                text.AppendLine("[" + root.name + "] at " + root.transform.position);
             foreach (Transform child in root.transform)
             {
                 var lines = new List<string>();
@@ -47,6 +50,10 @@ public static class PlayerInput
         foreach (UISprite s in t.GetComponents<UISprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName);
         foreach (UILabel l in t.GetComponents<UILabel>()) if (l.enabled && l.text != "") parts.Add("\"" + l.text + "\"");
         foreach (TextMeshPro m in t.GetComponents<TextMeshPro>()) if (m.enabled && m.text != "") parts.Add("\"" + m.text + "\"");
+        tk2dUIItem item = t.GetComponent<tk2dUIItem>();
+        if (item != null && item.isActiveAndEnabled && item.sendMessageTarget != null) parts.Add("button " + t.name);
+        foreach (tk2dBaseSprite s in t.GetComponents<tk2dBaseSprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName);
+        foreach (tk2dTextMesh m in t.GetComponents<tk2dTextMesh>()) if (m.enabled && m.text != "") parts.Add("\"" + m.text + "\"");
         int next = depth;
         if (parts.Count > 0) { lines.Add(new string(' ', depth * 2) + string.Join("  ", parts)); next++; }
         foreach (Transform child in t) Describe(child, next, lines);
