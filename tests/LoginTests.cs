@@ -40,7 +40,7 @@ public class LoginTests
 
         Assert.Equal("UITest", Player.LoadedScene);
         Assert.Equal("003", ConfigContext.Instance.gameLevelData.curPlayID);
-        Assert.Equal(6, ConfigContext.Instance.gameLevelData.playerLevelDataList.Count);
+        Assert.Equal(9, ConfigContext.Instance.gameLevelData.playerLevelDataList.Count);
         Assert.Empty(Player.Errors);
     }
 
@@ -80,7 +80,7 @@ public class LoginTests
             Player.Step();
         }
 
-        Assert.Equal("6", EasySaveManager.LoadCommonString("CommonInfo", "CurrentLevelCount"));
+        Assert.Equal("9", EasySaveManager.LoadCommonString("CommonInfo", "CurrentLevelCount"));
         LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("003");
         Assert.Equal(LevelEnum.Battle, level.levelType);
         Assert.Equal("26", level.levelTarget[ConditionEnum.Moves]);

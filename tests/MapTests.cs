@@ -1,0 +1,164 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MapTests
+{
+    /// <summary>A new guest on the map, after the map's opening animations.</summary>
+    static void EnterMap(string save)
+    {
+        GameRun.Start(save);
+        Player.Run(0.5f);
+        Assert.True(PlayerInput.Click("TouristButton"));
+        Player.Step();
+        Player.Run(1f);
+    }
+
+    /// <summary>Progress as after winning levels 001 to last with three stars each; the map is
+    /// then entered again.</summary>
+    static void PassLevels(int last, int stars = 3)
+    {
+        LevelData data = ConfigContext.Instance.gameLevelData;
+        for (int i = 1; i <= last; i++)
+        {
+            PlayerLevelData level = ConfigContext.Instance.GetPlayerInfoByID(i.ToString("000"));
+            level.passed = true;
+            level.locked = false;
+            level.star = stars;
+        }
+        data.curPlayID = data.oldPassedID = last.ToString("000");
+        string next = ConfigContext.Instance.GetNextIDByID(data.curPlayID);
+        data.newID = next == "" ? data.curPlayID : next;
+        Loader.LoadScene("UITest");
+        Player.Run(1f);
+    }
+
+    static float CameraY { get { return GameObject.Find("tk2dCamera").transform.localPosition.y; } }
+
+    [Fact]
+    public void StarsOpenTheLockedArea()
+    {
+        EnterMap(GameRun.NewSaveFolder());
+        PassLevels(3);
+        string screen = PlayerInput.Show();
+        Assert.Contains("\"9/9\"", screen);
+        Assert.True(PlayerInput.Click("CloudLock"));
+        Player.Run(6f);
+        Assert.Equal(1, ConfigContext.Instance.GetOpenValueByArea("02"));
+        Assert.False(ConfigContext.Instance.GetPlayerInfoByID("004").locked);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void WithTooFewStarsTheAreaIsBoughtForEightCoinsOrTheCoinTipShows()
+    {
+        string save = GameRun.NewSaveFolder();
+        EnterMap(save);
+        EasySaveManager.SaveInt(10, ConnectionManager.Instance.Account, "PlayerInfo", "Coins");
+        EnterMap(save);
+        PassLevels(3, 1);
+        Assert.True(PlayerInput.Click("CloudLock"));
+        Player.Step();
+        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.BuyAreaPanel));
+        Assert.Contains("\"3/6\"", PlayerInput.Show());
+
+        Assert.True(PlayerInput.Click("BuyButton"));
+        Player.Run(5f);
+        Assert.Equal(2, GameManager.Instance().ItemSystem.GetAllCoin());
+        Assert.Equal(1, ConfigContext.Instance.GetOpenValueByArea("02"));
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.BuyAreaPanel));
+        Assert.False(ConfigContext.Instance.GetPlayerInfoByID("004").locked);
+
+        PassLevels(6, 1);
+        Assert.True(PlayerInput.Click("CloudLock"));
+        Player.Step();
+        Assert.True(PlayerInput.Click("BuyButton"));
+        Player.Step();
+        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.TipsforBuyCoinPanel));
+        Assert.Equal(0, ConfigContext.Instance.GetOpenValueByArea("03"));
+        Assert.Equal(2, GameManager.Instance().ItemSystem.GetAllCoin());
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void SettingsSurviveARestartAndQuitAsksFirst()
+    {
+        string save = GameRun.NewSaveFolder();
+        EnterMap(save);
+        Assert.True(PlayerInput.Click("MusicButton"));
+        Assert.True(PlayerInput.Click("NotifyButton"));
+        Player.Run(0.5f);
+        Assert.Contains("sprite Music_Off", PlayerInput.Show());
+
+        EnterMap(save);
+        string screen = PlayerInput.Show();
+        Assert.Contains("sprite Music_Off", screen);
+        Assert.Contains("sprite Notify_Off", screen);
+        Assert.DoesNotContain("sprite Sound_Off", screen);
+
+        Assert.True(PlayerInput.Click("QuitButton"));
+        Assert.True(PlayerInput.Click("LeaveNoButton"));
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.SureLeavePanel));
+        Assert.False(Application.hasQuit);
+        Assert.True(PlayerInput.Click("QuitButton"));
+        Assert.Contains("\"Leave the game?\"", PlayerInput.Show());
+        Assert.True(PlayerInput.Click("LeaveYesButton"));
+        Assert.True(Application.hasQuit);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AHigherRemoteVersionOpensTheUpdatePrompt()
+    {
+        string save = GameRun.NewSaveFolder();
+        EnterMap(save);
+        GameConfigManager.Instance.remoteConfigData = new GameConfigData { version = "2.0" };
+        Loader.LoadScene("UITest");
+        Player.Run(1f);
+        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.UpdateVersionPanel));
+        Assert.Contains("\"Version 2.0 is out. Please update the game.\"", PlayerInput.Show());
+        Assert.True(PlayerInput.Click("UpdateCloseButton"));
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.UpdateVersionPanel));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AfterTheLastLevelTheClearanceScreenShows()
+    {
+        EnterMap(GameRun.NewSaveFolder());
+        PassLevels(9);
+        TileGameManager.Instance.currentID = "009";
+        TileGameManager.Instance.isNewStart = true;
+        Loader.LoadScene("UITest");
+        Player.Run(2f);
+        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.ClearancePanel));
+        Assert.Contains("\"You have passed every level!\"", PlayerInput.Show());
+        Assert.True(PlayerInput.Click("ClearanceCloseButton"));
+        Player.Run(1f);
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.ClearancePanel));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void AFlickGlidesAndStopsAtTheMapsEndAndATapStopsTheGlide()
+    {
+        EnterMap(GameRun.NewSaveFolder());
+        float bottom = CameraY;
+        EasyTouch.Swipe(new Vector2(320f, 660f), new Vector2(320f, 300f), 0.2f);
+        float released = CameraY;
+        Player.Run(0.1f);
+        Assert.True(CameraY > released);
+
+        EasyTouch.Tap(new Vector2(320f, 480f));
+        float tapped = CameraY;
+        Player.Run(1f);
+        Assert.Equal(tapped, CameraY);
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.LevelInfoPanel));
+
+        for (int i = 0; i < 5; i++) EasyTouch.Swipe(new Vector2(320f, 660f), new Vector2(320f, 300f), 0.2f);
+        Player.Run(2f);
+        float top = GameObject.Find("TkChooseLevel-8").transform.localPosition.y;
+        Assert.True(CameraY <= top && CameraY > bottom);
+        Assert.Empty(Player.Errors);
+    }
+}
