@@ -25,11 +25,13 @@ public class MessageComponent : MonoBehaviour
 	{
 		object obj;
 		_requestId = appRequest.TryGetValue("id", out obj) ? obj as string : null;
-		_from = appRequest.TryGetValue("from", out obj) ? obj as string : "";
+		Dictionary<string, object> from = appRequest.TryGetValue("from", out obj) ? obj as Dictionary<string, object> : null;
+		_from = from != null ? from["id"] as string : "";
+		string name = from != null ? from["name"] as string : "";
 		string[] data = (appRequest["data"] as string).Split(':');
 		_verb = data[0];
 		_kind = data[1];
-		_messageLabel.text = Language.Get("MessageComponent.Label." + _verb + _kind, _from);
+		_messageLabel.text = Language.Get("MessageComponent.Label." + _verb + _kind, name);
 	}
 
 	private void AcceptHandle(GameObject go)
@@ -56,12 +58,12 @@ public class MessageComponent : MonoBehaviour
 		{
 			List<string> to = new List<string>();
 			to.Add(_from);
-			SocialPlatformManager.GetInstance().SendAppRequest(to, "Send:" + _kind, null);
+			SocialPlatformManager.GetInstance().SendAppRequest(to, "Send:" + _kind, delegate(bool sent) {});
 		}
 
 		List<string> ids = new List<string>();
 		ids.Add(_requestId);
-		ConnectionCenter.GetInstance().DeleteAppRequest(ids, 5f, 10f, null);
+		ConnectionCenter.GetInstance().DeleteAppRequest(ids, 5f, 10f, delegate(bool deleted) {});
 		mPanel.DeleteMessage(this);
 	}
 }

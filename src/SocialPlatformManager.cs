@@ -58,8 +58,6 @@ public class SocialPlatformManager
 	/// </summary>
 	public void SendAppRequest(System.Collections.Generic.List<string> friendIds, string data, Action<bool> callback)
 	{
-		if(callback != null){
-			callback(false);
-		}
+		callback(false);
 	}
 }
