@@ -36,6 +36,27 @@ public class MapTests
     static float CameraY { get { return GameObject.Find("tk2dCamera").transform.localPosition.y; } }
 
     [Fact]
+    public void TheMapShowsLevelsAndCloudsAndAnOpenLevelOpensItsPanel()
+    {
+        EnterMap(GameRun.NewSaveFolder());
+        PassLevels(2, 2);
+        Player.Run(2f);
+        string screen = PlayerInput.Show();
+        Assert.Contains("button TkChooseLevel-0", screen);
+        Assert.Contains("\"9\"", screen);
+        Assert.Equal(4, screen.Split("sprite Star\n").Length - 1);
+        Assert.Equal(6, screen.Split("sprite Level_Lock").Length - 1);
+        Assert.Contains("\"Area 02\"", screen);
+        Assert.Contains("sprite Cloud_Last", screen);
+
+        Assert.True(PlayerInput.Click("TkChooseLevel-3"));
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.LevelInfoPanel));
+        Assert.True(PlayerInput.Click("TkChooseLevel-2"));
+        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.LevelInfoPanel));
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
     public void StarsOpenTheLockedArea()
     {
         EnterMap(GameRun.NewSaveFolder());
