@@ -1,5 +1,5 @@
 /// <summary>
-/// Where a friend is on the map: their open id and the last level they reached.
+/// A friend's place on the map: their social id and the last level they reached.
 /// </summary>
 public class FriendsPosInfo
 {

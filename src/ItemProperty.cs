@@ -1,6 +1,6 @@
 /// <summary>
-/// An item as the catalogue describes it: its id, name and description keys, icon, coin price and
-/// how many come in a bundle.
+/// An item as the shop and the gift lists show it: id, name and description keys, picture, price
+/// in coins and how many come together.
 /// </summary>
 public class ItemProperty
 {

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The level gift packages: giftDic by level number ("7"), and the levels whose package was
-/// already claimed.
+/// The level gifts the server offers: giftDic maps a level number ("7") to its gifts, and
+/// levelpackageIds lists the level numbers whose gift was already claimed.
 /// </summary>
 public class LevelGiftData
 {

@@ -43,23 +43,27 @@ public class TileGameManager : MonoBehaviour
 	public bool hasClickedPlayerButton;
 
 	/// <summary>
-	/// The daily gift: its panel was opened, a gift waits to be claimed, today's gift was taken.
+	/// The daily gift: its panel was opened, a gift waits to be claimed.
 	/// </summary>
 	public bool openedDailyPanel;
 	public bool hasDailyGiftToGet;
-	public bool hasGettedGift;
+
+	void Awake()
+	{
+		Instance = this;
+	}
 
 	/// <summary>
-	/// Level gifts: the levels with an unclaimed gift, the one asked for, whether the map asked,
-	/// and the items the last claim gave.
+	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
+	/// (not LevelInfoPanel) asked; the items the last claim gave.
 	/// </summary>
 	public System.Collections.Generic.List<string> giftLevelIds = new System.Collections.Generic.List<string>();
 	public string curGiftLevelId;
 	public bool sentToMap;
 	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
 
-	void Awake()
-	{
-		Instance = this;
-	}
+	/// <summary>
+	/// Today's calendar gift was claimed in this session.
+	/// </summary>
+	public bool hasGettedGift;
 }
