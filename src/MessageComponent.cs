@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A friend's request in the mail list, "Verb:Kind" with Kind Life or Key. Accepting a sent life
-/// or key takes it; accepting an ask sends one back. The request is then deleted.
+/// takes it; accepting an ask sends one back. The request is then deleted, which credits a sent
+/// key (ConnectionCenter.DeleteAppRequest).
 /// </summary>
 public class MessageComponent : MonoBehaviour
 {
@@ -42,17 +43,6 @@ public class MessageComponent : MonoBehaviour
 		{
 			GameManager.Instance().EnergySystem.AddEnergy(1);
 			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUpdateLivesLabel);
-		}
-		else if(_verb == "Send" && _kind == "Key")
-		{
-			string account = ConnectionManager.Instance.Account;
-			int keys = 0;
-			if(EasySaveManager.IsInfoExist(account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount"))
-			{
-				keys = EasySaveManager.LoadInt(account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount");
-			}
-			EasySaveManager.SaveInt(keys + 1, account, FileEnum.PlayerInfo.ToString(), "AreaKeyCount");
-			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnRefreshAreaKey);
 		}
 		else if(_verb == "Ask")
 		{

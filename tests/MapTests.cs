@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,26 @@ public class MapTests
         data.newID = next == "" ? data.curPlayID : next;
         Loader.LoadScene("UITest");
         Player.Run(1f);
+    }
+
+    /// <summary>A save folder whose settings talk to the game server at port, with the social
+    /// SDK on when social settings are given.</summary>
+    static string OnlineSave(int port, string social = null)
+    {
+        string save = GameRun.NewSaveFolder();
+        Directory.CreateDirectory(save);
+        File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"),
+            "{\"ServerUrl\":\"http://127.0.0.1:" + port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":" + (social != null ? 1 : 0) + "}");
+        if (social != null) File.WriteAllText(Path.Combine(save, "social.json"), social);
+        return save;
+    }
+
+    static void EnterMapOnline(string save, string button)
+    {
+        GameRun.Start(save);
+        Player.Run(0.5f);
+        Assert.True(PlayerInput.Click(button));
+        Player.Run(3f);
     }
 
     static float CameraY { get { return GameObject.Find("tk2dCamera").transform.localPosition.y; } }
@@ -181,5 +202,140 @@ public class MapTests
         float top = GameObject.Find("TkChooseLevel-8").transform.localPosition.y;
         Assert.True(CameraY <= top && CameraY > bottom);
         Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void TheFirstMapVisitOfADayGivesTheDailyGiftOnce()
+    {
+        GameServer server = GameServer.Start(GameServer.FreePort(), Path.Combine(GameRun.NewSaveFolder(), "server"));
+        try
+        {
+            string save = OnlineSave(server.Port);
+            EnterMapOnline(save, "TouristButton");
+            Assert.True(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+            GiftData gift = ConnectionManager.Instance.GiftInfoList[0].giftData;
+            ItemType item = GameManager.Instance().ItemSystem.GetItemTypeByID(gift.giftID);
+            Assert.Equal(gift.giftCount, GameManager.Instance().ItemSystem.GetItemCount(item));
+            Assert.Contains("sprite Daily_hasGift", PlayerInput.Show());
+            Assert.DoesNotContain("sprite Loading", PlayerInput.Show());
+            Assert.True(PlayerInput.Click("DailyCloseButton"));
+            Player.Run(1f);
+            Assert.False(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+
+            EnterMapOnline(save, "TouristButton");
+            Assert.False(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+            Assert.Equal(gift.giftCount, GameManager.Instance().ItemSystem.GetItemCount(item));
+            Assert.Empty(Player.Errors);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void ADailyRewardFailureClosesThePanelAndShowsTheTimeOutToast()
+    {
+        GameServer server = GameServer.Start(GameServer.FreePort(), Path.Combine(GameRun.NewSaveFolder(), "server"));
+        GameRun.Start(OnlineSave(server.Port));
+        Player.Run(0.5f);
+        Assert.True(PlayerInput.Click("TouristButton"));
+        Player.Run(0.2f);
+        server.Stop();
+        Player.Run(1.5f);
+        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+        Player.Run(1f);
+        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+        Assert.Contains("\"The server did not answer in time.\"", PlayerInput.Show());
+        Assert.False(TileGameManager.Instance.hasGettedGift);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ALevelGiftShowsItsMarkerAndIsClaimedIntoTheBackpack()
+    {
+        string folder = Path.Combine(GameRun.NewSaveFolder(), "server");
+        GameServer server = GameServer.Start(GameServer.FreePort(), folder);
+        try
+        {
+            string uid = "dev-" + SystemInfo.deviceUniqueIdentifier;
+            Directory.CreateDirectory(Path.Combine(folder, "players"));
+            File.WriteAllText(Path.Combine(folder, "players", uid + ".json"), "{\"uid\":\"" + uid + "\",\"openid\":\"\",\"coin\":0,\"items\":{},\"area_lock\":\"1_1\",\"areakey\":0,\"rmads\":0," +
+                "\"levels\":{\"1\":{\"star\":3,\"score\":5000}},\"daily\":[\"" + System.DateTime.UtcNow.ToString("yyyy-MM-dd") + "\"],\"levelpackage\":[]}");
+            EnterMapOnline(OnlineSave(server.Port), "TouristButton");
+            Assert.Contains("sprite Level_Gift", PlayerInput.Show());
+            Assert.Equal(new[] { "003" }, TileGameManager.Instance.giftLevelIds);
+
+            // Level 002 is won: the game goes back to the map with level 003 newly open.
+            PlayerLevelData won = ConfigContext.Instance.GetPlayerInfoByID("002");
+            won.passed = true;
+            won.star = 2;
+            LevelData data = ConfigContext.Instance.gameLevelData;
+            data.curPlayID = data.oldPassedID = "002";
+            data.newID = "003";
+            TileGameManager.Instance.isBackFromGame = true;
+            Loader.LoadScene("UITest");
+            Player.Run(1f);
+
+            Assert.True(PanelController.HasPanelOpened(UIPanelEnum.GiftPanel));
+            Assert.Equal(2, TileGameManager.Instance.levelgiftList.Count);
+            foreach (ItemProperty gift in TileGameManager.Instance.levelgiftList)
+                Assert.Equal(gift.conbinQuantity, GameManager.Instance().ItemSystem.GetItemCount((ItemType)gift.id));
+            Assert.Contains("\"x1\"", PlayerInput.Show());
+            Assert.DoesNotContain("sprite Level_Gift", PlayerInput.Show());
+            Assert.True(PlayerInput.Click("GiftCloseButton"));
+            Assert.False(PanelController.HasPanelOpened(UIPanelEnum.GiftPanel));
+            Assert.Empty(Player.Errors);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void FriendsRequestsAreReadAndAcceptedFromTheMail()
+    {
+        GameServer server = GameServer.Start(GameServer.FreePort(), Path.Combine(GameRun.NewSaveFolder(), "server"));
+        try
+        {
+            string save = OnlineSave(server.Port, "{\"id\":\"1000001\",\"name\":\"Ann\",\"friends\":[{\"id\":\"1000002\",\"name\":\"Bob\"}]," +
+                "\"requests\":[{\"id\":\"r1\",\"from\":\"1000002\",\"data\":\"Send:Life\"},{\"id\":\"r2\",\"from\":\"1000002\",\"data\":\"Ask:Key\"}]}");
+            EnterMapOnline(save, "FacebookButton");
+            PlayerInput.Click("DailyCloseButton");
+            Player.Run(1f);
+            int lives = GameManager.Instance().EnergySystem.GetCurrentEnergyCount();
+
+            Assert.True(PlayerInput.Click("MailButton"));
+            string screen = PlayerInput.Show();
+            Assert.Contains("\"Bob sent you a life.\"", screen);
+            Assert.Contains("\"Bob asks you for a key.\"", screen);
+            Assert.True(PlayerInput.Click("AcceptButton"));
+            Player.Step();
+            Assert.True(PlayerInput.Click("AcceptButton"));
+            Player.Step();
+            Assert.Equal(lives + 1, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
+            Assert.Contains("1000002:Send:Key", SocialSdk.Sent);
+            Assert.Equal("", SocialSdk.Requests());
+            Assert.DoesNotContain("AcceptButton", PlayerInput.Show());
+            Assert.Empty(Player.Errors);
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
+    public void AskingFriendsForAKeySendsTheRequestThroughTheSocialPlatform()
+    {
+        GameServer server = GameServer.Start(GameServer.FreePort(), Path.Combine(GameRun.NewSaveFolder(), "server"));
+        try
+        {
+            EnterMapOnline(OnlineSave(server.Port, "{\"id\":\"1000001\",\"name\":\"Ann\",\"friends\":[{\"id\":\"1000002\",\"name\":\"Bob\"}],\"requests\":[]}"), "FacebookButton");
+            PlayerInput.Click("DailyCloseButton");
+            Player.Run(1f);
+            PassLevels(3, 1);
+            Assert.True(PlayerInput.Click("CloudLock"));
+            Assert.True(PlayerInput.Click("AskFriendButton"));
+            Assert.Contains("\"Ask your friends for a key?\"", PlayerInput.Show());
+            Assert.True(PlayerInput.Click("AskButton"));
+            Assert.Contains("1000002:Ask:Key", SocialSdk.Sent);
+            Assert.False(PanelController.HasPanelOpened(UIPanelEnum.AskRequestPanel));
+            Assert.True(PanelController.HasPanelOpened(UIPanelEnum.BuyAreaPanel));
+            Assert.Empty(Player.Errors);
+        }
+        finally { server.Stop(); }
     }
 }

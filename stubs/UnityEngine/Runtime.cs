@@ -189,18 +189,21 @@ namespace UnityEngine
         public void AddField(string key, int value) { AddField(key, value.ToString()); }
     }
 
-    /// <summary>WWW over real HTTP: the request runs in the background; the first isDone waits for
-    /// the answer (or an error, at most the client's timeout), because the stand-in's frames run
-    /// faster than real time and a game-time timeout would give up before any answer.</summary>
+    /// <summary>WWW over real HTTP: the request runs in the background; as in Unity it is not done
+    /// in the frame that made it; the first isDone of a later frame waits for the answer (or an
+    /// error, at most the client's timeout), because the stand-in's frames run faster than real
+    /// time and a game-time timeout would give up before any answer.</summary>
     public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly System.Threading.Tasks.Task<string> request;
+        readonly int frame;
         public string url { get; private set; }
         public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
             this.url = url;
+            frame = Time.frameCount;
             request = form == null ? client.GetStringAsync(url) : Post(url, form);
         }
         static async System.Threading.Tasks.Task<string> Post(string url, WWWForm form)
@@ -209,7 +212,7 @@ namespace UnityEngine
             answer.EnsureSuccessStatusCode();
             return await answer.Content.ReadAsStringAsync();
         }
-        public bool isDone { get { ((IAsyncResult)request).AsyncWaitHandle.WaitOne(); return true; } }
+        public bool isDone { get { return Time.frameCount != frame && ((IAsyncResult)request).AsyncWaitHandle.WaitOne(); } }
         public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
         public string error { get { return request.IsFaulted ? request.Exception.GetBaseException().Message : request.IsCanceled ? "timeout" : null; } }
         public float progress { get { return isDone ? 1f : 0f; } }
