@@ -150,18 +150,29 @@ public class MapTests
     }
 
     [Fact]
-    public void AHigherRemoteVersionOpensTheUpdatePrompt()
+    public void TheServersConfigOpensTheUpdatePromptThenTheDailyPanelAndTheRatePrompt()
     {
-        string save = GameRun.NewSaveFolder();
-        EnterMap(save);
-        GameConfigManager.Instance.remoteConfigData = new GameConfigData { version = "2.0" };
-        Loader.LoadScene("UITest");
-        Player.Run(1f);
-        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.UpdateVersionPanel));
-        Assert.Contains("\"Version 2.0 is out. Please update the game.\"", PlayerInput.Show());
-        Assert.True(PlayerInput.Click("UpdateCloseButton"));
-        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.UpdateVersionPanel));
-        Assert.Empty(Player.Errors);
+        string folder = Path.Combine(GameRun.NewSaveFolder(), "server");
+        Directory.CreateDirectory(folder);
+        string data = File.ReadAllText(Path.Combine(Application.dataPath, "..", "stubs", "Services", "GameServerData.json"));
+        File.WriteAllText(Path.Combine(folder, "data.json"), data.Replace("\"config\": null", "\"config\": {\"version\":\"2.0\",\"device\":\"None\"," +
+            "\"store\":\"TestStore\",\"canPay\":\"0\",\"toggleRateMe\":\"1\",\"rate\":\"Universal\"}"));
+        GameServer server = GameServer.Start(GameServer.FreePort(), folder);
+        try
+        {
+            int asked = RatePrompt.Asked.Count;
+            EnterMapOnline(OnlineSave(server.Port), "TouristButton");
+            Assert.True(PanelController.HasPanelOpened(UIPanelEnum.UpdateVersionPanel));
+            Assert.False(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+            Assert.Contains("\"Version 2.0 is out. Please update the game.\"", PlayerInput.Show());
+            Assert.Equal(asked + 1, RatePrompt.Asked.Count);
+            Assert.True(PlayerInput.Click("UpdateCloseButton"));
+            Player.Step();
+            Assert.False(PanelController.HasPanelOpened(UIPanelEnum.UpdateVersionPanel));
+            Assert.True(PanelController.HasPanelOpened(UIPanelEnum.DailyLandingPanel));
+            Assert.Empty(Player.Errors);
+        }
+        finally { server.Stop(); }
     }
 
     [Fact]
