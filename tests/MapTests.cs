@@ -78,9 +78,10 @@ public class MapTests
     }
 
     [Fact]
-    public void StarsOpenTheLockedArea()
+    public void StarsOpenTheLockedAreaWhichStaysOpenAfterQuitting()
     {
-        EnterMap(GameRun.NewSaveFolder());
+        string save = GameRun.NewSaveFolder();
+        EnterMap(save);
         PassLevels(3);
         string screen = PlayerInput.Show();
         Assert.Contains("\"9/9\"", screen);
@@ -88,6 +89,12 @@ public class MapTests
         Player.Run(6f);
         Assert.Equal(1, ConfigContext.Instance.GetOpenValueByArea("02"));
         Assert.False(ConfigContext.Instance.GetPlayerInfoByID("004").locked);
+
+        Assert.True(PlayerInput.Click("QuitButton"));
+        Assert.True(PlayerInput.Click("LeaveYesButton"));
+        EnterMap(save);
+        Assert.Equal(1, ConfigContext.Instance.GetOpenValueByArea("02"));
+        Assert.Equal("004", ConfigContext.Instance.gameLevelData.newID);
         Assert.Empty(Player.Errors);
     }
 
