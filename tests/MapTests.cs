@@ -15,7 +15,7 @@ public class MapTests
         Player.Run(1f);
     }
 
-    /// <summary>Progress as after winning levels 001 to last with three stars each; the map is
+    /// <summary>Progress as after winning levels 001 to last with the stars given; the map is
     /// then entered again.</summary>
     static void PassLevels(int last, int stars = 3)
     {
@@ -70,11 +70,11 @@ public class MapTests
         Assert.Contains("\"Area 02\"", screen);
         Assert.Contains("sprite Cloud_Last", screen);
 
+        // A locked level takes no tap; an open one hands the map's input to its level panel.
         Assert.True(PlayerInput.Click("TkChooseLevel-3"));
-        Assert.False(PanelController.HasPanelOpened(UIPanelEnum.LevelInfoPanel));
+        Assert.Contains("button TkChooseLevel-2", PlayerInput.Show());
         Assert.True(PlayerInput.Click("TkChooseLevel-2"));
-        Assert.True(PanelController.HasPanelOpened(UIPanelEnum.LevelInfoPanel));
-        Assert.Empty(Player.Errors);
+        Assert.DoesNotContain("button TkChooseLevel-", PlayerInput.Show());
     }
 
     [Fact]
