@@ -1,8 +1,13 @@
 /// <summary>
-/// Whether the board takes moves; a dialog over a level sets CantMoveTiles.
+/// None lets the player move tiles; the Use…Item states make the next tap apply that item.
 /// </summary>
 public enum GameStateEnum
 {
 	None,
-	CantMoveTiles
+	CantMoveTiles,
+	UseHammerItem,
+	UseHorizontalMagicStickItem,
+	UseVerticalMagicStickItem,
+	UseCrossMagicStickItem,
+	UseSwappingItem
 }

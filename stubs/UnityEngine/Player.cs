@@ -52,6 +52,7 @@ namespace UnityEngine
             Errors.Clear();
             Time.Reset();
             Application.hasQuit = false;
+            Input.Reset();
             Resources.ClearCache();
             PlayerPrefs.Reload();
             sceneBuilder = buildScene;

@@ -52,6 +52,7 @@ namespace UnityEngine
             set { persistent = value; Directory.CreateDirectory(value); }
         }
         public static string loadedLevelName { get; internal set; } = "";
+        public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static void LoadLevel(string name) { Player.RequestScene(name); }
         /// <summary>Set once the game has asked to quit; the host then ends.</summary>
@@ -119,7 +120,15 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int w, int h) { width = w; height = h; }
     }
-    public class Material : Object { public Texture mainTexture; }
+    public class Material : Object
+    {
+        public Texture mainTexture;
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
+    }
+    /// <summary>Particles are not simulated; the type exists for the game's lookups.</summary>
+    public class ParticleSystem : Component { }
     public class AudioClip : Object { }
 
     public static class Resources
@@ -240,6 +249,7 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
+        public Vector3 center;
     }
     public class Renderer : Component
     {
@@ -250,18 +260,26 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
+        public float depth;
+        /// <summary>An orthographic view of a 640x960 screen: half the screen's height spans
+        /// orthographicSize world units, looking along the camera's forward.</summary>
         public float orthographicSize = 5f;
-        /// <summary>An orthographic view of a 640x960 screen centred on the camera.</summary>
+        public int pixelWidth { get { return 640; } }
+        public int pixelHeight { get { return 960; } }
+        float Unit { get { return orthographicSize * 2f / pixelHeight; } }
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            return new Ray(transform.position + transform.right * ((p.x - pixelWidth / 2f) * Unit) + transform.up * ((p.y - pixelHeight / 2f) * Unit), transform.forward);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 w)
+        {
+            Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
+            return new Vector3(l.x / Unit + pixelWidth / 2f, l.y / Unit + pixelHeight / 2f, l.z);
+        }
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            float unit = 2f * orthographicSize / Screen.height;
             Vector3 c = transform.position;
-            return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, p.z);
+            return new Vector3(c.x + (p.x - 320f) * Unit, c.y + (p.y - 480f) * Unit, p.z);
         }
-    }
-    public static class Screen
-    {
-        public static int width { get { return 640; } }
-        public static int height { get { return 960; } }
     }
 }
