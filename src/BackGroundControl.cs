@@ -1595,11 +1595,11 @@ public class BackGroundControl : MonoBehaviour
 
     /// <summary>
     /// Picks the last marker whose id is no longer in giftLevelIds. It is deactivated, not
-    /// destroyed, and dropped from the list.
+    /// destroyed, and dropped from the list; when every marker is still listed, none is.
     /// </summary>
     public void ClosedGiftPic()
     {
-        int _index = 0;
+        int _index = -1;
         for (int i = 0; i < _giftComponentList.Count; i++)
         {
             bool _isRemaind = true;
@@ -1617,6 +1617,7 @@ public class BackGroundControl : MonoBehaviour
             }
         }
 
+        if (_index < 0) return;
         _giftComponentList[_index].gameObject.SetActive(false);
         _giftComponentList.RemoveAt(_index);
     }

@@ -69,6 +69,7 @@ public static class PanelController
 		tran.localScale = Vector3.one;
 		panel = tran.GetComponent<GameBasePanel>();
 		_panels[panelEnum] = panel;
+		_opened.Remove(panelEnum);
 		return panel;
 	}
 }

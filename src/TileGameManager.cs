@@ -31,18 +31,36 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	public bool lockingArea;
 
+	/// <summary>
+	/// The level last chosen or played, and whether the map opens as after a fresh start of it
+	/// or a return from it.
+	/// </summary>
+	public string currentID = "001";
+	public bool isNewStart;
+	public bool isBackFromGame;
+	public int playTimes;
+
+	/// <summary>
+	/// Map taps: a map button was just tapped; the player has tapped the map once.
+	/// </summary>
+	public bool hasClickedMapButton;
+	public bool hasClickedPlayerButton;
+
+	/// <summary>
+	/// The daily gift: its panel was opened, a gift waits to be claimed.
+	/// </summary>
+	public bool openedDailyPanel;
+	public bool hasDailyGiftToGet;
+
 	void Awake()
 	{
 		Instance = this;
 	}
 
 	/// <summary>
-	/// The level being played and the boosters picked for it.
+	/// The boosters picked for the level being played.
 	/// </summary>
-	public string currentID = string.Empty;
 	public System.Collections.Generic.List<ItemData> itemDataList = new System.Collections.Generic.List<ItemData>();
-	public int playTimes;
-	public bool isBackFromGame;
 
 	/// <summary>
 	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
@@ -54,11 +72,9 @@ public class TileGameManager : MonoBehaviour
 	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
 
 	/// <summary>
-	/// Today's calendar gift was claimed in this session; one waits; its panel was opened.
+	/// Today's calendar gift was claimed in this session.
 	/// </summary>
 	public bool hasGettedGift;
-	public bool hasDailyGiftToGet;
-	public bool openedDailyPanel;
 
 	#region board
 	public delegate void ConditionChangeHandler(WinConditionData condition);

@@ -55,8 +55,11 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static void LoadLevel(string name) { Player.RequestScene(name); }
+        /// <summary>Set once the game has asked to quit; the host then ends.</summary>
+        public static bool hasQuit { get; internal set; }
         public static void Quit()
         {
+            hasQuit = true;
             foreach (GameObject go in Player.RootObjects())
                 go.BroadcastMessage("OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
         }
