@@ -40,7 +40,7 @@ public class LoginTests
 
         Assert.Equal("UITest", Player.LoadedScene);
         Assert.Equal("003", ConfigContext.Instance.gameLevelData.curPlayID);
-        Assert.Equal(7, ConfigContext.Instance.gameLevelData.playerLevelDataList.Count);
+        Assert.Equal(9, ConfigContext.Instance.gameLevelData.playerLevelDataList.Count);
         Assert.Empty(Player.Errors);
     }
 
@@ -80,13 +80,13 @@ public class LoginTests
             Player.Step();
         }
 
-        Assert.Equal("7", EasySaveManager.LoadCommonString("CommonInfo", "CurrentLevelCount"));
+        Assert.Equal("9", EasySaveManager.LoadCommonString("CommonInfo", "CurrentLevelCount"));
         LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("003");
         Assert.Equal(LevelEnum.Battle, level.levelType);
         Assert.Equal("26", level.levelTarget[ConditionEnum.Moves]);
         Assert.Equal(9000, level.starStage[2].starScore);
         Assert.Equal(0.333f, level.pathPercent);
-        Assert.Equal(new[] { 4, 5, 7 }, level.pushItems);
+        Assert.Equal(new[] { 11, 12, 13 }, level.pushItems);
         Assert.Equal("004", ConfigContext.Instance.GetNextIDByID("003"));
         Assert.Empty(Player.Errors);
     }
