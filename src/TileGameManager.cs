@@ -44,4 +44,14 @@ public class TileGameManager : MonoBehaviour
 	/// Today's calendar gift was claimed in this session.
 	/// </summary>
 	public bool hasGettedGift;
+
+	/// <summary>
+	/// The level being played.
+	/// </summary>
+	public LevelInfoData levelInfoData;
+
+	/// <summary>
+	/// True once the witch's last hit is on its way; the princess then takes no more hits.
+	/// </summary>
+	public bool enemyWillDie;
 }
