@@ -32,6 +32,15 @@ public class TileGameManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The level being played and the boosters picked for it.
+	/// </summary>
+	public string currentID = string.Empty;
+	public System.Collections.Generic.List<ItemData> itemDataList = new System.Collections.Generic.List<ItemData>();
+	public int playTimes;
+	public bool isBackFromGame;
+	public GameStateEnum gameStateEnum;
+
+	/// <summary>
 	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
 	/// (not LevelInfoPanel) asked; the items the last claim gave.
 	/// </summary>
@@ -41,7 +50,7 @@ public class TileGameManager : MonoBehaviour
 	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
 
 	/// <summary>
-	/// Today's calendar gift was claimed in this session.
+	/// Today's calendar gift was claimed in this session; one waits; its panel was opened.
 	/// </summary>
 	public bool hasGettedGift;
 
@@ -54,4 +63,6 @@ public class TileGameManager : MonoBehaviour
 	/// True once the witch's last hit is on its way; the princess then takes no more hits.
 	/// </summary>
 	public bool enemyWillDie;
+	public bool hasDailyGiftToGet;
+	public bool openedDailyPanel;
 }
