@@ -70,4 +70,12 @@ public class EffectLibrary : MonoBehaviour
 	public void ShowRemindEffect(Vector3 position) { Play("ShowRemindEffect", position); }
 	public void PlayFiveRotate(Vector3 position, int count) { Play("PlayFiveRotate", position); }
 	public void PlayFive2(Vector3 from, Vector3 to) { Play("PlayFive2", to); }
+
+	public GameObject ShowStarShineEffect(Vector3 position)
+	{
+		Transform effect = GameObjectUtil.InstantiateObject(GameObjectUtil.LoadGameObject("Effect01/Prefab/UIFx/StarShineEffect"));
+		effect.position = position;
+		Destroy(effect.gameObject, 1f);
+		return effect.gameObject;
+	}
 }

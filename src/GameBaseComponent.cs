@@ -99,63 +99,116 @@ public abstract class GameBaseComponent : MonoBehaviour
 			}
 		});
 	}
-
 	/// <summary>
-	/// Tweens tranObj's local x from fromValue to toValue over timeObj, eased by curveObj.
+	/// Tweens a value from fromValue to toValue over timeObj after delayObj, shaped by curveObj
+	/// (linear without one), handing each step to apply.
 	/// </summary>
-	protected void MoveHorizontalTranByCurve(CurveInfo info)
+	private LTDescr TweenValue(CurveInfo info, System.Action<float> apply)
 	{
-		Transform tran = info.tranObj;
-		TweenByCurve(info, delegate(float v) { tran.localPosition = new Vector3(v, tran.localPosition.y, tran.localPosition.z); });
+		LTDescr d = LeanTween.value(info.tranObj.gameObject, apply, info.fromValue, info.toValue, info.timeObj).setDelay(info.delayObj);
+		if(info.curveObj != null)
+		{
+			d.setEase(info.curveObj);
+		}
+		return d;
 	}
 
-	/// <summary>
-	/// Tweens tranObj's local y from fromValue to toValue over timeObj, eased by curveObj.
-	/// </summary>
 	protected void MoveVerticalTran(CurveInfo info)
 	{
 		Transform tran = info.tranObj;
-		TweenByCurve(info, delegate(float v) { tran.localPosition = new Vector3(tran.localPosition.x, v, tran.localPosition.z); });
+		TweenValue(info, delegate(float v) {
+			tran.localPosition = new Vector3(tran.localPosition.x, v, tran.localPosition.z);
+		});
 	}
 
-	/// <summary>
-	/// Tweens the y offset of tranObj's UIAnchor (a top bar).
-	/// </summary>
+	protected void MoveHorizontalTranByCurve(CurveInfo info)
+	{
+		Transform tran = info.tranObj;
+		TweenValue(info, delegate(float v) {
+			tran.localPosition = new Vector3(v, tran.localPosition.y, tran.localPosition.z);
+		});
+	}
+
 	protected void MoveAnchorByTop(CurveInfo info)
 	{
 		UIAnchor anchor = info.tranObj.GetComponent<UIAnchor>();
-		if(anchor == null)
-		{return;}
-		TweenByCurve(info, delegate(float v) { anchor.pixelOffset = new Vector2(anchor.pixelOffset.x, v); });
+		TweenValue(info, delegate(float v) {
+			if(anchor != null)
+			{
+				anchor.pixelOffset.y = v;
+			}
+		});
 	}
 
-	/// <summary>
-	/// Tweens the y offset of tranObj's UIAnchor (a bottom bar).
-	/// </summary>
 	protected void MoveAnchorByButtom(CurveInfo info)
 	{
 		MoveAnchorByTop(info);
 	}
 
-	/// <summary>
-	/// Tweens the alpha of tranObj's widget or panel.
-	/// </summary>
+	protected void MoveAnchorByRight(CurveInfo info)
+	{
+		UIAnchor anchor = info.tranObj.GetComponent<UIAnchor>();
+		TweenValue(info, delegate(float v) {
+			if(anchor != null)
+			{
+				anchor.pixelOffset.x = v;
+			}
+		});
+	}
+
 	protected void PlayAlphaByCurve(CurveInfo info)
 	{
 		UIRect rect = info.tranObj.GetComponent<UIRect>();
-		if(rect == null)
-		{return;}
-		TweenByCurve(info, delegate(float v) { rect.alpha = v; });
+		TweenValue(info, delegate(float v) {
+			if(rect != null)
+			{
+				rect.alpha = v;
+			}
+		});
 	}
 
-	private void TweenByCurve(CurveInfo info, System.Action<float> apply)
+	/// <summary>
+	/// Scales tranObj by the curve over timeObj after delayObj: the curve itself grows or shrinks.
+	/// </summary>
+	protected void PlayCurveByScale(CurveInfo info)
 	{
-		if(info.tranObj == null)
-		{return;}
-		LTDescr tween = LeanTween.value(info.tranObj.gameObject, apply, info.fromValue, info.toValue, info.timeObj).setDelay(info.delayObj);
-		if(info.curveObj != null)
+		Transform tran = info.tranObj;
+		AnimationCurve curve = info.curveObj;
+		LeanTween.value(tran.gameObject, delegate(float v) {
+			tran.localScale = Vector3.one * (curve == null ? v : curve.Evaluate(v));
+		}, 0f, 1f, info.timeObj).setDelay(info.delayObj);
+	}
+
+	/// <summary>
+	/// The step of a LeanTween.value whose parameter holds the widget under "tranObj": its top
+	/// anchor moves to v.
+	/// </summary>
+	protected void UpdateTopValueByAnchor(float v, object hash)
+	{
+		Transform tran = (Transform)((System.Collections.Hashtable)hash)["tranObj"];
+		tran.GetComponent<UIWidget>().topAnchor.absolute = (int)v;
+	}
+
+	/// <summary>
+	/// Turns every collider under t (t included) on or off.
+	/// </summary>
+	protected void ColliderEnable(Transform t, bool on)
+	{
+		foreach(Collider c in t.GetComponentsInChildren<Collider>(true))
 		{
-			tween.setEase(info.curveObj);
+			c.enabled = on;
 		}
+	}
+
+	/// <summary>
+	/// Slides the aim banner sideways by delta from where it is, over timeObj after delayObj.
+	/// </summary>
+	protected void AimGroupAnimation(CurveInfo info, float delta)
+	{
+		Transform tran = info.tranObj;
+		float from = tran.localPosition.x;
+		LeanTween.value(tran.gameObject, delegate(float v) {
+			tran.localPosition = new Vector3(v, tran.localPosition.y, tran.localPosition.z);
+		}, from, from + delta, info.timeObj).setDelay(info.delayObj);
 	}
 }

@@ -78,4 +78,11 @@ public abstract class GameBasePanel : GameBaseComponent
 		WidgetEnable(t.transform, false);
 		isExcPlaying = false;
 	}
+
+	/// <summary>
+	/// The language button: panels that show it override this.
+	/// </summary>
+	protected virtual void ChangeLanguageHandle(GameObject go)
+	{
+	}
 }

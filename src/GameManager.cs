@@ -53,4 +53,27 @@ public class GameManager : MonoBehaviour
 			OnGameStartEvent();
 		}
 	}
+
+	public struct SettingEnableStruct
+	{
+		public bool musicEnable;
+		public bool soundEnable;
+		public bool notifyEnable;
+	}
+
+	public SettingEnableStruct GetPlayerSetting()
+	{
+		SettingEnableStruct setting = new SettingEnableStruct();
+		setting.musicEnable = PlayerPrefs.GetInt("MusicEnable", 1) == 1;
+		setting.soundEnable = PlayerPrefs.GetInt("SoundEnable", 1) == 1;
+		setting.notifyEnable = PlayerPrefs.GetInt("NotifyEnable", 1) == 1;
+		return setting;
+	}
+
+	public void SavePlayerSetting(SettingEnableStruct setting)
+	{
+		PlayerPrefs.SetInt("MusicEnable", setting.musicEnable ? 1 : 0);
+		PlayerPrefs.SetInt("SoundEnable", setting.soundEnable ? 1 : 0);
+		PlayerPrefs.SetInt("NotifyEnable", setting.notifyEnable ? 1 : 0);
+	}
 }

@@ -12,6 +12,7 @@ public class ItemSystem
 	private Dictionary<ItemType, int> _backpack = new Dictionary<ItemType, int>();
 	private List<ItemProperty> _itemPropertyList;
 	private List<CoinProperty> _coinPropertyList;
+	private ItemStateDate _stickState;
 
 	public void DeserializeCoinFactory()
 	{
@@ -118,6 +119,13 @@ public class ItemSystem
 		if(!HasItem(type)){
 			return;
 		}
+		// In a level the magic stick's first tap only opens the direction chooser; the chosen
+		// direction uses it on the same cell.
+		if(state != null && state.useInGame && type == ItemType.HorizontalMagicStick && state != _stickState){
+			_stickState = state;
+			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUseHorizontalMagicStick, state);
+			return;
+		}
 		_backpack[type] = GetItemCount(type) - 1;
 		SerializeBackpack();
 		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnBackpackGameItem, type);
@@ -125,6 +133,9 @@ public class ItemSystem
 			GameManager.Instance().EnergySystem.AddEnergy(5);
 		}else if(type == ItemType.TwityNineMoreLife){
 			GameManager.Instance().EnergySystem.AddEnergy(29);
+		}
+		if(state != null && state.useInGame){
+			UseInGame(type, state);
 		}
 	}
 
@@ -188,6 +199,108 @@ public class ItemSystem
 	public CoinProperty GetCoinDataById(string id)
 	{
 		return GetCoinPropertyList().Find(c => c.id == id);
+	}
+	#endregion
+
+	#region in a level
+	/// <summary>
+	/// An item acts on the board: the hammer breaks the tapped cell's tile (or the blocker there),
+	/// the magic sticks clear its row, its column or both, the swapping item swaps the tile picked
+	/// before with this one, five more steps or seconds extend the level, and the destroyers put a
+	/// rainbow tile or a striped tile on the board. The HUD hears OnUsedGameItem.
+	/// </summary>
+	private void UseInGame(ItemType type, ItemStateDate state)
+	{
+		TileGameManager manager = TileGameManager.Instance;
+		ItemUseStatic use = new ItemUseStatic();
+		use.itemType = type;
+		use.inGameEnd = ConditionManager.Instance.inUsingItem;
+		TileContainerBase cell = state.tileContainerBase;
+		if(type == ItemType.Hammer && cell != null){
+			if(cell.GetCurrentTile() != null){
+				cell.GetCurrentTile().Destruct(ItemScore());
+			}else{
+				foreach(Blocker blocker in GameObjectUtil.FindObjectsByType<Blocker>()){
+					if(blocker.GetCurrentContainer() == cell){
+						blocker.Destruct();
+					}
+				}
+			}
+		}else if(type == ItemType.HorizontalMagicStick && cell != null){
+			_stickState = null;
+			DestructLines(cell, manager.isHorizatolWhenUseItem, !manager.isHorizatolWhenUseItem);
+		}else if(type == ItemType.VerticalMagicStick && cell != null){
+			DestructLines(cell, false, true);
+		}else if(type == ItemType.CrossMagicStick && cell != null){
+			DestructLines(cell, true, true);
+		}else if(type == ItemType.SwappingItem && cell != null){
+			Tile first = swapTile;
+			Tile second = cell.GetCurrentTile();
+			swapTile = null;
+			TileTypeEnum firstType = first.tileType;
+			TileElementEnum firstElement = first.tileElementType;
+			first.tileType = second.tileType;
+			first.tileElementType = second.tileElementType;
+			second.tileType = firstType;
+			second.tileElementType = firstElement;
+		}else if(type == ItemType.FiveMoreSteps || type == ItemType.FiveMoreTime || type == ItemType.ResurrectionInGame){
+			use.addMoves = type == ItemType.FiveMoreTime ? 0 : 5;
+			use.addBlood = type == ItemType.ResurrectionInGame ? manager.levelInfoData.hamsterBlood - manager.hamsterBlood : 0f;
+			manager.hamsterBlood += use.addBlood;
+			manager.addedLimit += 5;
+			ConditionManager.Instance.inUsingItem = false;
+		}else if(type == ItemType.EnergyBallFiveDestroyer || type == ItemType.RandomDestroyer){
+			List<Tile> normals = manager.activeTiles.FindAll(t => t.tileType == TileTypeEnum.Normal);
+			if(normals.Count > 0){
+				Tile tile = normals[UnityEngine.Random.Range(0, normals.Count)];
+				if(type == ItemType.EnergyBallFiveDestroyer){
+					tile.ConvertToFive();
+				}else if(UnityEngine.Random.Range(0, 2) == 0){
+					tile.ConvertToSpecialHorizon();
+				}else{
+					tile.ConvertToSpecialVertical();
+				}
+			}
+		}
+		ConditionManager.Instance.OnItemUsed(type);
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUsedGameItem, use);
+	}
+
+	/// <summary>
+	/// The tile the swapping item picked first; the next tap on a neighbour swaps with it.
+	/// </summary>
+	public Tile swapTile;
+
+	private TileStateData ItemScore()
+	{
+		TileStateData data = new TileStateData();
+		data.score = ConfigContext.Instance.configFiles.scorePoint.matchNormal;
+		return data;
+	}
+
+	private void DestructLines(TileContainerBase cell, bool row, bool column)
+	{
+		foreach(ContainerRow containerRow in TileGameManager.Instance.containerRowList){
+			int index = containerRow.rowContainers.IndexOf(cell);
+			foreach(TileContainerBase other in containerRow.rowContainers){
+				bool sameColumn = TileGameManager.Instance.containerRowList.Find(r => r.rowContainers.Contains(cell)).rowContainers.IndexOf(cell) == containerRow.rowContainers.IndexOf(other);
+				if(((row && index >= 0) || (column && sameColumn)) && other.GetCurrentTile() != null){
+					other.GetCurrentTile().Destruct(ItemScore());
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The boosters picked before the level: each is used on the board as the level starts.
+	/// </summary>
+	public void ApplyBoosters(List<ItemData> boosters)
+	{
+		foreach(ItemData booster in boosters){
+			ItemStateDate state = new ItemStateDate();
+			state.useInGame = true;
+			UseItem(GetItemTypeByID(booster.itemID), state);
+		}
 	}
 	#endregion
 }

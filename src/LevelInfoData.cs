@@ -56,4 +56,13 @@ public class LevelInfoData
 	{
 		return _data.isTurnEnd;
 	}
+
+	/// <summary>
+	/// The number a target holds (the moves or seconds allowed), or 0 without that target.
+	/// </summary>
+	public int GetValueByConditionEnum(ConditionEnum condition)
+	{
+		string value;
+		return levelTarget.TryGetValue(condition, out value) ? int.Parse(value) : 0;
+	}
 }

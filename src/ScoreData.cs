@@ -22,4 +22,16 @@ public class ScoreData
 	{
 		return matchNormal;
 	}
+
+	/// <summary>
+	/// Damage a collected element or item does in a battle (Score_Config's attackScores; 0 if
+	/// unlisted).
+	/// </summary>
+	public System.Collections.Generic.Dictionary<string, float> attackScores = new System.Collections.Generic.Dictionary<string, float>();
+
+	public float GetAttackScoreByItemType(ItemTypeEnum itemType)
+	{
+		float value;
+		return attackScores.TryGetValue(itemType.ToString(), out value) ? value : 0f;
+	}
 }

@@ -41,4 +41,20 @@ public class TextMeshProController : MonoBehaviour
 	{
 		textMeshPro.enabled = false;
 	}
+
+	/// <summary>
+	/// The font size in English and in Chinese; SetText applies the current language's.
+	/// </summary>
+	public int ENFontSize;
+	public int ZHFontSize;
+
+	public void SetText(string value)
+	{
+		int size = Language.CurrentLanguage() == LanguageCode.ZH ? ZHFontSize : ENFontSize;
+		if(size > 0)
+		{
+			textMeshPro.fontSize = size;
+		}
+		text = value;
+	}
 }

@@ -196,7 +196,7 @@ public class TileGameManager : MonoBehaviour
 		}
 		string limit;
 		ConditionEnum key = levelInfoData.countType == CountEnum.Times ? ConditionEnum.Timed : ConditionEnum.Moves;
-		return levelInfoData.levelTarget.TryGetValue(key, out limit) ? int.Parse(limit) : 0;
+		return (levelInfoData.levelTarget.TryGetValue(key, out limit) ? int.Parse(limit) : 0) + addedLimit;
 	}
 
 	public int GetComboScore(int baseScore)
@@ -609,4 +609,14 @@ public class TileGameManager : MonoBehaviour
 		AssetLibrary.Instance.Clear();
 	}
 	#endregion
+
+	/// <summary>
+	/// Set on leaving a level for the map by restart or next: the map opens the level's info.
+	/// </summary>
+	public bool isNewStart;
+
+	/// <summary>
+	/// Moves or seconds that items added to the level's limit.
+	/// </summary>
+	public int addedLimit;
 }

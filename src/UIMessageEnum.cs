@@ -34,5 +34,8 @@ public enum UIMessageEnum
 	OnGetFriendsProgress,
 	OnDailyGiftReceiveSuc,
 	OnDayRewardFailed,
-	OnRefreshAreaKey
+	OnRefreshAreaKey,
+	OnUsedGameItem,
+	OnUseHorizontalMagicStick,
+	OnGameOver
 }

@@ -20,4 +20,13 @@ public class WindowInfo
 	/// What AskRequestPanel asks for: "Life" or "Key".
 	/// </summary>
 	public object data;
+	/// <summary>
+	/// A level's result for the win and lose panels.
+	/// </summary>
+	public int score;
+	public int raisedScore;
+	public int stars;
+	public bool isNewHighScore;
+	public LevelInfoData levelInfoData;
+	public WinConditionData winConditionData;
 }

@@ -40,3 +40,14 @@ public class NGUILocalizeM2H : MonoBehaviour
         if (label != null) label.text = Language.Get(key);
     }
 }
+
+/// <summary>The package's UILabel localizer: ChangeLanguage re-reads the label's key.</summary>
+public class NGUILocalizeUILabel : MonoBehaviour
+{
+    public string key = "";
+    public void ChangeLanguage()
+    {
+        UILabel label = GetComponent<UILabel>();
+        if (label != null) label.text = Language.Get(key);
+    }
+}

@@ -5,4 +5,5 @@ public class TextMeshPro : Renderer
 {
     public string text = "";
     public float lineLength;
+    public float fontSize;
 }
