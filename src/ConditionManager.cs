@@ -43,6 +43,11 @@ public class ConditionManager : MonoBehaviour
 		_instance = this;
 	}
 
+	void OnDestroy()
+	{
+		EasyTouch.On_SimpleTap -= OnBoardTap;
+	}
+
 	/// <summary>
 	/// The level scene has its board: its targets are read and the boosters picked before it
 	/// started are applied.
@@ -87,7 +92,10 @@ public class ConditionManager : MonoBehaviour
 			TileGameManager.Instance.OnStoneChangeEvent += OnStoneChange;
 			TileGameManager.Instance.OnCollectionChangeEvent += OnCollectionChange;
 		}
-		GameManager.Instance().ItemSystem.ApplyBoosters(TileGameManager.Instance.itemDataList);
+		// The boosters go on the board once its tiles have been dealt.
+		ScheduledTaskManager.main.WaitFor(0.5f).Then(() => {
+			GameManager.Instance().ItemSystem.ApplyBoosters(TileGameManager.Instance.itemDataList);
+		});
 	}
 
 	/// <summary>

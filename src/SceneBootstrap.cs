@@ -27,6 +27,8 @@ public static class SceneBootstrap
 		{
 			BuildUI();
 			BuildLevel(sceneName.Substring(3));
+			PanelController.DisplayPanel(UIPanelEnum.MenuPanel);
+			ConditionManager.Instance.StartLevel(TileGameManager.Instance.levelInfoData);
 		}
 		else if(sceneName == FirstScene)
 		{

@@ -1,0 +1,338 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The level's HUD, items in play, winning, losing and leaving a level (issue 11). A guest
+/// starts level 001 from its info panel (as the map's tap would open it) and plays real moves.</summary>
+public class HudTests
+{
+	static ItemSystem Items { get { return GameManager.Instance().ItemSystem; } }
+	static TileGameManager Board { get { return TileGameManager.Instance; } }
+
+	/// <summary>A new guest starts level 001 with the given move limit and star scores, and the
+	/// boosters picked in its info panel; the aim banner has gone.</summary>
+	static void StartLevel(int moves = 22, int one = 1000, int two = 2000, int three = 3000, string save = null, string[] boosters = null, ItemType[] owned = null)
+	{
+		GameRun.Start(save ?? GameRun.NewSaveFolder());
+		UnityEngine.Random.InitState(3);
+		Player.Run(0.5f);
+		Assert.True(PlayerInput.Click("TouristButton"));
+		Player.Step();
+		LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("001");
+		level.levelTarget[ConditionEnum.Moves] = moves.ToString();
+		level.starStage[0].starScore = one;
+		level.starStage[1].starScore = two;
+		level.starStage[2].starScore = three;
+		boosters = boosters ?? new string[0];
+		foreach (string booster in boosters)
+		{
+			Items.AddItemNotSentServer((ItemType)System.Enum.Parse(typeof(ItemType), booster), 1);
+		}
+		foreach (ItemType item in owned ?? new ItemType[0])
+		{
+			Items.AddItemNotSentServer(item, 1);
+		}
+		WindowInfo info = new WindowInfo();
+		info.id = "001";
+		info.parentPanel = UIPanelEnum.MapPanel;
+		PanelController.DisplayPanel(UIPanelEnum.LevelInfoPanel, info);
+		Player.Run(1f);
+		foreach (string booster in boosters)
+		{
+			Click("LevelItem" + booster);
+		}
+		Click("StartButton");
+		Player.Run(4f);
+		Assert.Equal("Lv_001", Player.LoadedScene);
+	}
+
+	static void Click(string name)
+	{
+		Assert.True(PlayerInput.Click(name), "no control " + name);
+		Player.Run(0.6f);
+	}
+
+	static Vector2 Screen(Tile tile)
+	{
+		return Camera.main.WorldToScreenPoint(tile.GetPosition());
+	}
+
+	/// <summary>Swipes a move the board offers and runs until it has settled.</summary>
+	static void Move()
+	{
+		Tile[] move = Board.tileMerge.FindPotentialMove();
+		Assert.NotNull(move);
+		EasyTouch.Swipe(Screen(move[0]), Screen(move[1]), 0.1f);
+		for (int frame = 0; frame < 1800 && (Board.inMoveState || (Board.IsBusy() && Board.gameStateEnum == GameStateEnum.None)); frame++) Player.Step();
+		Player.Run(0.5f);
+	}
+
+	static string Panel(string name)
+	{
+		string screen = PlayerInput.Show();
+		int start = screen.IndexOf("[" + name + "]");
+		if (start < 0) return "";
+		int end = screen.IndexOf("\n[", start + 1);
+		return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
+	}
+
+	[Fact]
+	public void J24TheHudShowsMovesScoreStarMarksAndTheAimAndCountsDownWithEachMove()
+	{
+		StartLevel();
+		string hud = Panel("MenuPanel");
+		Assert.Contains("\"Moves\"", hud);
+		Assert.Contains("\"22\"", hud);
+		Assert.Contains("sprite ScoreBar", hud);
+		Assert.Contains("button OneStarButton", hud);
+		Assert.Contains("button ThreeStarButton", hud);
+		Assert.Contains("\"Reach the target score before the moves run out!\"", hud);
+
+		Move();
+		hud = Panel("MenuPanel");
+		Assert.Contains("\"21\"", hud);
+		Assert.Contains("\"" + Board.score + "\"", hud);
+		Assert.True(Board.score > 0);
+
+		Click("OneStarButton");
+		Assert.Contains("\"1000\"", Panel("MenuPanel"));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ACollectTargetShowsItsCountWhichFallsAsTilesOfItsKindGo()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		Player.Run(0.5f);
+		PlayerInput.Click("TouristButton");
+		Player.Step();
+		ConfigContext.Instance.GetLevelInfoByID("001").levelTarget[ConditionEnum.Collect] = (int)ItemTypeEnum.TileFire + "/200";
+		Loader.LoadScene("Lv_001");
+		Player.Run(4f);
+		Assert.Contains("\"200\"", Panel("MenuPanel"));
+		Assert.Contains("\"Collect all the targets before the moves run out!\"", Panel("MenuPanel"));
+		Assert.Contains("sprite TileFire", Panel("MenuPanel"));
+
+		for (int i = 0; i < 5 && Board.GetCollectedCount(ItemTypeEnum.TileFire) == 0; i++) Move();
+		Assert.Contains("\"" + (200 - Board.GetCollectedCount(ItemTypeEnum.TileFire)) + "\"", Panel("MenuPanel"));
+		Assert.DoesNotContain("\"200\"", Panel("MenuPanel"));
+	}
+
+	[Fact]
+	public void J25ReachingTheScoreOnTheLastMoveWinsWithStarsSavedAndNextOpensTheNextLevel()
+	{
+		string save = GameRun.NewSaveFolder();
+		StartLevel(moves: 2, one: 1, two: 2, three: 100000000, save: save);
+		Move();
+		Assert.Equal("", Panel("WinTipsPanel"));
+		Assert.False(ConditionManager.Instance.isGameOver);
+		Move();
+		Player.Run(3f);
+
+		string win = Panel("WinTipsPanel");
+		Assert.Contains("\"Level 1\"", win);
+		Assert.Contains("button WinNextButton", win);
+		Assert.Contains("button WinRetryButton", win);
+		Assert.Equal(2, win.Split("sprite Star\n").Length - 1 + win.Split("sprite Star ").Length - 1);
+		PlayerLevelData played = ConfigContext.Instance.GetPlayerInfoByID("001");
+		Assert.Equal(2, played.star);
+		Assert.True(played.highScore >= Board.score);
+		Assert.False(ConfigContext.Instance.GetPlayerInfoByID("002").locked);
+
+		Click("WinNextButton");
+		Player.Run(1f);
+		Assert.Equal("UITest", Player.LoadedScene);
+		Assert.Equal("002", Board.currentID);
+		Assert.True(Board.isNewStart);
+
+		int highScore = played.highScore;
+		GameRun.Start(save);
+		Player.Run(0.5f);
+		Assert.True(PlayerInput.Click("TouristButton"));
+		Player.Step();
+		Assert.Equal(2, ConfigContext.Instance.GetPlayerInfoByID("001").star);
+		Assert.Equal(highScore, ConfigContext.Instance.GetPlayerInfoByID("001").highScore);
+		Assert.False(ConfigContext.Instance.GetPlayerInfoByID("002").locked);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void AHighScoreIsKeptUnlessBeatenAndRetryReopensTheLevelsInfo()
+	{
+		StartLevel(moves: 1, one: 1);
+		ConfigContext.Instance.GetPlayerInfoByID("001").highScore = 100000000;
+		ConfigContext.Instance.GetPlayerInfoByID("001").star = 3;
+		Move();
+		Player.Run(3f);
+		Assert.DoesNotContain("sprite NewHighScore", Panel("WinTipsPanel"));
+		Assert.Equal(100000000, ConfigContext.Instance.GetPlayerInfoByID("001").highScore);
+		Assert.Equal(3, ConfigContext.Instance.GetPlayerInfoByID("001").star);
+
+		Click("WinRetryButton");
+		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
+
+		StartLevel(moves: 1, one: 1);
+		Move();
+		Player.Run(3f);
+		Assert.Contains("sprite NewHighScore", Panel("WinTipsPanel"));
+	}
+
+	[Fact]
+	public void J26RunningOutOfMovesOffersAContinueThatGoesUnpaidThenGivingUpLosesAndRetryReopensTheInfo()
+	{
+		StartLevel(moves: 1, one: 100000000);
+		Move();
+		Player.Run(1f);
+		Assert.Contains("button FailureContinueButton", Panel("FailureReasonPanel"));
+		Assert.Equal("", Panel("WinTipsPanel"));
+
+		Click("FailureContinueButton");
+		Assert.Contains("button FailureGiveUpButton", Panel("FailureReasonPanel"));
+		Assert.Equal(0, Items.GetItemCount(ItemType.FiveMoreSteps));
+
+		Click("FailureGiveUpButton");
+		Player.Run(1f);
+		Assert.True(ConditionManager.Instance.isGameOver);
+		Assert.Contains("\"Level 1\"", Panel("LoseTipsPanel"));
+		Assert.Contains("\"" + Board.score + "\"", Panel("LoseTipsPanel"));
+		Assert.False(ConfigContext.Instance.GetPlayerInfoByID("001").passed);
+
+		Click("LoseRetryButton");
+		Assert.Contains("button StartButton", Panel("LevelInfoPanel"));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void APaidContinueAddsFiveMovesAndPlayGoesOn()
+	{
+		StartLevel(moves: 1, one: 100000000);
+		Move();
+		Player.Run(1f);
+		Billing.answerPaid = true;
+		try
+		{
+			Click("FailureContinueButton");
+		}
+		finally
+		{
+			Billing.answerPaid = false;
+		}
+		Player.Run(1f);
+		Assert.Equal("", Panel("FailureReasonPanel"));
+		Assert.Contains("\"5\"", Panel("MenuPanel"));
+		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
+		Move();
+		Assert.Contains("\"4\"", Panel("MenuPanel"));
+		Assert.False(ConditionManager.Instance.isGameOver);
+	}
+
+	[Fact]
+	public void J23ItemsOwnedAreUsedOnTheBoardAndTheirCountFallsATapAgainCancelsAndOneNotOwnedAsksTheStore()
+	{
+		StartLevel(owned: new[] { ItemType.Hammer, ItemType.Hammer, ItemType.CrossMagicStick, ItemType.HorizontalMagicStick, ItemType.SwappingItem, ItemType.FiveMoreSteps });
+		Assert.Contains("button LevelItemHammer\n    \"Hammer\"\n    \"2\"", Panel("MenuPanel"));
+
+		Click("LevelItemFiveMoreSteps");
+		Assert.Contains("\"27\"", Panel("MenuPanel"));
+		Assert.Equal(0, Items.GetItemCount(ItemType.FiveMoreSteps));
+
+		Click("LevelItemHammer");
+		Assert.Equal(GameStateEnum.UseHammerItem, Board.gameStateEnum);
+		Click("LevelItemHammer");
+		Assert.Equal(GameStateEnum.None, Board.gameStateEnum);
+		Assert.Equal(2, Items.GetItemCount(ItemType.Hammer));
+
+		Click("LevelItemHammer");
+		Tile tile = Board.tileMerge.ReadBoard()[4, 4];
+		EasyTouch.Tap(Screen(tile));
+		Player.Run(2f);
+		Assert.Equal(1, Items.GetItemCount(ItemType.Hammer));
+		Assert.Equal(GameStateEnum.None, Board.gameStateEnum);
+		Assert.True(Board.score > 0);
+		Assert.Contains("button LevelItemHammer\n    \"Hammer\"\n    \"1\"", Panel("MenuPanel"));
+
+		int score = Board.score;
+		Click("LevelItemCrossMagicStick");
+		EasyTouch.Tap(Screen(Board.tileMerge.ReadBoard()[3, 3]));
+		Player.Run(3f);
+		Assert.Equal(0, Items.GetItemCount(ItemType.CrossMagicStick));
+		Assert.True(Board.score >= score + 15 * 60);
+
+		Click("LevelItemHorizontalMagicStick");
+		EasyTouch.Tap(Screen(Board.tileMerge.ReadBoard()[2, 2]));
+		Player.Run(1f);
+		Assert.Equal(1, Items.GetItemCount(ItemType.HorizontalMagicStick));
+		score = Board.score;
+		Click("HorizontalButton");
+		Player.Run(3f);
+		Assert.Equal(0, Items.GetItemCount(ItemType.HorizontalMagicStick));
+		Assert.True(Board.score >= score + 8 * 60);
+
+		Click("LevelItemSwappingItem");
+		Tile[,] board = Board.tileMerge.ReadBoard();
+		TileElementEnum left = board[0, 0].tileElementType, right = board[0, 1].tileElementType;
+		EasyTouch.Tap(Screen(board[0, 0]));
+		Player.Run(0.2f);
+		EasyTouch.Tap(Screen(board[0, 1]));
+		Player.Run(0.2f);
+		Assert.Equal(0, Items.GetItemCount(ItemType.SwappingItem));
+
+		Assert.True(PlayerInput.Click("LevelItemSwappingItem"));
+		Player.Run(1f);
+		Assert.Equal(GameStateEnum.None, Board.gameStateEnum);
+		Assert.Equal(0, Items.GetItemCount(ItemType.SwappingItem));
+	}
+
+	[Fact]
+	public void WithPayingOffAnItemNotOwnedOpensTheCustomerServiceNotice()
+	{
+		StartLevel();
+		GameConfigManager.Instance.configData.canPay = false;
+		Click("LevelItemHammer");
+		Assert.NotEqual("", Panel("CustomerServicePanel"));
+	}
+
+	[Fact]
+	public void BoostersPickedBeforeTheLevelGoOnTheBoardAndLeavingBeforeTheFirstMoveGivesThemAndTheLifeBack()
+	{
+		StartLevel(save: null, boosters: new[] { "EnergyBallFiveDestroyer", "RandomDestroyer" });
+		Assert.Equal(4, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
+		Assert.Equal(0, Items.GetItemCount(ItemType.EnergyBallFiveDestroyer));
+		Assert.Contains(Board.activeTiles, t => t.tileType == TileTypeEnum.MatchFive);
+		Assert.Contains(Board.activeTiles, t => t.tileType == TileTypeEnum.SpecialHorizon || t.tileType == TileTypeEnum.SpecialVertical);
+
+		Click("MenuSettingButton");
+		Click("MenuExitButton");
+		Player.Run(1f);
+		Assert.Equal("UITest", Player.LoadedScene);
+		Assert.Equal(5, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
+		Assert.Equal(1, Items.GetItemCount(ItemType.EnergyBallFiveDestroyer));
+		Assert.Equal(1, Items.GetItemCount(ItemType.RandomDestroyer));
+	}
+
+	[Fact]
+	public void J27SettingsSlideOpenMusicAndSoundToggleAndRestartAfterAMoveKeepsTheLifeSpent()
+	{
+		StartLevel();
+		Click("MenuSettingButton");
+		Click("MenuMusicButton");
+		Assert.True(SoundManager.IsMusicMuted());
+		Assert.False(GameManager.Instance().GetPlayerSetting().musicEnable);
+		Click("MenuSoundButton");
+		Assert.True(SoundManager.IsSFXMuted());
+		Click("MenuMusicButton");
+		Assert.False(SoundManager.IsMusicMuted());
+		Click("MenuSoundButton");
+
+		Click("MenuCancelButton");
+		Move();
+		Click("MenuSettingButton");
+		Click("MenuReplayButton");
+		Player.Run(1f);
+		Assert.Equal("UITest", Player.LoadedScene);
+		Assert.True(Board.isNewStart);
+		Assert.Equal(4, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
+		Assert.False(ConditionManager.Instance.isGameOver);
+		Assert.Empty(Player.Errors);
+	}
+}
