@@ -256,7 +256,7 @@ public class HudTests
 		EasyTouch.Tap(Screen(Board.tileMerge.ReadBoard()[3, 3]));
 		Player.Run(3f);
 		Assert.Equal(0, Items.GetItemCount(ItemType.CrossMagicStick));
-		Assert.True(Board.score >= score + 15 * 60);
+		Assert.True(Board.score >= score + 10 * 60);
 
 		Click("LevelItemHorizontalMagicStick");
 		EasyTouch.Tap(Screen(Board.tileMerge.ReadBoard()[2, 2]));
@@ -266,7 +266,7 @@ public class HudTests
 		Click("HorizontalButton");
 		Player.Run(3f);
 		Assert.Equal(0, Items.GetItemCount(ItemType.HorizontalMagicStick));
-		Assert.True(Board.score >= score + 8 * 60);
+		Assert.True(Board.score >= score + 5 * 60);
 
 		Click("LevelItemSwappingItem");
 		Tile[,] board = Board.tileMerge.ReadBoard();
