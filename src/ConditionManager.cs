@@ -174,7 +174,6 @@ public class ConditionManager : MonoBehaviour
 
 	private void OnTimeChanged(int elapsed)
 	{
-		_target.TestTimeResult(elapsed);
 		_dirty = true;
 	}
 
@@ -216,6 +215,7 @@ public class ConditionManager : MonoBehaviour
 		current.moves = TileGameManager.Instance.moves;
 		current.scores = TileGameManager.Instance.score;
 		_target.moves = _target.timeRemain = TileGameManager.Instance.GetLimit();
+		_target.TestTimeResult(TileGameManager.Instance.elapsedTime);
 		_target.TestResult(current);
 		bool timed = _levelInfoData.countType == CountEnum.Times;
 		bool outOfTurns = timed ? !_target.HasTimes : !_target.HasMoves;

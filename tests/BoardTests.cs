@@ -24,6 +24,8 @@ public class BoardTests
     /// <summary>A swipe from a cell, then frames until the move has settled.</summary>
     static void Swipe(int row, int column, Vector2 direction)
     {
+        // The HUD's aim banner holds the tiles for the level's first seconds.
+        for (int frame = 0; frame < 600 && Board.gameStateEnum != GameStateEnum.None; frame++) Player.Step();
         Vector2 from = SceneBootstrap.CellScreenPoint(row, column);
         EasyTouch.Swipe(from, from + direction * 60f, 0.1f);
         for (int frame = 0; frame < 1800 && Board.inMoveState; frame++) Player.Step();

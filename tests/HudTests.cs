@@ -335,4 +335,23 @@ public class HudTests
 		Assert.False(ConditionManager.Instance.isGameOver);
 		Assert.Empty(Player.Errors);
 	}
+
+	[Fact]
+	public void ATimedLevelShowsItsClockAndIsJudgedOnlyWhenTheTimeIsUp()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		Player.Run(0.5f);
+		PlayerInput.Click("TouristButton");
+		Player.Step();
+		ConfigContext.Instance.GetLevelInfoByID("005").levelTarget[ConditionEnum.Timed] = "6";
+		Loader.LoadScene("Lv_005");
+		Player.Run(3f);
+		Assert.Contains("\"Time\"", Panel("MenuPanel"));
+		Assert.Contains("\"Reach the target score before the time runs out!\"", Panel("MenuPanel"));
+		Assert.Equal("", Panel("FailureReasonPanel"));
+		Player.Run(4f);
+		Assert.Contains("\"0\"", Panel("MenuPanel"));
+		Assert.Contains("button FailureGiveUpButton", Panel("FailureReasonPanel"));
+		Assert.Empty(Player.Errors);
+	}
 }
