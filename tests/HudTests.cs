@@ -355,3 +355,41 @@ public class HudTests
 		Assert.Empty(Player.Errors);
 	}
 }
+
+/// <summary>A level won online is reported to the game server stand-in.</summary>
+public class HudServerTests : System.IDisposable
+{
+	readonly string serverFolder = System.IO.Path.Combine(GameRun.NewSaveFolder(), "server");
+	readonly GameServer server;
+
+	public HudServerTests() { server = GameServer.Start(GameServer.FreePort(), serverFolder); }
+	public void Dispose() { server.Stop(); }
+
+	[Fact]
+	public void AWinIsReportedToTheServerWithItsStarsAndScore()
+	{
+		string save = GameRun.NewSaveFolder();
+		System.IO.Directory.CreateDirectory(save);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(save, "PlayerPrefs.json"),
+			"{\"ServerUrl\":\"http://127.0.0.1:" + server.Port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":0}");
+		GameRun.Start(save);
+		Player.Run(0.5f);
+		Assert.True(PlayerInput.Click("TouristButton"));
+		Player.Run(0.5f);
+		Assert.True(ConnectionManager.Instance.connectServerSuc);
+		LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("001");
+		level.levelTarget[ConditionEnum.Moves] = "1";
+		level.starStage[0].starScore = 1;
+		Loader.LoadScene("Lv_001");
+		Player.Run(4f);
+		Tile[] move = TileGameManager.Instance.tileMerge.FindPotentialMove();
+		EasyTouch.Swipe(Camera.main.WorldToScreenPoint(move[0].GetPosition()), Camera.main.WorldToScreenPoint(move[1].GetPosition()), 0.1f);
+		Player.Run(5f);
+
+		Assert.True(ConditionManager.Instance.isGameOver);
+		string uid = "dev-" + SystemInfo.deviceUniqueIdentifier;
+		var record = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(serverFolder, "players", uid + ".json")));
+		Assert.Equal(ConfigContext.Instance.GetPlayerInfoByID("001").star, (int)record["levels"]["1"]["star"]);
+		Assert.Equal(ConfigContext.Instance.GetPlayerInfoByID("001").highScore, (int)record["levels"]["1"]["score"]);
+	}
+}
