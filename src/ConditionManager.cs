@@ -86,9 +86,12 @@ public class ConditionManager : MonoBehaviour
 			TileGameManager.Instance.OnStoneChangeEvent += OnStoneChange;
 			TileGameManager.Instance.OnCollectionChangeEvent += OnCollectionChange;
 		}
-		// The boosters go on the board once its tiles have been dealt.
+		// The boosters go on the board once its tiles have been dealt; the aim banner keeps the
+		// tiles held meanwhile.
 		ScheduledTaskManager.main.WaitFor(0.5f).Then(() => {
+			GameStateEnum state = TileGameManager.Instance.gameStateEnum;
 			GameManager.Instance().ItemSystem.ApplyBoosters(TileGameManager.Instance.itemDataList);
+			TileGameManager.Instance.gameStateEnum = state;
 		});
 	}
 

@@ -292,12 +292,14 @@ public class ItemSystem
 
 	private void DestructLines(TileContainerBase cell, bool row, bool column)
 	{
-		foreach(ContainerRow containerRow in TileGameManager.Instance.containerRowList){
-			int index = containerRow.rowContainers.IndexOf(cell);
-			foreach(TileContainerBase other in containerRow.rowContainers){
-				bool sameColumn = TileGameManager.Instance.containerRowList.Find(r => r.rowContainers.Contains(cell)).rowContainers.IndexOf(cell) == containerRow.rowContainers.IndexOf(other);
-				if(((row && index >= 0) || (column && sameColumn)) && other.GetCurrentTile() != null){
-					other.GetCurrentTile().Destruct(ItemScore());
+		List<ContainerRow> rows = TileGameManager.Instance.containerRowList;
+		int r = rows.FindIndex(x => x.rowContainers.Contains(cell));
+		int c = rows[r].rowContainers.IndexOf(cell);
+		for(int i = 0; i < rows.Count; i++){
+			for(int j = 0; j < rows[i].rowContainers.Count; j++){
+				Tile tile = rows[i].rowContainers[j].GetCurrentTile();
+				if(tile != null && ((row && i == r) || (column && j == c))){
+					tile.Destruct(ItemScore());
 				}
 			}
 		}
