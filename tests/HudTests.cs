@@ -171,7 +171,11 @@ public class HudTests
 		Click("WinRetryButton");
 		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
 
-		StartLevel(moves: 1, one: 1);
+		ConfigContext.Instance.GetPlayerInfoByID("001").highScore = 1;
+		Click("StartButton");
+		Player.Run(4f);
+		Assert.Equal("Lv_001", Player.LoadedScene);
+		Assert.Equal("", Panel("WinTipsPanel"));
 		Move();
 		Player.Run(3f);
 		Assert.Contains("sprite NewHighScore", Panel("WinTipsPanel"));
