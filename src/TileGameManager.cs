@@ -266,6 +266,7 @@ public class TileGameManager : MonoBehaviour
 			if (b == BlockerTypeEnum.HeavyIce) _iceTotal += 2;
 			if (b == BlockerTypeEnum.CrackedStone) _stoneTotal += 1;
 			if (b == BlockerTypeEnum.Stone) _stoneTotal += 2;
+			if (b == BlockerTypeEnum.SpecialStone) _stoneTotal += 1;
 		}
 	}
 
@@ -672,6 +673,22 @@ public class TileGameManager : MonoBehaviour
 		containerRowList.Clear();
 		obstacleContainers.Clear();
 		AssetLibrary.Instance.Clear();
+	}
+
+	/// <summary>
+	/// A time bonus was destroyed in a timed level: the player has that many seconds more.
+	/// </summary>
+	public void AwardTime(int seconds)
+	{
+		elapsedTime -= seconds;
+		if (OnTimeChangedEvent != null)
+		{
+			OnTimeChangedEvent(elapsedTime);
+		}
+		if (OnShowAwardTimeEvent != null)
+		{
+			OnShowAwardTimeEvent();
+		}
 	}
 	#endregion
 
