@@ -30,6 +30,8 @@ public class BlockerTests
     /// the board has settled.</summary>
     static void Swipe(int r, int c, Vector2 direction)
     {
+        // The HUD's aim banner holds the tiles for the level's first seconds.
+        for (int frame = 0; frame < 600 && Board.gameStateEnum != GameStateEnum.None; frame++) Player.Step();
         Vector2 from = SceneBootstrap.CellScreenPoint(r, c);
         EasyTouch.Swipe(from, from + direction * 60f, 0.1f);
         for (int frame = 0; frame < 1800 && (Board.inMoveState || frame < 30); frame++) Player.Step();
