@@ -242,8 +242,8 @@ public class ConditionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Out of moves, time or blood: the board stops and FailureReasonPanel offers the item that
-	/// would go on.
+	/// Out of moves, time or blood: the board stops and the item that would go on is offered:
+	/// SureUsePanel uses one the player owns, FailureReasonPanel buys one.
 	/// </summary>
 	private void Fail(ItemType itemType)
 	{
@@ -251,7 +251,9 @@ public class ConditionManager : MonoBehaviour
 		TileGameManager.Instance.gameStateEnum = GameStateEnum.CantMoveTiles;
 		WindowInfo info = ResultInfo(TileGameManager.Instance.score);
 		info.itemType = itemType;
-		PanelController.DisplayPanel(UIPanelEnum.FailureReasonPanel, info);
+		info.parentPanel = UIPanelEnum.MenuPanel;
+		bool owned = itemType != ItemType.FiveMoreTime && GameManager.Instance().ItemSystem.HasItem(itemType);
+		PanelController.DisplayPanel(owned ? UIPanelEnum.SureUsePanel : UIPanelEnum.FailureReasonPanel, info);
 	}
 
 	private void Win()

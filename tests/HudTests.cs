@@ -358,6 +358,28 @@ public class HudTests
 		Assert.Contains("button FailureGiveUpButton", Panel("FailureReasonPanel"));
 		Assert.Empty(Player.Errors);
 	}
+
+	[Fact]
+	public void OutOfMovesWithFiveMoreStepsOwnedOffersToUseThemAndClosingTheOfferLoses()
+	{
+		StartLevel(moves: 1, one: 100000000, owned: new[] { ItemType.FiveMoreSteps, ItemType.FiveMoreSteps });
+		Move();
+		Player.Run(1f);
+		Assert.Equal("", Panel("FailureReasonPanel"));
+		Click("UseButton");
+		Player.Run(1f);
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreSteps));
+		Assert.Contains("\"5\"", Panel("MenuPanel"));
+		Assert.False(ConditionManager.Instance.inUsingItem);
+
+		for (int i = 0; i < 5; i++) Move();
+		Player.Run(1f);
+		Click("SureUseCloseButton");
+		Player.Run(1f);
+		Assert.True(ConditionManager.Instance.isGameOver);
+		Assert.Contains("button LoseRetryButton", Panel("LoseTipsPanel"));
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreSteps));
+	}
 }
 
 /// <summary>A level won online is reported to the game server stand-in.</summary>
