@@ -71,7 +71,8 @@ static class Program
                     Player.Run(0.5f);
                     break;
                 case "swipe":
-                    Console.WriteLine(SwipeCell(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)));
+                    string[] swipe = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Console.WriteLine(swipe.Length >= 1 && swipe.Length <= 2 ? SwipeMap(swipe) : SwipeCell(swipe));
                     break;
                 case "tap":
                     string[] cell = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -83,10 +84,15 @@ static class Program
                     Application.Quit();
                     return 0;
                 default:
-                    Console.WriteLine("commands: click NAME | touch NAME | wait SECONDS | show | level ID | swipe ROW COL up|down|left|right | tap ROW COL | quit");
+                    Console.WriteLine("commands: click NAME | touch NAME | wait SECONDS | show | level ID | swipe up|down [SECONDS] | swipe ROW COL up|down|left|right | tap ROW COL | quit");
                     break;
             }
             Report();
+            if (Application.hasQuit)
+            {
+                Console.WriteLine("the game quit");
+                return 0;
+            }
         }
         return 0;
     }
@@ -95,6 +101,18 @@ static class Program
     {
         var rows = TileGameManager.Instance == null ? null : TileGameManager.Instance.containerRowList;
         return int.TryParse(row, out int r) && int.TryParse(column, out int c) && rows != null && r >= 0 && r < rows.Count && c >= 0 && c < rows[r].rowContainers.Count;
+    }
+
+    /// <summary>A finger drawn up or down the middle of the screen over the seconds given (0.2, a
+    /// flick, by default), then a second of frames, as the map scrolls and glides.</summary>
+    static string SwipeMap(string[] words)
+    {
+        if (words[0] != "up" && words[0] != "down") return "swipe up|down [SECONDS]";
+        float length = words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 0.2f;
+        float from = words[0] == "up" ? 300f : 660f;
+        EasyTouch.Swipe(new Vector2(320f, from), new Vector2(320f, 960f - from), length);
+        Player.Run(1f);
+        return "swiped " + words[0];
     }
 
     /// <summary>A finger drawn from a board cell one cell's width in a direction, then frames run

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// String helpers for server requests.
+/// Turns values into the text the server's forms take.
 /// </summary>
 public static class ConvertTool
 {
 	/// <summary>
-	/// Joins the items with commas.
+	/// Joins the strings with commas: "a,b,c".
 	/// </summary>
 	public static string GetListStringToString(List<string> list)
 	{

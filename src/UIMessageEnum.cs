@@ -35,6 +35,9 @@ public enum UIMessageEnum
 	OnDailyGiftReceiveSuc,
 	OnDayRewardFailed,
 	OnRefreshAreaKey,
+	OnShowFriendInfo,
+	OnUnShowFriendInfo,
+	OnUpdateStarLabel,
 	OnUsedGameItem,
 	OnUseHorizontalMagicStick,
 	OnGameOver

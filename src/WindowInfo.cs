@@ -10,16 +10,21 @@ public class WindowInfo
 	/// </summary>
 	public UIPanelEnum discernPanel;
 	/// <summary>
-	/// A level id ("007").
+	/// A level id ("007"), or the first level id of an area.
 	/// </summary>
 	public string id;
 	public ShopTypeEnum shopTypeEnum;
 	public ItemType itemType;
 	public string coinId;
 	/// <summary>
+	/// The map panel, for the message panel.
+	/// </summary>
+	public object obj;
+	/// <summary>
 	/// What AskRequestPanel asks for: "Life" or "Key".
 	/// </summary>
 	public object data;
+	public CloudLock cloudLock;
 	/// <summary>
 	/// A level's result for the win and lose panels.
 	/// </summary>
