@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The level's HUD, items in play, winning, losing and leaving a level (issue 11). A guest
-/// starts level 001 from its info panel (as the map's tap would open it) and plays real moves.</summary>
+/// taps level 1 on the map, starts it from its info panel and plays real moves.</summary>
 public class HudTests
 {
 	static ItemSystem Items { get { return GameManager.Instance().ItemSystem; } }
@@ -32,10 +32,8 @@ public class HudTests
 		{
 			Items.AddItemNotSentServer(item, 1);
 		}
-		WindowInfo info = new WindowInfo();
-		info.id = "001";
-		info.parentPanel = UIPanelEnum.MapPanel;
-		PanelController.DisplayPanel(UIPanelEnum.LevelInfoPanel, info);
+		Player.Run(2f);
+		Click("TkChooseLevel-0");
 		Player.Run(1f);
 		foreach (string booster in boosters)
 		{
@@ -143,7 +141,9 @@ public class HudTests
 		Player.Run(1f);
 		Assert.Equal("UITest", Player.LoadedScene);
 		Assert.Equal("002", Board.currentID);
-		Assert.True(Board.isNewStart);
+		// the map walks the player to level 2 (about 28 s on the map's path), then opens its info
+		Player.Run(32f);
+		Assert.Contains("\"Level 2\"", Panel("LevelInfoPanel"));
 
 		int highScore = played.highScore;
 		GameRun.Start(save);
@@ -332,9 +332,9 @@ public class HudTests
 		Move();
 		Click("MenuSettingButton");
 		Click("MenuReplayButton");
-		Player.Run(1f);
+		Player.Run(4f);
 		Assert.Equal("UITest", Player.LoadedScene);
-		Assert.True(Board.isNewStart);
+		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
 		Assert.Equal(4, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
 		Assert.False(ConditionManager.Instance.isGameOver);
 		Assert.Empty(Player.Errors);
