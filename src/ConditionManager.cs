@@ -284,7 +284,7 @@ public class ConditionManager : MonoBehaviour
 	/// <summary>
 	/// The stars a score earns: one for each star stage it reaches.
 	/// </summary>
-	public int GetStars(int score)
+	private int GetStars(int score)
 	{
 		int stars = 0;
 		foreach(StarStageModel stage in _levelInfoData.starStage)
