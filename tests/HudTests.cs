@@ -131,7 +131,7 @@ public class HudTests
 		Assert.Contains("\"Level 1\"", win);
 		Assert.Contains("button WinNextButton", win);
 		Assert.Contains("button WinRetryButton", win);
-		Assert.Equal(2, win.Split("sprite Star\n").Length - 1 + win.Split("sprite Star ").Length - 1);
+		Assert.Equal(2, win.Split('\n').Count(line => line.Trim() == "sprite Star"));
 		PlayerLevelData played = ConfigContext.Instance.GetPlayerInfoByID("001");
 		Assert.Equal(2, played.star);
 		Assert.True(played.highScore >= Board.score);
