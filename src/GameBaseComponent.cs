@@ -188,4 +188,27 @@ public abstract class GameBaseComponent : MonoBehaviour
 		Transform tran = (Transform)((System.Collections.Hashtable)hash)["tranObj"];
 		tran.GetComponent<UIWidget>().topAnchor.absolute = (int)v;
 	}
+
+	/// <summary>
+	/// Turns every collider under t (t included) on or off.
+	/// </summary>
+	protected void ColliderEnable(Transform t, bool on)
+	{
+		foreach(Collider c in t.GetComponentsInChildren<Collider>(true))
+		{
+			c.enabled = on;
+		}
+	}
+
+	/// <summary>
+	/// Slides the aim banner sideways by delta from where it is, over timeObj after delayObj.
+	/// </summary>
+	protected void AimGroupAnimation(CurveInfo info, float delta)
+	{
+		Transform tran = info.tranObj;
+		float from = tran.localPosition.x;
+		LeanTween.value(tran.gameObject, delegate(float v) {
+			tran.localPosition = new Vector3(v, tran.localPosition.y, tran.localPosition.z);
+		}, from, from + delta, info.timeObj).setDelay(info.delayObj);
+	}
 }

@@ -221,7 +221,7 @@ public class TileGameManager : MonoBehaviour
 		}
 		string limit;
 		ConditionEnum key = levelInfoData.countType == CountEnum.Times ? ConditionEnum.Timed : ConditionEnum.Moves;
-		return levelInfoData.levelTarget.TryGetValue(key, out limit) ? int.Parse(limit) : 0;
+		return (levelInfoData.levelTarget.TryGetValue(key, out limit) ? int.Parse(limit) : 0) + addedLimit;
 	}
 
 	public int GetComboScore(int baseScore)
@@ -706,4 +706,9 @@ public class TileGameManager : MonoBehaviour
 		}
 	}
 	#endregion
+
+	/// <summary>
+	/// Moves or seconds that items added to the level's limit.
+	/// </summary>
+	public int addedLimit;
 }

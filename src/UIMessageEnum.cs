@@ -37,5 +37,8 @@ public enum UIMessageEnum
 	OnRefreshAreaKey,
 	OnShowFriendInfo,
 	OnUnShowFriendInfo,
-	OnUpdateStarLabel
+	OnUpdateStarLabel,
+	OnUsedGameItem,
+	OnUseHorizontalMagicStick,
+	OnGameOver
 }

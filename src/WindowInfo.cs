@@ -25,4 +25,13 @@ public class WindowInfo
 	/// </summary>
 	public object data;
 	public CloudLock cloudLock;
+	/// <summary>
+	/// A level's result for the win and lose panels.
+	/// </summary>
+	public int score;
+	public int raisedScore;
+	public int stars;
+	public bool isNewHighScore;
+	public LevelInfoData levelInfoData;
+	public WinConditionData winConditionData;
 }

@@ -21,6 +21,8 @@ public class CombosTests
         Player.Step();
         Loader.LoadScene("Lv_007");
         Player.Run(0.5f);
+        // The HUD's aim banner holds the tiles for the level's first seconds.
+        for (int frame = 0; frame < 600 && Board.gameStateEnum != GameStateEnum.None; frame++) Player.Step();
     }
 
     /// <summary>The cells from (row, column) on, one step (dr, dc) at a time, to the board's edge.</summary>
