@@ -37,6 +37,11 @@ public class GameManager : MonoBehaviour
 		_instance = this;
 	}
 
+	void Update()
+	{
+		_energySystem.UpdateEnergy(Time.deltaTime);
+	}
+
 	// The event goes out a frame after the scene's start, once its panels have started and
 	// subscribed.
 	IEnumerator Start()
@@ -47,5 +52,28 @@ public class GameManager : MonoBehaviour
 		{
 			OnGameStartEvent();
 		}
+	}
+
+	public struct SettingEnableStruct
+	{
+		public bool musicEnable;
+		public bool soundEnable;
+		public bool notifyEnable;
+	}
+
+	public SettingEnableStruct GetPlayerSetting()
+	{
+		SettingEnableStruct setting = new SettingEnableStruct();
+		setting.musicEnable = PlayerPrefs.GetInt("MusicEnable", 1) == 1;
+		setting.soundEnable = PlayerPrefs.GetInt("SoundEnable", 1) == 1;
+		setting.notifyEnable = PlayerPrefs.GetInt("NotifyEnable", 1) == 1;
+		return setting;
+	}
+
+	public void SavePlayerSetting(SettingEnableStruct setting)
+	{
+		PlayerPrefs.SetInt("MusicEnable", setting.musicEnable ? 1 : 0);
+		PlayerPrefs.SetInt("SoundEnable", setting.soundEnable ? 1 : 0);
+		PlayerPrefs.SetInt("NotifyEnable", setting.notifyEnable ? 1 : 0);
 	}
 }

@@ -1,13 +1,18 @@
 using System.Collections.Generic;
+using UniShare.Json;
 
 /// <summary>
-/// The signed-in account's coins and backpack, saved in its PlayerInfo file. A new account starts
-/// with no coins and an empty backpack.
+/// The signed-in account's coins and backpack, saved in its PlayerInfo file, and the item and coin
+/// catalogues shipped in Config/Item_Config and Config/Coin_Config. A new account starts with no
+/// coins and an empty backpack.
 /// </summary>
 public class ItemSystem
 {
 	private int _coinCount;
 	private Dictionary<ItemType, int> _backpack = new Dictionary<ItemType, int>();
+	private List<ItemProperty> _itemPropertyList;
+	private List<CoinProperty> _coinPropertyList;
+	private ItemStateDate _stickState;
 
 	public void DeserializeCoinFactory()
 	{
@@ -39,6 +44,21 @@ public class ItemSystem
 		}
 	}
 
+	private void SerializeCoin()
+	{
+		EasySaveManager.SaveInt(_coinCount, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Coins");
+	}
+
+	private void SerializeBackpack()
+	{
+		Dictionary<string, string> saved = new Dictionary<string, string>();
+		foreach(KeyValuePair<ItemType, int> kv in _backpack){
+			saved[kv.Key.ToString()] = kv.Value.ToString();
+		}
+		EasySaveManager.SaveDic(saved, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Backpack");
+	}
+
+	#region coins
 	public int GetAllCoin()
 	{
 		return _coinCount;
@@ -47,45 +67,240 @@ public class ItemSystem
 	public void AddCoin(int count)
 	{
 		_coinCount += count;
-		EasySaveManager.SaveInt(_coinCount, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Coins");
+		SerializeCoin();
+	}
+
+	/// <summary>
+	/// Coins never go below zero: removing more than the player has leaves none.
+	/// </summary>
+	public void RemoveCoin(int count)
+	{
+		_coinCount = System.Math.Max(0, _coinCount - count);
+		SerializeCoin();
+	}
+	#endregion
+
+	#region backpack
+	public bool HasItem(ItemType type)
+	{
+		return GetItemCount(type) > 0;
 	}
 
 	public int GetItemCount(ItemType type)
 	{
 		int count;
-		return _backpack.TryGetValue(type, out count) ? count : 0;
+		_backpack.TryGetValue(type, out count);
+		return count;
 	}
 
+	/// <summary>
+	/// Adds bought items. The game server, when one is signed in, keeps its own count of them.
+	/// </summary>
+	public void AddItemForConsumption(ItemType type, int count)
+	{
+		AddItemNotSentServer(type, count);
+	}
+
+	/// <summary>
+	/// Adds items the server already knows of (a refund or a continue).
+	/// </summary>
 	public void AddItemNotSentServer(ItemType type, int count)
 	{
 		_backpack[type] = GetItemCount(type) + count;
-		Dictionary<string, string> saved = new Dictionary<string, string>();
-		foreach(KeyValuePair<ItemType, int> kv in _backpack){
-			saved[kv.Key.ToString()] = kv.Value.ToString();
-		}
-		EasySaveManager.SaveDic(saved, ConnectionManager.Instance.Account, FileEnum.PlayerInfo.ToString(), "Backpack");
+		SerializeBackpack();
 	}
 
-	public ItemType GetItemTypeByID(int id)
+	/// <summary>
+	/// Uses one owned item: its count falls by one (the backpack hears OnBackpackGameItem). A life
+	/// item adds its lives (5 or 29) at once.
+	/// </summary>
+	public void UseItem(ItemType type, ItemStateDate state)
 	{
-		return (ItemType)id;
+		if(!HasItem(type)){
+			return;
+		}
+		// In a level the magic stick's first tap only opens the direction chooser; the chosen
+		// direction uses it on the same cell.
+		if(state != null && state.useInGame && type == ItemType.HorizontalMagicStick && state != _stickState){
+			_stickState = state;
+			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUseHorizontalMagicStick, state);
+			return;
+		}
+		_backpack[type] = GetItemCount(type) - 1;
+		SerializeBackpack();
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnBackpackGameItem, type);
+		if(type == ItemType.FiveMoreLife){
+			GameManager.Instance().EnergySystem.AddEnergy(5);
+		}else if(type == ItemType.TwityNineMoreLife){
+			GameManager.Instance().EnergySystem.AddEnergy(29);
+		}
+		if(state != null && state.useInGame){
+			UseInGame(type, state);
+		}
+	}
+
+	/// <summary>
+	/// Opens the confirmation to buy the item that info names.
+	/// </summary>
+	public void BuyItem(WindowInfo info)
+	{
+		PanelController.DisplayPanel(UIPanelEnum.SureBuyPanel, info);
+	}
+	#endregion
+
+	#region catalogue
+	public bool HasGetItemConfig()
+	{
+		return GetItemPropertyList().Count > 0;
+	}
+
+	public bool HasGetCoinConfig()
+	{
+		return GetCoinPropertyList().Count > 0;
+	}
+
+	public List<ItemProperty> GetItemPropertyList()
+	{
+		if(_itemPropertyList == null){
+			_itemPropertyList = new List<ItemProperty>(JsonReader.Deserialize<ItemProperty[]>(SaveLoadManager.GetResourcesString("Config/Item_Config")));
+		}
+		return _itemPropertyList;
+	}
+
+	public List<CoinProperty> GetCoinPropertyList()
+	{
+		if(_coinPropertyList == null){
+			_coinPropertyList = new List<CoinProperty>(JsonReader.Deserialize<CoinProperty[]>(SaveLoadManager.GetResourcesString("Config/Coin_Config")));
+		}
+		return _coinPropertyList;
 	}
 
 	public ItemProperty GetItemPropertyByType(ItemType type)
 	{
-		ItemProperty item = new ItemProperty();
-		item.id = (int)type;
-		item.name = type.ToString();
-		return item;
+		return GetItemPropertyList().Find(p => p.itemType == type);
+	}
+
+	public ItemType GetItemTypeByID(int id)
+	{
+		return GetItemPropertyList().Find(p => p.id == id).itemType;
 	}
 
 	/// <summary>
-	/// Uses one of the item on the board (the board's smallest version; the shop's replaces it).
+	/// The boosters a level offers before it starts, in the order of its pushItems.
 	/// </summary>
-	public void UseItem(ItemType type, ItemStateDate state)
+	public ItemProperty[] GetItemPropertyByLevelIDs(List<int> ids)
 	{
-		if(_backpack.ContainsKey(type) && _backpack[type] > 0){
-			_backpack[type]--;
+		if(ids == null){
+			return null;
+		}
+		return ids.ConvertAll(id => GetItemPropertyList().Find(p => p.id == id)).FindAll(p => p != null).ToArray();
+	}
+
+	public CoinProperty GetCoinDataById(string id)
+	{
+		return GetCoinPropertyList().Find(c => c.id == id);
+	}
+	#endregion
+
+	#region in a level
+	/// <summary>
+	/// An item acts on the board: the hammer breaks the tapped cell's tile (or the blocker there),
+	/// the magic sticks clear its row, its column or both, the swapping item swaps the tile picked
+	/// before with this one, five more steps or seconds extend the level, and the destroyers put a
+	/// rainbow tile or a striped tile on the board. The HUD hears OnUsedGameItem.
+	/// </summary>
+	private void UseInGame(ItemType type, ItemStateDate state)
+	{
+		TileGameManager manager = TileGameManager.Instance;
+		ItemUseStatic use = new ItemUseStatic();
+		use.itemType = type;
+		use.inGameEnd = ConditionManager.Instance.inUsingItem;
+		TileContainerBase cell = state.tileContainerBase;
+		if(type == ItemType.Hammer && cell != null){
+			if(cell.GetCurrentTile() != null){
+				cell.GetCurrentTile().Destruct(ItemScore());
+			}else{
+				foreach(Blocker blocker in GameObjectUtil.FindObjectsByType<Blocker>()){
+					if(blocker.GetCurrentContainer() == cell){
+						blocker.Destruct();
+					}
+				}
+			}
+		}else if(type == ItemType.HorizontalMagicStick && cell != null){
+			_stickState = null;
+			DestructLines(cell, manager.isHorizatolWhenUseItem, !manager.isHorizatolWhenUseItem);
+		}else if(type == ItemType.VerticalMagicStick && cell != null){
+			DestructLines(cell, false, true);
+		}else if(type == ItemType.CrossMagicStick && cell != null){
+			DestructLines(cell, true, true);
+		}else if(type == ItemType.SwappingItem && cell != null){
+			Tile first = swapTile;
+			Tile second = cell.GetCurrentTile();
+			swapTile = null;
+			TileTypeEnum firstType = first.tileType;
+			TileElementEnum firstElement = first.tileElementType;
+			first.tileType = second.tileType;
+			first.tileElementType = second.tileElementType;
+			second.tileType = firstType;
+			second.tileElementType = firstElement;
+		}else if(type == ItemType.FiveMoreSteps || type == ItemType.FiveMoreTime || type == ItemType.ResurrectionInGame){
+			use.addMoves = type == ItemType.FiveMoreTime ? 0 : 5;
+			use.addBlood = type == ItemType.ResurrectionInGame ? manager.levelInfoData.hamsterBlood - manager.hamsterBlood : 0f;
+			manager.hamsterBlood += use.addBlood;
+			manager.addedLimit += 5;
+			ConditionManager.Instance.inUsingItem = false;
+		}else if(type == ItemType.EnergyBallFiveDestroyer || type == ItemType.RandomDestroyer){
+			List<Tile> normals = manager.activeTiles.FindAll(t => t.tileType == TileTypeEnum.Normal);
+			if(normals.Count > 0){
+				Tile tile = normals[UnityEngine.Random.Range(0, normals.Count)];
+				if(type == ItemType.EnergyBallFiveDestroyer){
+					tile.ConvertToFive();
+				}else if(UnityEngine.Random.Range(0, 2) == 0){
+					tile.ConvertToSpecialHorizon();
+				}else{
+					tile.ConvertToSpecialVertical();
+				}
+			}
+		}
+		ConditionManager.Instance.OnItemUsed(type);
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUsedGameItem, use);
+	}
+
+	/// <summary>
+	/// The tile the swapping item picked first; the next tap on a neighbour swaps with it.
+	/// </summary>
+	public Tile swapTile;
+
+	private TileStateData ItemScore()
+	{
+		TileStateData data = new TileStateData();
+		data.score = ConfigContext.Instance.configFiles.scorePoint.matchNormal;
+		return data;
+	}
+
+	private void DestructLines(TileContainerBase cell, bool row, bool column)
+	{
+		foreach(ContainerRow containerRow in TileGameManager.Instance.containerRowList){
+			int index = containerRow.rowContainers.IndexOf(cell);
+			foreach(TileContainerBase other in containerRow.rowContainers){
+				bool sameColumn = TileGameManager.Instance.containerRowList.Find(r => r.rowContainers.Contains(cell)).rowContainers.IndexOf(cell) == containerRow.rowContainers.IndexOf(other);
+				if(((row && index >= 0) || (column && sameColumn)) && other.GetCurrentTile() != null){
+					other.GetCurrentTile().Destruct(ItemScore());
+				}
+			}
 		}
 	}
+
+	/// <summary>
+	/// The boosters picked before the level: each is used on the board as the level starts.
+	/// </summary>
+	public void ApplyBoosters(List<ItemData> boosters)
+	{
+		foreach(ItemData booster in boosters){
+			ItemStateDate state = new ItemStateDate();
+			state.useInGame = true;
+			UseItem(GetItemTypeByID(booster.itemID), state);
+		}
+	}
+	#endregion
 }

@@ -37,6 +37,14 @@ public class TileGameManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The level being played and the boosters picked for it.
+	/// </summary>
+	public string currentID = string.Empty;
+	public System.Collections.Generic.List<ItemData> itemDataList = new System.Collections.Generic.List<ItemData>();
+	public int playTimes;
+	public bool isBackFromGame;
+
+	/// <summary>
 	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
 	/// (not LevelInfoPanel) asked; the items the last claim gave.
 	/// </summary>
@@ -46,9 +54,12 @@ public class TileGameManager : MonoBehaviour
 	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
 
 	/// <summary>
-	/// Today's calendar gift was claimed in this session.
+	/// Today's calendar gift was claimed in this session; one waits; its panel was opened.
 	/// </summary>
 	public bool hasGettedGift;
+
+	public bool hasDailyGiftToGet;
+	public bool openedDailyPanel;
 
 	#region board
 	public delegate void ConditionChangeHandler(WinConditionData condition);
@@ -195,7 +206,7 @@ public class TileGameManager : MonoBehaviour
 		}
 		string limit;
 		ConditionEnum key = levelInfoData.countType == CountEnum.Times ? ConditionEnum.Timed : ConditionEnum.Moves;
-		return levelInfoData.levelTarget.TryGetValue(key, out limit) ? int.Parse(limit) : 0;
+		return (levelInfoData.levelTarget.TryGetValue(key, out limit) ? int.Parse(limit) : 0) + addedLimit;
 	}
 
 	public int GetComboScore(int baseScore)
@@ -663,4 +674,14 @@ public class TileGameManager : MonoBehaviour
 		AssetLibrary.Instance.Clear();
 	}
 	#endregion
+
+	/// <summary>
+	/// Set on leaving a level for the map by restart or next: the map opens the level's info.
+	/// </summary>
+	public bool isNewStart;
+
+	/// <summary>
+	/// Moves or seconds that items added to the level's limit.
+	/// </summary>
+	public int addedLimit;
 }

@@ -23,15 +23,19 @@ public enum UIMessageEnum
 	OnOpenLockCloud,
 	OnLastInfoUpdated,
 	OnUserLogined,
+	OnUpdateTimeToResumeLabel,
+	OnBuySuccessInShop,
 	OnLevelPackageToLevel,
-	OnLevelPackageToMap,
 	OnLevelPackageFailed,
-	OnClosedGiftPic,
 	OnLevelLeaderboardShow,
 	OnLeaderboardFailed,
+	OnLevelPackageToMap,
+	OnClosedGiftPic,
 	OnGetFriendsProgress,
 	OnDailyGiftReceiveSuc,
 	OnDayRewardFailed,
-	OnBuySuccessInShop,
-	OnRefreshAreaKey
+	OnRefreshAreaKey,
+	OnUsedGameItem,
+	OnUseHorizontalMagicStick,
+	OnGameOver
 }
