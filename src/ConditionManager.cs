@@ -43,11 +43,6 @@ public class ConditionManager : MonoBehaviour
 		_instance = this;
 	}
 
-	void OnDestroy()
-	{
-		EasyTouch.On_SimpleTap -= OnBoardTap;
-	}
-
 	/// <summary>
 	/// The level scene has its board: its targets are read and the boosters picked before it
 	/// started are applied.
@@ -85,7 +80,6 @@ public class ConditionManager : MonoBehaviour
 		if(!_subscribed)
 		{
 			_subscribed = true;
-			EasyTouch.On_SimpleTap += OnBoardTap;
 			TileGameManager.Instance.OnMoveFinishedEvent += OnMoveFinished;
 			TileGameManager.Instance.OnTimeChangedEvent += OnTimeChanged;
 			TileGameManager.Instance.OnIceChangeEvent += OnIceChange;
@@ -119,54 +113,6 @@ public class ConditionManager : MonoBehaviour
 		_dirty = true;
 	}
 
-	/// <summary>
-	/// A tap on the board while an item is aimed uses it on the tapped tile; the swapping item
-	/// first picks a tile, then swaps it with a neighbour. Magic sticks take plain tiles only.
-	/// </summary>
-	private void OnBoardTap(Gesture gesture)
-	{
-		TileGameManager m = TileGameManager.Instance;
-		ItemSystem items = GameManager.Instance().ItemSystem;
-		if(_levelInfoData == null || isGameOver || !IsSettled())
-		{
-			return;
-		}
-		Tile tile = m.TileAt(gesture.position);
-		ItemType type;
-		if(m.gameStateEnum == GameStateEnum.UseHammerItem) type = ItemType.Hammer;
-		else if(m.gameStateEnum == GameStateEnum.UseHorizontalMagicStickItem) type = ItemType.HorizontalMagicStick;
-		else if(m.gameStateEnum == GameStateEnum.UseVerticalMagicStickItem) type = ItemType.VerticalMagicStick;
-		else if(m.gameStateEnum == GameStateEnum.UseCrossMagicStickItem) type = ItemType.CrossMagicStick;
-		else if(m.gameStateEnum == GameStateEnum.UseSwappingItem) type = ItemType.SwappingItem;
-		else return;
-		if(tile == null || tile.isBlocked)
-		{
-			return;
-		}
-		if(type != ItemType.Hammer && type != ItemType.SwappingItem && tile.tileType != TileTypeEnum.Normal
-		   && tile.tileType != TileTypeEnum.DiscolourTile && tile.tileType != TileTypeEnum.TimeBonus)
-		{
-			return;
-		}
-		if(type == ItemType.SwappingItem && (items.swapTile == null || !IsNeighbour(items.swapTile, tile)))
-		{
-			items.swapTile = tile;
-			return;
-		}
-		ItemStateDate state = new ItemStateDate();
-		state.tileContainerBase = tile.GetCurrentContainer();
-		state.gesture = gesture;
-		state.useInGame = true;
-		items.UseItem(type, state);
-	}
-
-	private bool IsNeighbour(Tile a, Tile b)
-	{
-		TileContainerBase c = a.GetCurrentContainer();
-		TileContainerBase d = b.GetCurrentContainer();
-		return c != null && (c.neighborUp == d || c.neighborDown == d || c.neighborLeft == d || c.neighborRight == d);
-	}
-
 	private void OnMoveFinished(int moves)
 	{
 		_dirty = true;
@@ -194,6 +140,14 @@ public class ConditionManager : MonoBehaviour
 
 	void Update()
 	{
+		if(_levelInfoData == null)
+		{
+			return;
+		}
+		if(TileGameManager.Instance.gameStateEnum != GameStateEnum.UseSwappingItem)
+		{
+			GameManager.Instance().ItemSystem.swapTile = null;
+		}
 		if(!_dirty || _levelInfoData == null || isGameOver || inUsingItem || !IsSettled())
 		{
 			return;

@@ -126,6 +126,11 @@ public class ItemSystem
 			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUseHorizontalMagicStick, state);
 			return;
 		}
+		// The swapping item's first tap picks a tile; a tap on its neighbour swaps them.
+		if(state != null && state.useInGame && type == ItemType.SwappingItem && !IsSwapPair(state.tileContainerBase)){
+			swapTile = state.tileContainerBase == null ? null : state.tileContainerBase.GetCurrentTile();
+			return;
+		}
 		_backpack[type] = GetItemCount(type) - 1;
 		SerializeBackpack();
 		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnBackpackGameItem, type);
@@ -270,6 +275,13 @@ public class ItemSystem
 	/// The tile the swapping item picked first; the next tap on a neighbour swaps with it.
 	/// </summary>
 	public Tile swapTile;
+
+	private bool IsSwapPair(TileContainerBase cell)
+	{
+		TileContainerBase first = swapTile == null ? null : swapTile.GetCurrentContainer();
+		return first != null && cell != null && cell.GetCurrentTile() != null
+			&& (first.neighborUp == cell || first.neighborDown == cell || first.neighborLeft == cell || first.neighborRight == cell);
+	}
 
 	private TileStateData ItemScore()
 	{
