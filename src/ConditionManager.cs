@@ -245,6 +245,7 @@ public class ConditionManager : MonoBehaviour
 	private void Fail(ItemType itemType)
 	{
 		inUsingItem = true;
+		TileGameManager.Instance.EndBattle(false);
 		TileGameManager.Instance.gameStateEnum = GameStateEnum.CantMoveTiles;
 		WindowInfo info = ResultInfo(TileGameManager.Instance.score);
 		info.itemType = itemType;
@@ -254,6 +255,7 @@ public class ConditionManager : MonoBehaviour
 	private void Win()
 	{
 		isGameOver = true;
+		TileGameManager.Instance.EndBattle(true);
 		TileGameManager.Instance.gameStateEnum = GameStateEnum.CantMoveTiles;
 		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnGameOver);
 		int score = TileGameManager.Instance.score;

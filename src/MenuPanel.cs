@@ -1560,6 +1560,7 @@ public class MenuPanel : GameBasePanel
         else if(_itemType == ItemType.ResurrectionInGame)
         {
 			_hamsterTool.AddStateObj(_usestatic.addBlood, _levelInfoData.hamsterBlood);
+			GameObjectUtil.FindObjectByType<Princess>().SendMessage("Resurrection");
             int _addValue = _usestatic.addMoves;
             typeCount += _addValue;
             typeLeft += _addValue;
@@ -1725,6 +1726,7 @@ public class MenuPanel : GameBasePanel
 		}
 		else
 		{
+			TileGameManager.Instance.enemyDying = true;
 			float _maxTime = defaultAttack/_enemyTool._moveSpeed;
 			ScheduledTaskManager.main.WaitFor(_maxTime).Then(()=>
 			{

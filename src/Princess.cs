@@ -357,7 +357,7 @@ public class Princess : Actor
             if (_witchStateMachine.currentStateName == WitchStateEnum.Magic1State)
             {
                 // No hit is played when the enemy is about to die.
-                if (!TileGameManager.Instance.enemyWillDie)
+                if (!TileGameManager.Instance.enemyDying)
                 {
                     magic1 = false;
                     Hit1();
@@ -400,7 +400,7 @@ public class Princess : Actor
         {
             if (_witchStateMachine.currentStateName == WitchStateEnum.Magic2State)
             {
-                if (!TileGameManager.Instance.enemyWillDie)
+                if (!TileGameManager.Instance.enemyDying)
                 {
                     magic1 = false;
                     Hit2();

@@ -122,6 +122,7 @@ public static class SceneBootstrap
 		GameObject bottomCamera = new GameObject("ButtomCamera");
 		bottomCamera.tag = "ButtomCamera";
 		bottomCamera.AddComponent<Camera>();
+		bottomCamera.transform.position = new Vector3(0f, 0f, -10f);
 
 		GameObject manager = new GameObject("TileConfig");
 		manager.tag = GameTagEnum.GameManager.ToString();
@@ -185,6 +186,35 @@ public static class SceneBootstrap
 		}
 		new GameObject("BlockerGroup").AddComponent<BlockerGroup>();
 		TileGameManager.Instance.CountBlockers(new List<BlockerTypeEnum>());
+		if(info.levelType == LevelEnum.Battle)
+		{BuildActors();}
+	}
+
+	/// <summary>
+	/// A battle level's actors above the board, where the battle camera sees them: the princess
+	/// and the witch from the asset library's pools under one parent, linked a frame later, once
+	/// both have started.
+	/// </summary>
+	private static void BuildActors()
+	{
+		Transform root = new GameObject("Actors").transform;
+		root.position = new Vector3(0f, 3.5f, 0f);
+		Princess princess = SpawnActor(AssetLibrary.Instance.GetHamsterPrefab(), root, -2f).GetComponent<Princess>();
+		Witch witch = SpawnActor(AssetLibrary.Instance.GetEvilnessPrefab(), root, 2f).GetComponent<Witch>();
+		ScheduledTaskManager.main.WaitForFrame(1).Then(() =>
+		{
+			princess.Init();
+			witch.Init();
+		});
+	}
+
+	private static GameObject SpawnActor(Transform prefab, Transform root, float x)
+	{
+		GameObject actor = ObjectPoolManager.Spawn(prefab.gameObject);
+		actor.transform.parent = root;
+		actor.transform.localPosition = new Vector3(x, 0f, 0f);
+		actor.GetComponent<Actor>().root = root;
+		return actor;
 	}
 
 	private static TileContainerBase AddCell(GameObject group, int r, int c, int height, int width, TileContainerTypeEnum type)

@@ -114,7 +114,6 @@ public class TileGameManager : MonoBehaviour
 	public float enemyBlood;
 	public bool hamsterDying;
 	public bool enemyDying;
-	public bool enemyWillDie;
 	public int princessCollectionCount;
 	public int witchCollectionCount;
 
@@ -177,7 +176,7 @@ public class TileGameManager : MonoBehaviour
 		_iceDestroied = _stoneDestroied = 0;
 		hamsterBlood = data.hamsterBlood;
 		enemyBlood = data.enemyBlood;
-		hamsterDying = enemyDying = enemyWillDie = false;
+		hamsterDying = enemyDying = false;
 		princessCollectionCount = witchCollectionCount = 0;
 		hintTiles = null;
 		_idleTime = _clock = 0f;
@@ -284,10 +283,16 @@ public class TileGameManager : MonoBehaviour
 		if (levelInfoData != null && levelInfoData.princessElements.Contains(itemType))
 		{
 			princessCollectionCount++;
+			AddAnger(true);
 		}
 		if (levelInfoData != null && levelInfoData.witchElements.Contains(itemType))
 		{
 			witchCollectionCount++;
+			AddAnger(false);
+		}
+		if (itemType == ItemTypeEnum.Cake || itemType == ItemTypeEnum.FryingPan)
+		{
+			CastMagic(itemType);
 		}
 		if (OnCollectionChangeEvent != null)
 		{
@@ -549,6 +554,10 @@ public class TileGameManager : MonoBehaviour
 		}
 		if (tileMerge.ResolveBoardMatches())
 		{
+			foreach (Actor actor in GameObjectUtil.FindObjectsByType<Actor>())
+			{
+				actor.Combo(combo);
+			}
 			return;
 		}
 		isInMergePostCheckRoutine = false;
@@ -684,4 +693,91 @@ public class TileGameManager : MonoBehaviour
 	/// Moves or seconds that items added to the level's limit.
 	/// </summary>
 	public int addedLimit;
+
+	#region battle
+	/// <summary>
+	/// The number of elements that fill an anger bar (the bars' full value in MenuPanel).
+	/// </summary>
+	private const int ANGER_FULL = 21;
+
+	/// <summary>
+	/// Battle: an element of the princess's or the witch's was matched. That side's anger bar
+	/// takes the count; at ANGER_FULL it empties, the count starts again and that side attacks
+	/// with its first or second move: the princess hits the witch, or the witch casts the magic
+	/// that hits the princess.
+	/// </summary>
+	private void AddAnger(bool princessSide)
+	{
+		int count = princessSide ? princessCollectionCount : witchCollectionCount;
+		NotifyUtil.SendNotifyToUI(princessSide ? UIMessageEnum.OnGoodGuyAngerChanged : UIMessageEnum.OnBadGuyAngerChanged, count);
+		Princess princess = GameObjectUtil.FindObjectByType<Princess>();
+		Witch witch = GameObjectUtil.FindObjectByType<Witch>();
+		if (count < ANGER_FULL || princess == null || witch == null || ConditionManager.Instance.isGameOver)
+		{
+			return;
+		}
+		string move = Random.Range(1, 3).ToString();
+		if (princessSide)
+		{
+			princessCollectionCount = 0;
+			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnGoodGuyAngerFull);
+			princess.SendMessage("Attack" + move);
+			witch.SendMessage("HitByAttack" + move);
+			return;
+		}
+		witchCollectionCount = 0;
+		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnBadGuyAngerFull);
+		witch.SendMessage("Attack" + move);
+		if (move == "1")
+		{
+			princess.magic1 = true;
+			princess.CanBeHit1();
+		}
+		else
+		{
+			princess.WaitForWitchMagic2();
+		}
+	}
+
+	/// <summary>
+	/// Battle: a cake or a frying pan was collected: the princess casts her first or second magic
+	/// and the witch is hit by it.
+	/// </summary>
+	private void CastMagic(ItemTypeEnum itemType)
+	{
+		Princess princess = GameObjectUtil.FindObjectByType<Princess>();
+		Witch witch = GameObjectUtil.FindObjectByType<Witch>();
+		if (princess == null || witch == null)
+		{
+			return;
+		}
+		princess.itemTypeSequence.Enqueue(itemType);
+		witch.itemTypeSequence.Enqueue(itemType);
+		princess.Play();
+		witch.Play();
+	}
+
+	/// <summary>
+	/// The level is over: in a battle the winner celebrates and the loser falls.
+	/// </summary>
+	public void EndBattle(bool princessWins)
+	{
+		Princess princess = GameObjectUtil.FindObjectByType<Princess>();
+		Witch witch = GameObjectUtil.FindObjectByType<Witch>();
+		if (princess == null || witch == null)
+		{
+			return;
+		}
+		if (princessWins)
+		{
+			witch.Lose();
+			princess.SendMessage("OnWin");
+		}
+		else
+		{
+			princess.SendMessage("Lose");
+			witch.OnWin();
+		}
+	}
+	#endregion
 }

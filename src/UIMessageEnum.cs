@@ -37,5 +37,9 @@ public enum UIMessageEnum
 	OnRefreshAreaKey,
 	OnUsedGameItem,
 	OnUseHorizontalMagicStick,
-	OnGameOver
+	OnGameOver,
+	OnGoodGuyAngerChanged,
+	OnGoodGuyAngerFull,
+	OnBadGuyAngerChanged,
+	OnBadGuyAngerFull
 }

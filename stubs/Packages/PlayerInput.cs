@@ -61,7 +61,7 @@ public static class PlayerInput
         var parts = new List<string>();
         UIEventListener listener = t.GetComponent<UIEventListener>();
         if (listener != null && listener.onClick != null && listener.Tappable) parts.Add("button " + t.name);
-        foreach (UISprite s in t.GetComponents<UISprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName);
+        foreach (UISprite s in t.GetComponents<UISprite>()) if (s.enabled && s.spriteName != "") parts.Add("sprite " + s.spriteName + (s.fillAmount < 1f ? " " + Mathf.RoundToInt(s.fillAmount * 100f) + "%" : ""));
         foreach (UILabel l in t.GetComponents<UILabel>()) if (l.enabled && l.text != "") parts.Add("\"" + l.text + "\"");
         foreach (TextMeshPro m in t.GetComponents<TextMeshPro>()) if (m.enabled && m.text != "") parts.Add("\"" + m.text + "\"");
         Animator animator = t.GetComponent<Animator>();
