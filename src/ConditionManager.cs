@@ -86,9 +86,12 @@ public class ConditionManager : MonoBehaviour
 			TileGameManager.Instance.OnStoneChangeEvent += OnStoneChange;
 			TileGameManager.Instance.OnCollectionChangeEvent += OnCollectionChange;
 		}
-		// The boosters go on the board once its tiles have been dealt.
+		// The boosters go on the board once its tiles have been dealt; the aim banner keeps the
+		// tiles held meanwhile.
 		ScheduledTaskManager.main.WaitFor(0.5f).Then(() => {
+			GameStateEnum state = TileGameManager.Instance.gameStateEnum;
 			GameManager.Instance().ItemSystem.ApplyBoosters(TileGameManager.Instance.itemDataList);
+			TileGameManager.Instance.gameStateEnum = state;
 		});
 	}
 
@@ -239,8 +242,8 @@ public class ConditionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Out of moves, time or blood: the board stops and FailureReasonPanel offers the item that
-	/// would go on.
+	/// Out of moves, time or blood: the board stops and the item that would go on is offered:
+	/// SureUsePanel uses one the player owns, FailureReasonPanel buys one.
 	/// </summary>
 	private void Fail(ItemType itemType)
 	{
@@ -249,7 +252,9 @@ public class ConditionManager : MonoBehaviour
 		TileGameManager.Instance.gameStateEnum = GameStateEnum.CantMoveTiles;
 		WindowInfo info = ResultInfo(TileGameManager.Instance.score);
 		info.itemType = itemType;
-		PanelController.DisplayPanel(UIPanelEnum.FailureReasonPanel, info);
+		info.parentPanel = UIPanelEnum.MenuPanel;
+		bool owned = itemType != ItemType.FiveMoreTime && GameManager.Instance().ItemSystem.HasItem(itemType);
+		PanelController.DisplayPanel(owned ? UIPanelEnum.SureUsePanel : UIPanelEnum.FailureReasonPanel, info);
 	}
 
 	private void Win()
@@ -281,7 +286,7 @@ public class ConditionManager : MonoBehaviour
 	/// <summary>
 	/// The stars a score earns: one for each star stage it reaches.
 	/// </summary>
-	public int GetStars(int score)
+	private int GetStars(int score)
 	{
 		int stars = 0;
 		foreach(StarStageModel stage in _levelInfoData.starStage)

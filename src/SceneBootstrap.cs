@@ -15,7 +15,7 @@ public static class SceneBootstrap
 	/// <summary>
 	/// The number of levels in Config/Level_Config; it must change with that file.
 	/// </summary>
-	private const int LEVEL_COUNT = 6;
+	private const int LEVEL_COUNT = 9;
 
 	public static void Build(string sceneName)
 	{
@@ -38,7 +38,9 @@ public static class SceneBootstrap
 		}
 		else if(sceneName == "UITest")
 		{
+			BuildMap();
 			BuildUI();
+			PanelController.DisplayPanel(UIPanelEnum.MapPanel);
 		}
 	}
 
@@ -85,6 +87,51 @@ public static class SceneBootstrap
 		curves.curve03 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.6f, 1.2f), new Keyframe(1f, 1f));
 		curves.curve04 = AnimationCurve.Linear(0f, 1f, 1f, 0f);
 		curves.curve05 = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+		curves.curve06 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.7f, 1.05f), new Keyframe(1f, 1f));
+		curves.curve07 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.3f, -0.05f), new Keyframe(1f, 1f));
+		curves.curve10 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.3f, -0.05f), new Keyframe(1f, 1f));
+	}
+
+	/// <summary>
+	/// The map's world: the tk2d camera it scrolls (also the main camera), the paths the levels
+	/// lie on, and BackGroundControl with the parents of its buttons, tiles, clouds, gifts and
+	/// avatars, the player's own avatar among them.
+	/// </summary>
+	private static void BuildMap()
+	{
+		GameObject camera = new GameObject("tk2dCamera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.transform.localPosition = new Vector3(0f, -9f, -7f);
+
+		GameObject paths = new GameObject("PhotoPath");
+		paths.SetActive(false);
+		PhotoPath photoPath = paths.AddComponent<PhotoPath>();
+		photoPath.tweenPath01 = paths.AddComponent<LeanTweenPath>();
+		photoPath.tweenPath01.vec3 = new Vector3[] { new Vector3(0f, -9f, 0f), new Vector3(3f, 3f, 0f), new Vector3(-3f, 15f, 0f), new Vector3(0f, 27f, 0f) };
+		photoPath.tweenPath02 = paths.AddComponent<LeanTweenPath>();
+		photoPath.tweenPath02.vec3 = new Vector3[] { new Vector3(0f, 27f, 0f), new Vector3(3f, 39f, 0f), new Vector3(-3f, 51f, 0f), new Vector3(0f, 63f, 0f) };
+		paths.SetActive(true);
+
+		GameObject map = new GameObject("BackGroundControl");
+		map.SetActive(false);
+		BackGroundControl control = map.AddComponent<BackGroundControl>();
+		control._bgParent = MapPart(map, "Background");
+		control._levelParent = MapPart(map, "Levels");
+		control._cloudsParent = MapPart(map, "Clouds");
+		control._giftTran = MapPart(map, "Gifts");
+		control.friendParent = MapPart(map, "Players");
+		Transform me = MapPart(control.friendParent.gameObject, "Me");
+		me.gameObject.AddComponent<tk2dSprite>().spriteName = "Player_Me";
+		control._playerSelf = me.gameObject.AddComponent<PlayerPosInfo>();
+		map.SetActive(true);
+	}
+
+	private static Transform MapPart(GameObject parent, string name)
+	{
+		GameObject part = new GameObject(name);
+		part.transform.parent = parent.transform;
+		return part.transform;
 	}
 
 	/// <summary>
@@ -180,14 +227,80 @@ public static class SceneBootstrap
 					{element = condition.RandomElement();}
 					while((c >= 2 && placed[r, c - 1] == element && placed[r, c - 2] == element) || (r >= 2 && placed[r - 1, c] == element && placed[r - 2, c] == element));
 				}
+				ItemTypeEnum item = ItemTypeEnum.None;
+				type = KindAt(cell, local == null || local.blockers == null || r >= local.blockers.Count || c >= local.blockers[r].Length ? '.' : local.blockers[r][c], type, ref element, ref item);
 				placed[r, c] = element;
-				PlaceTile(container, type, element);
+				PlaceTile(container, type, element, item);
 			}
 		}
 		new GameObject("BlockerGroup").AddComponent<BlockerGroup>();
-		TileGameManager.Instance.CountBlockers(new List<BlockerTypeEnum>());
+		PlaceBlockers(local == null ? null : local.blockers);
 		if(info.levelType == LevelEnum.Battle)
 		{BuildActors();}
+	}
+
+	/// <summary>
+	/// The layout's characters for the blocker tiles and the drop items, and the blocker layer's
+	/// marks that make a coloured tile a time bomb, time bonus or discolour tile (legend in the
+	/// README). A lower-case colour letter places a colour star of that colour.
+	/// </summary>
+	private const string KINDS = "@~%!?&";
+	private static readonly TileTypeEnum[] KIND_TYPES = { TileTypeEnum.SpiderWeb, TileTypeEnum.QuickSand, TileTypeEnum.DoubleObstacle, TileTypeEnum.TimeBomb, TileTypeEnum.TimeBonus, TileTypeEnum.DiscolourTile };
+	private const string ITEMS = "achkp";
+	private static readonly ItemTypeEnum[] ITEM_TYPES = { ItemTypeEnum.Apple, ItemTypeEnum.Carrot, ItemTypeEnum.Heart, ItemTypeEnum.Cake, ItemTypeEnum.FryingPan };
+	/// <summary>
+	/// The blocker layer: ice, heavy ice, stone, cracked stone, cage, evil eye; a digit is a special
+	/// stone that takes that many hits.
+	/// </summary>
+	private const string BLOCKERS = "iIsxce";
+	private static readonly BlockerTypeEnum[] BLOCKER_TYPES = { BlockerTypeEnum.Ice, BlockerTypeEnum.HeavyIce, BlockerTypeEnum.Stone, BlockerTypeEnum.CrackedStone, BlockerTypeEnum.Cage, BlockerTypeEnum.EvilEye };
+
+	private static TileTypeEnum KindAt(char cell, char over, TileTypeEnum type, ref TileElementEnum element, ref ItemTypeEnum item)
+	{
+		if(COLOURS.ToLower().IndexOf(cell) >= 0)
+		{
+			element = (TileElementEnum)(COLOURS.ToLower().IndexOf(cell) + 1);
+			return TileTypeEnum.ColorStar;
+		}
+		if(ITEMS.IndexOf(cell) >= 0)
+		{
+			item = ITEM_TYPES[ITEMS.IndexOf(cell)];
+			type = TileTypeEnum.Item;
+		}
+		type = KINDS.IndexOf(cell) >= 0 && KINDS.IndexOf(cell) < 3 ? KIND_TYPES[KINDS.IndexOf(cell)] : type;
+		type = KINDS.IndexOf(over) >= 3 && type == TileTypeEnum.Normal ? KIND_TYPES[KINDS.IndexOf(over)] : type;
+		if(type == TileTypeEnum.SpiderWeb || type == TileTypeEnum.QuickSand || type == TileTypeEnum.DoubleObstacle || type == TileTypeEnum.Item)
+		{element = TileElementEnum.None;}
+		return type;
+	}
+
+	/// <summary>
+	/// A blocker from the pool over each marked cell of the blocker layer; the ice and stone the
+	/// level takes to clear are counted from them, and are the level's targets when it has any.
+	/// </summary>
+	private static void PlaceBlockers(List<string> layer)
+	{
+		List<BlockerTypeEnum> placed = new List<BlockerTypeEnum>();
+		for(int r = 0; layer != null && r < layer.Count; r++)
+		{
+			for(int c = 0; c < layer[r].Length; c++)
+			{
+				char mark = layer[r][c];
+				if(BLOCKERS.IndexOf(mark) < 0 && !char.IsDigit(mark))
+				{continue;}
+				GameObject go = AssetLibrary.Instance.GetTileBlockerList().Find(b => !b.activeSelf);
+				go.transform.position = TileGameManager.Instance.containerRowList[r].rowContainers[c].GetPosition();
+				Blocker blocker = go.GetComponent<Blocker>();
+				blocker.durability = char.IsDigit(mark) ? mark - '0' : 1;
+				go.SetActive(true);
+				blocker.SetEditorBlockerType(char.IsDigit(mark) ? BlockerTypeEnum.SpecialStone : BLOCKER_TYPES[BLOCKERS.IndexOf(mark)]);
+				for(int i = 0; i < blocker.durability; i++)
+				{placed.Add(blocker.blockerType);}
+			}
+		}
+		TileGameManager.Instance.CountBlockers(placed);
+		ConditionConfig.Instance.collectIce = TileGameManager.Instance.GetIceCount() > 0;
+		ConditionConfig.Instance.collectStone = TileGameManager.Instance.GetStoneCount() > 0;
 	}
 
 	/// <summary>
@@ -229,12 +342,12 @@ public static class SceneBootstrap
 		return container;
 	}
 
-	private static void PlaceTile(TileContainerBase container, TileTypeEnum type, TileElementEnum element)
+	private static void PlaceTile(TileContainerBase container, TileTypeEnum type, TileElementEnum element, ItemTypeEnum item = ItemTypeEnum.None)
 	{
 		GameObject go = ObjectPoolManager.Spawn(AssetLibrary.Instance.GetTilePrefab().gameObject);
 		go.transform.position = Vector3Helper.ModifyZ(container.GetPosition(), TileGameManager.Instance.configData.tileLayer);
 		Tile tile = go.GetComponent<Tile>();
-		tile.SetInitSpawn(type, element);
+		tile.SetInitSpawn(type, element, item);
 		if(type != TileTypeEnum.Spawner)
 		{TileGameManager.Instance.activeTiles.Add(tile);}
 	}
@@ -281,11 +394,50 @@ public static class SceneBootstrap
 			}
 			text.AppendLine();
 		}
+		text.Append(BlockerText());
 		if(manager.reshuffling)
 		{text.AppendLine("no possible move: reshuffling");}
 		if(manager.hintTiles != null)
 		{text.AppendLine("hint: " + Where(manager.hintTiles[0]) + " with " + Where(manager.hintTiles[1]));}
 		return text.ToString();
+	}
+
+	/// <summary>
+	/// The blockers on the board's cells in the blocker layer's characters (a special stone by the
+	/// hits it still takes; z marks a tile the evil eye froze, !N a time bomb's moves left), with
+	/// the ice and stone hits left of the level's (nothing when the board shows none), and the drop
+	/// items collected.
+	/// </summary>
+	private static string BlockerText()
+	{
+		StringBuilder text = new StringBuilder();
+		int ice = 0, stone = 0;
+		bool any = false;
+		foreach(ContainerRow row in TileGameManager.Instance.containerRowList)
+		{
+			text.Append("   ");
+			foreach(TileContainerBase cell in row.rowContainers)
+			{
+				string marks = "";
+				foreach(Blocker b in cell.GetCurrentBlockers())
+				{
+					int hits = b.blockerType == BlockerTypeEnum.SpecialStone ? b._currentBlocker.durability : b.blockerType == BlockerTypeEnum.HeavyIce || b.blockerType == BlockerTypeEnum.Stone ? 2 : 1;
+					ice += b.blockerType == BlockerTypeEnum.Ice || b.blockerType == BlockerTypeEnum.HeavyIce ? hits : 0;
+					stone += b.blockerType == BlockerTypeEnum.Stone || b.blockerType == BlockerTypeEnum.CrackedStone || b.blockerType == BlockerTypeEnum.SpecialStone ? hits : 0;
+					marks += b.blockerType == BlockerTypeEnum.SpecialStone ? hits.ToString() : BLOCKERS[System.Array.IndexOf(BLOCKER_TYPES, b.blockerType)].ToString();
+				}
+				Tile frozen = cell.GetCurrentTile();
+				marks += frozen != null && frozen.isBlocked ? "z" : "";
+				marks += frozen != null && frozen.tileType == TileTypeEnum.TimeBomb ? "!" + frozen.durability : "";
+				any |= marks.Length > 0;
+				text.Append(" " + marks.PadRight(2));
+			}
+			text.AppendLine();
+		}
+		string collected = "";
+		foreach(ItemTypeEnum item in ITEM_TYPES)
+		{collected += TileGameManager.Instance.GetCollectedCount(item) > 0 ? "collected " + item + " " + TileGameManager.Instance.GetCollectedCount(item) + "\n" : "";}
+		return (any ? "blockers: ice left " + ice + " of " + TileGameManager.Instance.GetIceCount() + ", stone left " + stone + " of " + TileGameManager.Instance.GetStoneCount() + "\n" + text : "") + collected;
 	}
 
 	private static string Mark(Tile t)
@@ -301,7 +453,9 @@ public static class SceneBootstrap
 			case TileTypeEnum.MatchT: return colour + "+";
 			case TileTypeEnum.MatchFive:
 			case TileTypeEnum.Super: return "* ";
-			default: return t.tileType.ToString().Substring(0, 2).ToLower();
+			case TileTypeEnum.ColorStar: return colour.ToLower() + "*";
+			case TileTypeEnum.Item: return ITEMS[System.Array.IndexOf(ITEM_TYPES, t.itemType) < 0 ? 0 : System.Array.IndexOf(ITEM_TYPES, t.itemType)] + " ";
+			default: return System.Array.IndexOf(KIND_TYPES, t.tileType) < 0 ? t.tileType.ToString().Substring(0, 2).ToLower() : KINDS[System.Array.IndexOf(KIND_TYPES, t.tileType)] + colour.PadRight(1);
 		}
 	}
 

@@ -31,18 +31,36 @@ public class TileGameManager : MonoBehaviour
 	/// </summary>
 	public bool lockingArea;
 
+	/// <summary>
+	/// The level last chosen or played, and whether the map opens as after a fresh start of it
+	/// or a return from it.
+	/// </summary>
+	public string currentID = "001";
+	public bool isNewStart;
+	public bool isBackFromGame;
+	public int playTimes;
+
+	/// <summary>
+	/// Map taps: a map button was just tapped; the player has tapped the map once.
+	/// </summary>
+	public bool hasClickedMapButton;
+	public bool hasClickedPlayerButton;
+
+	/// <summary>
+	/// The daily gift: its panel was opened, a gift waits to be claimed.
+	/// </summary>
+	public bool openedDailyPanel;
+	public bool hasDailyGiftToGet;
+
 	void Awake()
 	{
 		Instance = this;
 	}
 
 	/// <summary>
-	/// The level being played and the boosters picked for it.
+	/// The boosters picked for the level being played.
 	/// </summary>
-	public string currentID = string.Empty;
 	public System.Collections.Generic.List<ItemData> itemDataList = new System.Collections.Generic.List<ItemData>();
-	public int playTimes;
-	public bool isBackFromGame;
 
 	/// <summary>
 	/// The passed levels whose gift waits on the map; the one being claimed, and whether the map
@@ -54,12 +72,9 @@ public class TileGameManager : MonoBehaviour
 	public System.Collections.Generic.List<ItemProperty> levelgiftList = new System.Collections.Generic.List<ItemProperty>();
 
 	/// <summary>
-	/// Today's calendar gift was claimed in this session; one waits; its panel was opened.
+	/// Today's calendar gift was claimed in this session.
 	/// </summary>
 	public bool hasGettedGift;
-
-	public bool hasDailyGiftToGet;
-	public bool openedDailyPanel;
 
 	#region board
 	public delegate void ConditionChangeHandler(WinConditionData condition);
@@ -265,6 +280,7 @@ public class TileGameManager : MonoBehaviour
 			if (b == BlockerTypeEnum.HeavyIce) _iceTotal += 2;
 			if (b == BlockerTypeEnum.CrackedStone) _stoneTotal += 1;
 			if (b == BlockerTypeEnum.Stone) _stoneTotal += 2;
+			if (b == BlockerTypeEnum.SpecialStone) _stoneTotal += 1;
 		}
 	}
 
@@ -682,12 +698,23 @@ public class TileGameManager : MonoBehaviour
 		obstacleContainers.Clear();
 		AssetLibrary.Instance.Clear();
 	}
-	#endregion
 
 	/// <summary>
-	/// Set on leaving a level for the map by restart or next: the map opens the level's info.
+	/// A time bonus was destroyed in a timed level: the player has that many seconds more.
 	/// </summary>
-	public bool isNewStart;
+	public void AwardTime(int seconds)
+	{
+		elapsedTime -= seconds;
+		if (OnTimeChangedEvent != null)
+		{
+			OnTimeChangedEvent(elapsedTime);
+		}
+		if (OnShowAwardTimeEvent != null)
+		{
+			OnShowAwardTimeEvent();
+		}
+	}
+	#endregion
 
 	/// <summary>
 	/// Moves or seconds that items added to the level's limit.

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The level's HUD, items in play, winning, losing and leaving a level (issue 11). A guest
-/// starts level 001 from its info panel (as the map's tap would open it) and plays real moves.</summary>
+/// taps level 1 on the map, starts it from its info panel and plays real moves.</summary>
 public class HudTests
 {
 	static ItemSystem Items { get { return GameManager.Instance().ItemSystem; } }
@@ -32,10 +32,8 @@ public class HudTests
 		{
 			Items.AddItemNotSentServer(item, 1);
 		}
-		WindowInfo info = new WindowInfo();
-		info.id = "001";
-		info.parentPanel = UIPanelEnum.MapPanel;
-		PanelController.DisplayPanel(UIPanelEnum.LevelInfoPanel, info);
+		Player.Run(2f);
+		Click("TkChooseLevel-0");
 		Player.Run(1f);
 		foreach (string booster in boosters)
 		{
@@ -133,7 +131,7 @@ public class HudTests
 		Assert.Contains("\"Level 1\"", win);
 		Assert.Contains("button WinNextButton", win);
 		Assert.Contains("button WinRetryButton", win);
-		Assert.Equal(2, win.Split("sprite Star\n").Length - 1 + win.Split("sprite Star ").Length - 1);
+		Assert.Equal(2, win.Split('\n').Count(line => line.Trim() == "sprite Star"));
 		PlayerLevelData played = ConfigContext.Instance.GetPlayerInfoByID("001");
 		Assert.Equal(2, played.star);
 		Assert.True(played.highScore >= Board.score);
@@ -143,7 +141,9 @@ public class HudTests
 		Player.Run(1f);
 		Assert.Equal("UITest", Player.LoadedScene);
 		Assert.Equal("002", Board.currentID);
-		Assert.True(Board.isNewStart);
+		// the map walks the player to level 2 (about 28 s on the map's path), then opens its info
+		Player.Run(32f);
+		Assert.Contains("\"Level 2\"", Panel("LevelInfoPanel"));
 
 		int highScore = played.highScore;
 		GameRun.Start(save);
@@ -171,7 +171,11 @@ public class HudTests
 		Click("WinRetryButton");
 		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
 
-		StartLevel(moves: 1, one: 1);
+		ConfigContext.Instance.GetPlayerInfoByID("001").highScore = 1;
+		Click("StartButton");
+		Player.Run(4f);
+		Assert.Equal("Lv_001", Player.LoadedScene);
+		Assert.Equal("", Panel("WinTipsPanel"));
 		Move();
 		Player.Run(3f);
 		Assert.Contains("sprite NewHighScore", Panel("WinTipsPanel"));
@@ -328,9 +332,9 @@ public class HudTests
 		Move();
 		Click("MenuSettingButton");
 		Click("MenuReplayButton");
-		Player.Run(1f);
+		Player.Run(4f);
 		Assert.Equal("UITest", Player.LoadedScene);
-		Assert.True(Board.isNewStart);
+		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
 		Assert.Equal(4, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
 		Assert.False(ConditionManager.Instance.isGameOver);
 		Assert.Empty(Player.Errors);
@@ -353,5 +357,65 @@ public class HudTests
 		Assert.Contains("\"0\"", Panel("MenuPanel"));
 		Assert.Contains("button FailureGiveUpButton", Panel("FailureReasonPanel"));
 		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void OutOfMovesWithFiveMoreStepsOwnedOffersToUseThemAndClosingTheOfferLoses()
+	{
+		StartLevel(moves: 1, one: 100000000, owned: new[] { ItemType.FiveMoreSteps, ItemType.FiveMoreSteps });
+		Move();
+		Player.Run(1f);
+		Assert.Equal("", Panel("FailureReasonPanel"));
+		Click("UseButton");
+		Player.Run(1f);
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreSteps));
+		Assert.Contains("\"5\"", Panel("MenuPanel"));
+		Assert.False(ConditionManager.Instance.inUsingItem);
+
+		for (int i = 0; i < 5; i++) Move();
+		Player.Run(1f);
+		Click("SureUseCloseButton");
+		Player.Run(1f);
+		Assert.True(ConditionManager.Instance.isGameOver);
+		Assert.Contains("button LoseRetryButton", Panel("LoseTipsPanel"));
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreSteps));
+	}
+}
+
+/// <summary>A level won online is reported to the game server stand-in.</summary>
+public class HudServerTests : System.IDisposable
+{
+	readonly string serverFolder = System.IO.Path.Combine(GameRun.NewSaveFolder(), "server");
+	readonly GameServer server;
+
+	public HudServerTests() { server = GameServer.Start(GameServer.FreePort(), serverFolder); }
+	public void Dispose() { server.Stop(); }
+
+	[Fact]
+	public void AWinIsReportedToTheServerWithItsStarsAndScore()
+	{
+		string save = GameRun.NewSaveFolder();
+		System.IO.Directory.CreateDirectory(save);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(save, "PlayerPrefs.json"),
+			"{\"ServerUrl\":\"http://127.0.0.1:" + server.Port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":0}");
+		GameRun.Start(save);
+		Player.Run(0.5f);
+		Assert.True(PlayerInput.Click("TouristButton"));
+		Player.Run(0.5f);
+		Assert.True(ConnectionManager.Instance.connectServerSuc);
+		LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("001");
+		level.levelTarget[ConditionEnum.Moves] = "1";
+		level.starStage[0].starScore = 1;
+		Loader.LoadScene("Lv_001");
+		Player.Run(4f);
+		Tile[] move = TileGameManager.Instance.tileMerge.FindPotentialMove();
+		EasyTouch.Swipe(Camera.main.WorldToScreenPoint(move[0].GetPosition()), Camera.main.WorldToScreenPoint(move[1].GetPosition()), 0.1f);
+		Player.Run(5f);
+
+		Assert.True(ConditionManager.Instance.isGameOver);
+		string uid = "dev-" + SystemInfo.deviceUniqueIdentifier;
+		var record = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(serverFolder, "players", uid + ".json")));
+		Assert.Equal(ConfigContext.Instance.GetPlayerInfoByID("001").star, (int)record["levels"]["1"]["star"]);
+		Assert.Equal(ConfigContext.Instance.GetPlayerInfoByID("001").highScore, (int)record["levels"]["1"]["score"]);
 	}
 }
