@@ -169,6 +169,7 @@ public static class SceneBootstrap
 		GameObject bottomCamera = new GameObject("ButtomCamera");
 		bottomCamera.tag = "ButtomCamera";
 		bottomCamera.AddComponent<Camera>();
+		bottomCamera.transform.position = new Vector3(0f, 0f, -10f);
 
 		GameObject manager = new GameObject("TileConfig");
 		manager.tag = GameTagEnum.GameManager.ToString();
@@ -234,6 +235,8 @@ public static class SceneBootstrap
 		}
 		new GameObject("BlockerGroup").AddComponent<BlockerGroup>();
 		PlaceBlockers(local == null ? null : local.blockers);
+		if(info.levelType == LevelEnum.Battle)
+		{BuildActors();}
 	}
 
 	/// <summary>
@@ -298,6 +301,33 @@ public static class SceneBootstrap
 		TileGameManager.Instance.CountBlockers(placed);
 		ConditionConfig.Instance.collectIce = TileGameManager.Instance.GetIceCount() > 0;
 		ConditionConfig.Instance.collectStone = TileGameManager.Instance.GetStoneCount() > 0;
+	}
+
+	/// <summary>
+	/// A battle level's actors above the board, where the battle camera sees them: the princess
+	/// and the witch from the asset library's pools under one parent, linked a frame later, once
+	/// both have started.
+	/// </summary>
+	private static void BuildActors()
+	{
+		Transform root = new GameObject("Actors").transform;
+		root.position = new Vector3(0f, 3.5f, 0f);
+		Princess princess = SpawnActor(AssetLibrary.Instance.GetHamsterPrefab(), root, -2f).GetComponent<Princess>();
+		Witch witch = SpawnActor(AssetLibrary.Instance.GetEvilnessPrefab(), root, 2f).GetComponent<Witch>();
+		ScheduledTaskManager.main.WaitForFrame(1).Then(() =>
+		{
+			princess.Init();
+			witch.Init();
+		});
+	}
+
+	private static GameObject SpawnActor(Transform prefab, Transform root, float x)
+	{
+		GameObject actor = ObjectPoolManager.Spawn(prefab.gameObject);
+		actor.transform.parent = root;
+		actor.transform.localPosition = new Vector3(x, 0f, 0f);
+		actor.GetComponent<Actor>().root = root;
+		return actor;
 	}
 
 	private static TileContainerBase AddCell(GameObject group, int r, int c, int height, int width, TileContainerTypeEnum type)

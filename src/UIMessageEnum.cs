@@ -40,5 +40,9 @@ public enum UIMessageEnum
 	OnUpdateStarLabel,
 	OnUsedGameItem,
 	OnUseHorizontalMagicStick,
-	OnGameOver
+	OnGameOver,
+	OnGoodGuyAngerChanged,
+	OnGoodGuyAngerFull,
+	OnBadGuyAngerChanged,
+	OnBadGuyAngerFull
 }
