@@ -22,9 +22,7 @@ public class AdsTests
 		GameServer server = GameServer.Start(GameServer.FreePort(), folder);
 		try
 		{
-			string save = GameRun.NewSaveFolder();
-			Directory.CreateDirectory(save);
-			File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"), "{\"ServerUrl\":\"http://127.0.0.1:" + server.Port + "\",\"ConnectServer\":1}");
+			string save = GameRun.OnlineSave(server.Port);
 			GameRun.Start(save);
 			Player.Run(0.5f);
 			Click("TouristButton");

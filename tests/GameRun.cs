@@ -18,6 +18,27 @@ static class GameRun
         return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     }
 
+    /// <summary>A new save folder whose settings log in to the game server at port, with the
+    /// social SDK on or off.</summary>
+    public static string OnlineSave(int port, bool social = false)
+    {
+        string save = NewSaveFolder();
+        Directory.CreateDirectory(save);
+        File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"),
+            "{\"ServerUrl\":\"http://127.0.0.1:" + port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":" + (social ? 1 : 0) + "}");
+        return save;
+    }
+
+    /// <summary>The lines of the screen under the panel's heading.</summary>
+    public static string Panel(string name)
+    {
+        string screen = PlayerInput.Show();
+        int start = screen.IndexOf("[" + name + "]");
+        if (start < 0) return "";
+        int end = screen.IndexOf("\n[", start + 1);
+        return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
+    }
+
     static Dictionary<FieldInfo, object> firstValues;
 
     /// <summary>A fresh start of the game, as a new process would make it: the game's static

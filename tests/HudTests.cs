@@ -65,20 +65,11 @@ public class HudTests
 		Player.Run(0.5f);
 	}
 
-	static string Panel(string name)
-	{
-		string screen = PlayerInput.Show();
-		int start = screen.IndexOf("[" + name + "]");
-		if (start < 0) return "";
-		int end = screen.IndexOf("\n[", start + 1);
-		return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
-	}
-
 	[Fact]
 	public void J24TheHudShowsMovesScoreStarMarksAndTheAimAndCountsDownWithEachMove()
 	{
 		StartLevel();
-		string hud = Panel("MenuPanel");
+		string hud = GameRun.Panel("MenuPanel");
 		Assert.Contains("\"Moves\"", hud);
 		Assert.Contains("\"22\"", hud);
 		Assert.Contains("sprite ScoreBar", hud);
@@ -87,13 +78,13 @@ public class HudTests
 		Assert.Contains("\"Reach the target score before the moves run out!\"", hud);
 
 		Move();
-		hud = Panel("MenuPanel");
+		hud = GameRun.Panel("MenuPanel");
 		Assert.Contains("\"21\"", hud);
 		Assert.Contains("\"" + Board.score + "\"", hud);
 		Assert.True(Board.score > 0);
 
 		Click("OneStarButton");
-		Assert.Contains("\"1000\"", Panel("MenuPanel"));
+		Assert.Contains("\"1000\"", GameRun.Panel("MenuPanel"));
 		Assert.Empty(Player.Errors);
 	}
 
@@ -107,13 +98,13 @@ public class HudTests
 		ConfigContext.Instance.GetLevelInfoByID("001").levelTarget[ConditionEnum.Collect] = (int)ItemTypeEnum.TileFire + "/200";
 		Loader.LoadScene("Lv_001");
 		Player.Run(4f);
-		Assert.Contains("\"200\"", Panel("MenuPanel"));
-		Assert.Contains("\"Collect all the targets before the moves run out!\"", Panel("MenuPanel"));
-		Assert.Contains("sprite TileFire", Panel("MenuPanel"));
+		Assert.Contains("\"200\"", GameRun.Panel("MenuPanel"));
+		Assert.Contains("\"Collect all the targets before the moves run out!\"", GameRun.Panel("MenuPanel"));
+		Assert.Contains("sprite TileFire", GameRun.Panel("MenuPanel"));
 
 		for (int i = 0; i < 5 && Board.GetCollectedCount(ItemTypeEnum.TileFire) == 0; i++) Move();
-		Assert.Contains("\"" + (200 - Board.GetCollectedCount(ItemTypeEnum.TileFire)) + "\"", Panel("MenuPanel"));
-		Assert.DoesNotContain("\"200\"", Panel("MenuPanel"));
+		Assert.Contains("\"" + (200 - Board.GetCollectedCount(ItemTypeEnum.TileFire)) + "\"", GameRun.Panel("MenuPanel"));
+		Assert.DoesNotContain("\"200\"", GameRun.Panel("MenuPanel"));
 	}
 
 	[Fact]
@@ -122,12 +113,12 @@ public class HudTests
 		string save = GameRun.NewSaveFolder();
 		StartLevel(moves: 2, one: 1, two: 2, three: 100000000, save: save);
 		Move();
-		Assert.Equal("", Panel("WinTipsPanel"));
+		Assert.Equal("", GameRun.Panel("WinTipsPanel"));
 		Assert.False(ConditionManager.Instance.isGameOver);
 		Move();
 		Player.Run(3f);
 
-		string win = Panel("WinTipsPanel");
+		string win = GameRun.Panel("WinTipsPanel");
 		Assert.Contains("\"Level 1\"", win);
 		Assert.Contains("button WinNextButton", win);
 		Assert.Contains("button WinRetryButton", win);
@@ -143,7 +134,7 @@ public class HudTests
 		Assert.Equal("002", Board.currentID);
 		// the map walks the player to level 2 (about 28 s on the map's path), then opens its info
 		Player.Run(32f);
-		Assert.Contains("\"Level 2\"", Panel("LevelInfoPanel"));
+		Assert.Contains("\"Level 2\"", GameRun.Panel("LevelInfoPanel"));
 
 		int highScore = played.highScore;
 		GameRun.Start(save);
@@ -164,21 +155,21 @@ public class HudTests
 		ConfigContext.Instance.GetPlayerInfoByID("001").star = 3;
 		Move();
 		Player.Run(3f);
-		Assert.DoesNotContain("sprite NewHighScore", Panel("WinTipsPanel"));
+		Assert.DoesNotContain("sprite NewHighScore", GameRun.Panel("WinTipsPanel"));
 		Assert.Equal(100000000, ConfigContext.Instance.GetPlayerInfoByID("001").highScore);
 		Assert.Equal(3, ConfigContext.Instance.GetPlayerInfoByID("001").star);
 
 		Click("WinRetryButton");
-		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
+		Assert.Contains("\"Level 1\"", GameRun.Panel("LevelInfoPanel"));
 
 		ConfigContext.Instance.GetPlayerInfoByID("001").highScore = 1;
 		Click("StartButton");
 		Player.Run(4f);
 		Assert.Equal("Lv_001", Player.LoadedScene);
-		Assert.Equal("", Panel("WinTipsPanel"));
+		Assert.Equal("", GameRun.Panel("WinTipsPanel"));
 		Move();
 		Player.Run(3f);
-		Assert.Contains("sprite NewHighScore", Panel("WinTipsPanel"));
+		Assert.Contains("sprite NewHighScore", GameRun.Panel("WinTipsPanel"));
 	}
 
 	[Fact]
@@ -187,22 +178,22 @@ public class HudTests
 		StartLevel(moves: 1, one: 100000000);
 		Move();
 		Player.Run(1f);
-		Assert.Contains("button FailureContinueButton", Panel("FailureReasonPanel"));
-		Assert.Equal("", Panel("WinTipsPanel"));
+		Assert.Contains("button FailureContinueButton", GameRun.Panel("FailureReasonPanel"));
+		Assert.Equal("", GameRun.Panel("WinTipsPanel"));
 
 		Click("FailureContinueButton");
-		Assert.Contains("button FailureGiveUpButton", Panel("FailureReasonPanel"));
+		Assert.Contains("button FailureGiveUpButton", GameRun.Panel("FailureReasonPanel"));
 		Assert.Equal(0, Items.GetItemCount(ItemType.FiveMoreSteps));
 
 		Click("FailureGiveUpButton");
 		Player.Run(1f);
 		Assert.True(ConditionManager.Instance.isGameOver);
-		Assert.Contains("\"Level 1\"", Panel("LoseTipsPanel"));
-		Assert.Contains("\"" + Board.score + "\"", Panel("LoseTipsPanel"));
+		Assert.Contains("\"Level 1\"", GameRun.Panel("LoseTipsPanel"));
+		Assert.Contains("\"" + Board.score + "\"", GameRun.Panel("LoseTipsPanel"));
 		Assert.False(ConfigContext.Instance.GetPlayerInfoByID("001").passed);
 
 		Click("LoseRetryButton");
-		Assert.Contains("button StartButton", Panel("LevelInfoPanel"));
+		Assert.Contains("button StartButton", GameRun.Panel("LevelInfoPanel"));
 		Assert.Empty(Player.Errors);
 	}
 
@@ -222,11 +213,11 @@ public class HudTests
 			Billing.answerPaid = false;
 		}
 		Player.Run(1f);
-		Assert.Equal("", Panel("FailureReasonPanel"));
-		Assert.Contains("\"5\"", Panel("MenuPanel"));
+		Assert.Equal("", GameRun.Panel("FailureReasonPanel"));
+		Assert.Contains("\"5\"", GameRun.Panel("MenuPanel"));
 		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
 		Move();
-		Assert.Contains("\"4\"", Panel("MenuPanel"));
+		Assert.Contains("\"4\"", GameRun.Panel("MenuPanel"));
 		Assert.False(ConditionManager.Instance.isGameOver);
 	}
 
@@ -234,10 +225,10 @@ public class HudTests
 	public void J23ItemsOwnedAreUsedOnTheBoardAndTheirCountFallsATapAgainCancelsAndOneNotOwnedAsksTheStore()
 	{
 		StartLevel(owned: new[] { ItemType.Hammer, ItemType.Hammer, ItemType.CrossMagicStick, ItemType.HorizontalMagicStick, ItemType.SwappingItem, ItemType.FiveMoreSteps });
-		Assert.Contains("button LevelItemHammer\n    \"Hammer\"\n    \"2\"", Panel("MenuPanel"));
+		Assert.Contains("button LevelItemHammer\n    \"Hammer\"\n    \"2\"", GameRun.Panel("MenuPanel"));
 
 		Click("LevelItemFiveMoreSteps");
-		Assert.Contains("\"27\"", Panel("MenuPanel"));
+		Assert.Contains("\"27\"", GameRun.Panel("MenuPanel"));
 		Assert.Equal(0, Items.GetItemCount(ItemType.FiveMoreSteps));
 
 		Click("LevelItemHammer");
@@ -253,7 +244,7 @@ public class HudTests
 		Assert.Equal(1, Items.GetItemCount(ItemType.Hammer));
 		Assert.Equal(GameStateEnum.None, Board.gameStateEnum);
 		Assert.True(Board.score > 0);
-		Assert.Contains("button LevelItemHammer\n    \"Hammer\"\n    \"1\"", Panel("MenuPanel"));
+		Assert.Contains("button LevelItemHammer\n    \"Hammer\"\n    \"1\"", GameRun.Panel("MenuPanel"));
 
 		int score = Board.score;
 		Click("LevelItemCrossMagicStick");
@@ -293,7 +284,7 @@ public class HudTests
 		StartLevel();
 		GameConfigManager.Instance.configData.canPay = false;
 		Click("LevelItemHammer");
-		Assert.NotEqual("", Panel("CustomerServicePanel"));
+		Assert.NotEqual("", GameRun.Panel("CustomerServicePanel"));
 	}
 
 	[Fact]
@@ -334,7 +325,7 @@ public class HudTests
 		Click("MenuReplayButton");
 		Player.Run(4f);
 		Assert.Equal("UITest", Player.LoadedScene);
-		Assert.Contains("\"Level 1\"", Panel("LevelInfoPanel"));
+		Assert.Contains("\"Level 1\"", GameRun.Panel("LevelInfoPanel"));
 		Assert.Equal(4, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
 		Assert.False(ConditionManager.Instance.isGameOver);
 		Assert.Empty(Player.Errors);
@@ -350,12 +341,12 @@ public class HudTests
 		ConfigContext.Instance.GetLevelInfoByID("005").levelTarget[ConditionEnum.Timed] = "6";
 		Loader.LoadScene("Lv_005");
 		Player.Run(3f);
-		Assert.Contains("\"Time\"", Panel("MenuPanel"));
-		Assert.Contains("\"Reach the target score before the time runs out!\"", Panel("MenuPanel"));
-		Assert.Equal("", Panel("FailureReasonPanel"));
+		Assert.Contains("\"Time\"", GameRun.Panel("MenuPanel"));
+		Assert.Contains("\"Reach the target score before the time runs out!\"", GameRun.Panel("MenuPanel"));
+		Assert.Equal("", GameRun.Panel("FailureReasonPanel"));
 		Player.Run(4f);
-		Assert.Contains("\"0\"", Panel("MenuPanel"));
-		Assert.Contains("button FailureGiveUpButton", Panel("FailureReasonPanel"));
+		Assert.Contains("\"0\"", GameRun.Panel("MenuPanel"));
+		Assert.Contains("button FailureGiveUpButton", GameRun.Panel("FailureReasonPanel"));
 		Assert.Empty(Player.Errors);
 	}
 
@@ -365,11 +356,11 @@ public class HudTests
 		StartLevel(moves: 1, one: 100000000, owned: new[] { ItemType.FiveMoreSteps, ItemType.FiveMoreSteps });
 		Move();
 		Player.Run(1f);
-		Assert.Equal("", Panel("FailureReasonPanel"));
+		Assert.Equal("", GameRun.Panel("FailureReasonPanel"));
 		Click("UseButton");
 		Player.Run(1f);
 		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreSteps));
-		Assert.Contains("\"5\"", Panel("MenuPanel"));
+		Assert.Contains("\"5\"", GameRun.Panel("MenuPanel"));
 		Assert.False(ConditionManager.Instance.inUsingItem);
 
 		for (int i = 0; i < 5; i++) Move();
@@ -377,7 +368,7 @@ public class HudTests
 		Click("SureUseCloseButton");
 		Player.Run(1f);
 		Assert.True(ConditionManager.Instance.isGameOver);
-		Assert.Contains("button LoseRetryButton", Panel("LoseTipsPanel"));
+		Assert.Contains("button LoseRetryButton", GameRun.Panel("LoseTipsPanel"));
 		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreSteps));
 	}
 }
@@ -394,10 +385,7 @@ public class HudServerTests : System.IDisposable
 	[Fact]
 	public void AWinIsReportedToTheServerWithItsStarsAndScore()
 	{
-		string save = GameRun.NewSaveFolder();
-		System.IO.Directory.CreateDirectory(save);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(save, "PlayerPrefs.json"),
-			"{\"ServerUrl\":\"http://127.0.0.1:" + server.Port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":0}");
+		string save = GameRun.OnlineSave(server.Port);
 		GameRun.Start(save);
 		Player.Run(0.5f);
 		Assert.True(PlayerInput.Click("TouristButton"));

@@ -38,10 +38,7 @@ public class MapTests
     /// SDK on when social settings are given.</summary>
     static string OnlineSave(int port, string social = null)
     {
-        string save = GameRun.NewSaveFolder();
-        Directory.CreateDirectory(save);
-        File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"),
-            "{\"ServerUrl\":\"http://127.0.0.1:" + port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":" + (social != null ? 1 : 0) + "}");
+        string save = GameRun.OnlineSave(port, social != null);
         if (social != null) File.WriteAllText(Path.Combine(save, "social.json"), social);
         return save;
     }

@@ -15,10 +15,7 @@ public class ServerTests : System.IDisposable
     /// <summary>A save folder whose settings talk to the server at port, with the social SDK on or off.</summary>
     static string Settings(int port, bool social, bool refuse = false)
     {
-        string save = GameRun.NewSaveFolder();
-        Directory.CreateDirectory(save);
-        File.WriteAllText(Path.Combine(save, "PlayerPrefs.json"),
-            "{\"ServerUrl\":\"http://127.0.0.1:" + port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":" + (social ? 1 : 0) + "}");
+        string save = GameRun.OnlineSave(port, social);
         if (refuse)
             File.WriteAllText(Path.Combine(save, "social.json"), "{\"id\":\"2000001\",\"name\":\"Cy\",\"refuse\":true,\"friends\":[],\"requests\":[]}");
         return save;

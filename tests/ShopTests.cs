@@ -34,16 +34,6 @@ public class ShopTests
 		Player.Run(1f);
 	}
 
-	/// <summary>The lines of the screen under the panel's heading.</summary>
-	static string Panel(string name)
-	{
-		string screen = PlayerInput.Show();
-		int start = screen.IndexOf("[" + name + "]");
-		if (start < 0) return "";
-		int end = screen.IndexOf("\n[", start + 1);
-		return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
-	}
-
 	[Fact]
 	public void LevelInfoShowsTheLevelAndItsBoostersAndPlaySpendsOneLifeAndLoadsTheLevel()
 	{
@@ -51,10 +41,10 @@ public class ShopTests
 		ConfigContext.Instance.GetPlayerInfoByID("002").highScore = 4200;
 		ConfigContext.Instance.GetPlayerInfoByID("002").star = 2;
 		Open(UIPanelEnum.LevelInfoPanel, "001");
-		Assert.DoesNotContain("sprite Star", Panel("LevelInfoPanel"));
+		Assert.DoesNotContain("sprite Star", GameRun.Panel("LevelInfoPanel"));
 		Open(UIPanelEnum.LevelInfoPanel, "002");
 
-		string info = Panel("LevelInfoPanel");
+		string info = GameRun.Panel("LevelInfoPanel");
 		Assert.Contains("\"Level 2\"", info);
 		Assert.Contains("\"4200\"", info);
 		Assert.Equal(2, info.Split("sprite Star").Length - 1);
@@ -81,7 +71,7 @@ public class ShopTests
 		Open(UIPanelEnum.LevelInfoPanel, "001");
 
 		Click("LevelItemRandomDestroyer");
-		string buy = Panel("SureBuyPanel");
+		string buy = GameRun.Panel("SureBuyPanel");
 		Assert.Contains("\"Random Blast\"", buy);
 		Assert.Contains("\"50\"", buy);
 		Assert.DoesNotContain("MoreLivesButton", buy);
@@ -107,7 +97,7 @@ public class ShopTests
 		Open(UIPanelEnum.LevelInfoPanel, "001");
 
 		Click("StartButton");
-		Assert.Contains("\"5 Lives\"", Panel("SureUsePanel"));
+		Assert.Contains("\"5 Lives\"", GameRun.Panel("SureUsePanel"));
 		Assert.NotEqual("Lv_001", Player.LoadedScene);
 		Click("UseButton");
 		Player.Run(1f);
@@ -128,7 +118,7 @@ public class ShopTests
 		Open(UIPanelEnum.LevelInfoPanel, "001");
 
 		Click("StartButton");
-		string noLives = Panel("SureBuyPanel");
+		string noLives = GameRun.Panel("SureBuyPanel");
 		Assert.Contains("\"x 78\"", noLives);
 		Assert.Contains("\"29:5", noLives);
 		Assert.Contains("button SureBuyAskFriendButton", noLives);
@@ -142,7 +132,7 @@ public class ShopTests
 
 		Click("StartButton");
 		Click("AddLifeSizeButton");
-		Assert.Contains("\"Keep up to 6 lives\"", Panel("AddLifeForeverPanel"));
+		Assert.Contains("\"Keep up to 6 lives\"", GameRun.Panel("AddLifeForeverPanel"));
 		Click("AddLifeForeverBuyButton");
 		Assert.Equal(6, Lives.GetCurrentEnergySize());
 		Assert.Equal(100, Items.GetAllCoin());
@@ -168,14 +158,14 @@ public class ShopTests
 
 		Player.Run(interval - 61);
 		Assert.Equal(2, Lives.GetCurrentEnergyCount());
-		Assert.Contains("\"01:00\"", Panel("LevelInfoPanel"));
+		Assert.Contains("\"01:00\"", GameRun.Panel("LevelInfoPanel"));
 		Player.Run(61);
 		Assert.Equal(3, Lives.GetCurrentEnergyCount());
-		Assert.Contains("\"3\"", Panel("LevelInfoPanel"));
+		Assert.Contains("\"3\"", GameRun.Panel("LevelInfoPanel"));
 
 		Player.Run(interval * 2 + 10);
 		Assert.Equal(5, Lives.GetCurrentEnergyCount());
-		Assert.Contains("\"Full\"", Panel("LevelInfoPanel"));
+		Assert.Contains("\"Full\"", GameRun.Panel("LevelInfoPanel"));
 
 		// Away for 1900 s with 120 s to go: one life of the config's 1800 s comes back.
 		Lives.RemoveEnergy(2);
@@ -196,7 +186,7 @@ public class ShopTests
 		Open(UIPanelEnum.BackpackPanel);
 		Click("MoreButton");
 
-		string shop = Panel("ShopPanel");
+		string shop = GameRun.Panel("ShopPanel");
 		Assert.Contains("\"100 Coins\"", shop);
 		Assert.Contains("\"$9.99\"", shop);
 		Assert.DoesNotContain("Remove Ads", shop);
@@ -204,7 +194,7 @@ public class ShopTests
 		Click("CoinComponent1");
 
 		Assert.Equal(5, Items.GetAllCoin());
-		Assert.Contains("\"5\"", Panel("ShopPanel"));
+		Assert.Contains("\"5\"", GameRun.Panel("ShopPanel"));
 		Click("CoinComponent2");
 		Assert.Equal(5, Items.GetAllCoin());
 		Assert.Empty(Player.Errors);
@@ -218,14 +208,14 @@ public class ShopTests
 		Open(UIPanelEnum.BackpackPanel);
 		Click("MoreButton");
 		Click("ItemTab");
-		Assert.Contains("\"Hammer\"", Panel("ShopPanel"));
+		Assert.Contains("\"Hammer\"", GameRun.Panel("ShopPanel"));
 
 		Click("ItemComponent3");
-		Assert.Contains("\"Hammer\"", Panel("SureBuyPanel"));
+		Assert.Contains("\"Hammer\"", GameRun.Panel("SureBuyPanel"));
 		Click("SureBuyButton");
 		Assert.Equal(10, Items.GetAllCoin());
 		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
-		Assert.Contains("\"10\"", Panel("ShopPanel"));
+		Assert.Contains("\"10\"", GameRun.Panel("ShopPanel"));
 
 		Click("ItemComponent3");
 		Click("SureBuyButton");
@@ -233,7 +223,7 @@ public class ShopTests
 		Assert.Equal(3, Items.GetItemCount(ItemType.Hammer));
 		Assert.False(PanelController.HasPanelOpened(UIPanelEnum.ShopPanel));
 		Click("TipsYesButton");
-		Assert.Contains("\"100 Coins\"", Panel("ShopPanel"));
+		Assert.Contains("\"100 Coins\"", GameRun.Panel("ShopPanel"));
 		Assert.Empty(Player.Errors);
 	}
 
@@ -256,7 +246,7 @@ public class ShopTests
 		Items.AddItemNotSentServer(ItemType.Hammer, 3);
 		Open(UIPanelEnum.BackpackPanel);
 
-		string backpack = Panel("BackpackPanel");
+		string backpack = GameRun.Panel("BackpackPanel");
 		Assert.Contains("\"29 Lives\"", backpack);
 		Assert.Contains("\"2\"", backpack);
 		Assert.True(backpack.IndexOf("Hammer") < backpack.IndexOf("5 Lives"));
@@ -265,7 +255,7 @@ public class ShopTests
 		Click("UseButton");
 		Assert.Equal(2, Items.GetItemCount(ItemType.TwityNineMoreLife));
 		Assert.Equal(5, Lives.GetCurrentEnergyCount());
-		Assert.Contains("\"Your lives are full.\"", Panel("SureUsePanel"));
+		Assert.Contains("\"Your lives are full.\"", GameRun.Panel("SureUsePanel"));
 
 		Click("SureUseCloseButton");
 		Lives.RemoveEnergy(1);
@@ -273,7 +263,7 @@ public class ShopTests
 		Click("UseButton");
 		Assert.Equal(1, Items.GetItemCount(ItemType.TwityNineMoreLife));
 		Assert.Equal(33, Lives.GetCurrentEnergyCount());
-		Assert.Contains("\"1\"", Panel("BackpackPanel"));
+		Assert.Contains("\"1\"", GameRun.Panel("BackpackPanel"));
 		Assert.Empty(Player.Errors);
 	}
 
@@ -284,10 +274,10 @@ public class ShopTests
 		Open(UIPanelEnum.RemoveAdsPanel);
 
 		Click("RemoveButton");
-		Assert.Contains("\"The purchase did not go through.\"", Panel("RemoveAdsPanel"));
+		Assert.Contains("\"The purchase did not go through.\"", GameRun.Panel("RemoveAdsPanel"));
 		Assert.True(ConnectionManager.Instance.advEnabled);
 		Click("RestoreButton");
-		Assert.Contains("\"No purchase to restore.\"", Panel("RemoveAdsPanel"));
+		Assert.Contains("\"No purchase to restore.\"", GameRun.Panel("RemoveAdsPanel"));
 		Assert.True(ConnectionManager.Instance.advEnabled);
 		Assert.Empty(Player.Errors);
 	}
@@ -306,7 +296,7 @@ public class ShopTests
 			EnterMap();
 			Open(UIPanelEnum.RemoveAdsPanel);
 			Click("RestoreButton");
-			Assert.Contains("\"Your purchases are restored.\"", Panel("RemoveAdsPanel"));
+			Assert.Contains("\"Your purchases are restored.\"", GameRun.Panel("RemoveAdsPanel"));
 			Assert.False(ConnectionManager.Instance.advEnabled);
 		}
 		finally
@@ -323,10 +313,7 @@ public class ShopTests
 		try
 		{
 			Billing.answerPaid = true;
-			string save = GameRun.NewSaveFolder();
-			System.IO.Directory.CreateDirectory(save);
-			System.IO.File.WriteAllText(System.IO.Path.Combine(save, "PlayerPrefs.json"),
-				"{\"ServerUrl\":\"http://127.0.0.1:" + server.Port + "\",\"ConnectServer\":1,\"FacebookOnPhone\":1}");
+			string save = GameRun.OnlineSave(server.Port, true);
 			GameRun.Start(save);
 			Player.Run(0.5f);
 			Assert.True(PlayerInput.Click("FacebookButton"));
@@ -335,7 +322,7 @@ public class ShopTests
 			System.IO.File.WriteAllText(record, System.IO.File.ReadAllText(record).Replace("\"levels\": {}", "\"levels\": {\"1\":{\"star\":2,\"score\":900}}"));
 
 			Open(UIPanelEnum.LevelInfoPanel, "001");
-			string info = Panel("LevelInfoPanel");
+			string info = GameRun.Panel("LevelInfoPanel");
 			Assert.Contains("\"Ann\"", info);
 			Assert.Contains("\"900\"", info);
 
@@ -344,7 +331,7 @@ public class ShopTests
 			Click("MoreButton");
 			Click("CoinComponent1");
 			Assert.True(Items.GetAllCoin() > coins);
-			Assert.Contains("\"Thank you for your purchase!\"", Panel("ShopPanel"));
+			Assert.Contains("\"Thank you for your purchase!\"", GameRun.Panel("ShopPanel"));
 			Assert.Empty(Player.Errors);
 		}
 		finally
