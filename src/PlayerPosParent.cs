@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The avatars standing on one level of the map: the player's own, which moves between levels,
-/// and friends', spread side by side.
+/// and friends', spread side by side. A tap on them shows the friends' names.
 /// </summary>
 public class PlayerPosParent : MonoBehaviour
 {
@@ -55,10 +55,31 @@ public class PlayerPosParent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Lines the avatars up side by side on the level and takes their name labels off the map.
+	/// A tap on the level's avatars: each friend standing there shows their name on the map, until
+	/// the next tap or swipe on the map lines the avatars up again.
+	/// </summary>
+	private void ShowFriendInfo(tk2dUIItem item)
+	{
+		foreach(PlayerPosInfo player in infoList)
+		{
+			if(player.playerID != ConnectionManager.Instance.OpenID)
+			{
+				FriendMapInfo info = new FriendMapInfo();
+				info.friendId = player.playerID;
+				info.infoPos = player.transform.position;
+				NotifyUtil.SendNotifyToUI(UIMessageEnum.OnShowFriendInfo, info);
+			}
+		}
+		TileGameManager.Instance.hasClickedPlayerButton = false;
+	}
+
+	/// <summary>
+	/// Lines the avatars up side by side on the level (named after it, so that a tap can find it)
+	/// and takes their name labels off the map.
 	/// </summary>
 	public void ResetPlayerPos()
 	{
+		name = "PlayerPosParent-" + levelID;
 		for(int i = 0; i < infoList.Count; i++)
 		{
 			infoList[i].transform.localPosition = new Vector3((i - (infoList.Count - 1) / 2f) * SPACE, 0f, 0f);

@@ -107,10 +107,11 @@ public static class SceneBootstrap
 		GameObject paths = new GameObject("PhotoPath");
 		paths.SetActive(false);
 		PhotoPath photoPath = paths.AddComponent<PhotoPath>();
+		// Path 1 holds the levels under 97, a ninety-sixth of it (3 units) apart.
 		photoPath.tweenPath01 = paths.AddComponent<LeanTweenPath>();
-		photoPath.tweenPath01.vec3 = new Vector3[] { new Vector3(0f, -9f, 0f), new Vector3(3f, 3f, 0f), new Vector3(-3f, 15f, 0f), new Vector3(0f, 27f, 0f) };
+		photoPath.tweenPath01.vec3 = new Vector3[] { new Vector3(0f, -9f, 0f), new Vector3(3f, 87f, 0f), new Vector3(-3f, 183f, 0f), new Vector3(0f, 279f, 0f) };
 		photoPath.tweenPath02 = paths.AddComponent<LeanTweenPath>();
-		photoPath.tweenPath02.vec3 = new Vector3[] { new Vector3(0f, 27f, 0f), new Vector3(3f, 39f, 0f), new Vector3(-3f, 51f, 0f), new Vector3(0f, 63f, 0f) };
+		photoPath.tweenPath02.vec3 = new Vector3[] { new Vector3(0f, 279f, 0f), new Vector3(3f, 291f, 0f), new Vector3(-3f, 303f, 0f), new Vector3(0f, 315f, 0f) };
 		paths.SetActive(true);
 
 		GameObject map = new GameObject("BackGroundControl");

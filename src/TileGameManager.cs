@@ -41,7 +41,8 @@ public class TileGameManager : MonoBehaviour
 	public int playTimes;
 
 	/// <summary>
-	/// Map taps: a map button was just tapped; the player has tapped the map once.
+	/// Map taps: a map button was just tapped; the avatars were lined up again since the last tap on
+	/// them (which shows the friends' names).
 	/// </summary>
 	public bool hasClickedMapButton;
 	public bool hasClickedPlayerButton;

@@ -132,8 +132,8 @@ public class HudTests
 		Player.Run(1f);
 		Assert.Equal("UITest", Player.LoadedScene);
 		Assert.Equal("002", Board.currentID);
-		// the map walks the player to level 2 (about 28 s on the map's path), then opens its info
-		Player.Run(32f);
+		// the map walks the player to level 2, then opens its info: within 6 s of the press
+		Player.Run(4.4f);
 		Assert.Contains("\"Level 2\"", GameRun.Panel("LevelInfoPanel"));
 
 		int highScore = played.highScore;

@@ -85,7 +85,7 @@ public class LoginTests
         Assert.Equal(LevelEnum.Battle, level.levelType);
         Assert.Equal("26", level.levelTarget[ConditionEnum.Moves]);
         Assert.Equal(9000, level.starStage[2].starScore);
-        Assert.Equal(0.333f, level.pathPercent);
+        Assert.Equal(0.0208f, level.pathPercent);
         Assert.Equal(new[] { 11, 12, 13 }, level.pushItems);
         Assert.Equal("004", ConfigContext.Instance.GetNextIDByID("003"));
         Assert.Empty(Player.Errors);

@@ -303,11 +303,13 @@ public class MapTests
     }
 
     [Fact]
-    public void FriendsRequestsAreReadAndAcceptedFromTheMail()
+    public void FriendsStandOnTheirLevelsShowTheirNamesOnATapAndTheirRequestsAreAcceptedFromTheMail()
     {
-        GameServer server = GameServer.Start(GameServer.FreePort(), Path.Combine(GameRun.NewSaveFolder(), "server"));
+        string folder = Path.Combine(GameRun.NewSaveFolder(), "server");
+        GameServer server = GameServer.Start(GameServer.FreePort(), folder);
         try
         {
+            File.WriteAllText(Path.Combine(folder, "players", "fb-1000002.json"), "{\"uid\":\"fb-1000002\",\"openid\":\"1000002\",\"levels\":{\"5\":{\"star\":3,\"score\":5000}}}");
             string save = OnlineSave(server.Port, "{\"id\":\"1000001\",\"name\":\"Ann\",\"friends\":[{\"id\":\"1000002\",\"name\":\"Bob\"}]," +
                 "\"requests\":[{\"id\":\"r1\",\"from\":\"1000002\",\"data\":\"Send:Life\"},{\"id\":\"r2\",\"from\":\"1000002\",\"data\":\"Ask:Key\"}]}");
             EnterMapOnline(save, "FacebookButton");
@@ -315,10 +317,19 @@ public class MapTests
             Player.Run(1f);
             int lives = GameManager.Instance().EnergySystem.GetCurrentEnergyCount();
 
+            Assert.Contains("sprite Player_Friend", PlayerInput.Show());
+            Assert.True(PlayerInput.Click("PlayerPosParent-005"));
+            Assert.Contains("\"Bob\"", GameRun.Panel("MapPanel"));
+            EasyTouch.Tap(new Vector2(320f, 480f));
+            Player.Run(0.5f);
+            Assert.DoesNotContain("\"Bob\"", GameRun.Panel("MapPanel"));
+
             Assert.True(PlayerInput.Click("MailButton"));
             string screen = PlayerInput.Show();
             Assert.Contains("\"Bob sent you a life.\"", screen);
             Assert.Contains("\"Bob asks you for a key.\"", screen);
+            Assert.Equal(2, screen.Split("button ").Count(part => part.StartsWith("AcceptButton")));
+            Assert.DoesNotContain("_closeButton", screen);
             Assert.True(PlayerInput.Click("AcceptButton"));
             Player.Step();
             Assert.True(PlayerInput.Click("AcceptButton"));
