@@ -43,6 +43,12 @@ public class ConnectionManager : MonoBehaviour
 	private Dictionary<string, object> _socialProfile;
 
 	/// <summary>
+	/// The coins the server holds, as far as the device knows: the login's, then each change
+	/// reported.
+	/// </summary>
+	private int _serverCoin;
+
+	/// <summary>
 	/// The device id; an offline guest's account is this id.
 	/// </summary>
 	public string Uuid
@@ -163,9 +169,9 @@ public class ConnectionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Makes the server's profile the account's: its passed levels, open areas, area keys and coins
-	/// are added to what the device holds, then the gift calendar, the level gifts and the ads flag
-	/// are taken in.
+	/// Makes the server's profile the account's: its passed levels and open areas are added to what
+	/// the device holds, its area keys, coins and items replace the device's, then the gift
+	/// calendar, the level gifts and the ads flag are taken in.
 	/// </summary>
 	private void ApplyProfile(Dictionary<string, object> json)
 	{
@@ -223,6 +229,14 @@ public class ConnectionManager : MonoBehaviour
 		ItemSystem items = GameManager.Instance().ItemSystem;
 		items.DeserializeCoinFactory();
 		items.AddCoin(System.Convert.ToInt32(json["coin"]) - items.GetAllCoin());
+		_serverCoin = items.GetAllCoin();
+		items.DeserializeBackpack();
+		Dictionary<string, object> owned = (Dictionary<string, object>)json["items"];
+		foreach(ItemProperty item in items.GetItemPropertyList()){
+			object count;
+			owned.TryGetValue(item.id.ToString(), out count);
+			items.AddItemNotSentServer(item.itemType, System.Convert.ToInt32(count) - items.GetItemCount(item.itemType));
+		}
 
 		advEnabled = System.Convert.ToInt32(json["rmads"]) != 1;
 		ReadGiftCalendar(json["gift"] as Dictionary<string, object>);
@@ -279,7 +293,20 @@ public class ConnectionManager : MonoBehaviour
 	/// </summary>
 	public void SentAddCoinsRequest(Dictionary<string, string> dic)
 	{
+		_serverCoin += int.Parse(dic["coin"]);
 		SendSync("addcoins", dic);
+	}
+
+	/// <summary>
+	/// Reports items bought ("item" id, "count") and what they cost: the coins the device has lost
+	/// since the server last heard of them (none for a real-money buy).
+	/// </summary>
+	public void SentBuyItemRequest(Dictionary<string, string> dic)
+	{
+		int coin = GameManager.Instance().ItemSystem.GetAllCoin();
+		dic.Add("coin", (coin - _serverCoin).ToString());
+		_serverCoin = coin;
+		SendSync("buyitem", dic);
 	}
 
 	/// <summary>
@@ -380,6 +407,7 @@ public class ConnectionManager : MonoBehaviour
 				return;
 			}
 			GameManager.Instance().ItemSystem.AddCoin(System.Convert.ToInt32(json["coin"]));
+			_serverCoin += System.Convert.ToInt32(json["coin"]);
 			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnUpdateCoinLabel);
 			NotifyUtil.SendNotifyToUI(UIMessageEnum.OnBuySuccessInShop);
 		});

@@ -94,11 +94,15 @@ public class ItemSystem
 	}
 
 	/// <summary>
-	/// Adds bought items. The game server, when one is signed in, keeps its own count of them.
+	/// Adds bought items and reports the purchase to the game server, when one is signed in.
 	/// </summary>
 	public void AddItemForConsumption(ItemType type, int count)
 	{
 		AddItemNotSentServer(type, count);
+		Dictionary<string, string> dic = new Dictionary<string, string>();
+		dic.Add("item", GetItemPropertyByType(type).id.ToString());
+		dic.Add("count", count.ToString());
+		ConnectionManager.Instance.SentBuyItemRequest(dic);
 	}
 
 	/// <summary>

@@ -38,7 +38,7 @@ public class ServerTests : System.IDisposable
     public void GuestLogsInOnlineWithTheServersProfileAndKeepsItOnTheNextStart()
     {
         string uid = "dev-" + SystemInfo.deviceUniqueIdentifier;
-        ServerRecord(uid, "{\"uid\":\"" + uid + "\",\"openid\":\"\",\"coin\":120,\"items\":{},\"area_lock\":\"1_1,2_1\",\"areakey\":2,\"rmads\":1," +
+        ServerRecord(uid, "{\"uid\":\"" + uid + "\",\"openid\":\"\",\"coin\":120,\"items\":{\"4\":3},\"area_lock\":\"1_1,2_1\",\"areakey\":2,\"rmads\":1," +
             "\"levels\":{\"1\":{\"star\":3,\"score\":5000},\"2\":{\"star\":2,\"score\":3000}},\"daily\":[],\"levelpackage\":[\"3\"]}");
         string save = Settings(server.Port, false);
         Begin(save, "TouristButton");
@@ -48,18 +48,34 @@ public class ServerTests : System.IDisposable
         Assert.Equal("003", ConfigContext.Instance.gameLevelData.curPlayID);
         Assert.Equal(1, ConfigContext.Instance.gameLevelData.areaTwo);
         Assert.Equal(120, GameManager.Instance().ItemSystem.GetAllCoin());
+        Assert.Equal(3, GameManager.Instance().ItemSystem.GetItemCount(ItemType.Hammer));
         Assert.False(ConnectionManager.Instance.advEnabled);
         Assert.Equal(7, ConnectionManager.Instance.GiftInfoList.Count);
         Assert.Contains("3", ConnectionManager.Instance.levelGiftData.levelpackageIds);
         var spend = new System.Collections.Generic.Dictionary<string, string> { { "coin", "-8" } };
+        GameManager.Instance().ItemSystem.RemoveCoin(8);
         ConnectionManager.Instance.SentAddCoinsRequest(spend);
+        // A booster bought for 50 coins on a level's panel reaches the server too.
+        WindowInfo info = new WindowInfo();
+        info.id = "001";
+        info.parentPanel = UIPanelEnum.MapPanel;
+        PanelController.DisplayPanel(UIPanelEnum.LevelInfoPanel, info);
+        Player.Run(1f);
+        Assert.True(PlayerInput.Click("LevelItemRandomDestroyer"));
+        Player.Run(1f);
+        Assert.True(PlayerInput.Click("SureBuyButton"));
         Player.Step();
 
         Begin(save, "TouristButton");
         Assert.Equal("UITest", Player.LoadedScene);
         Assert.Equal("003", ConfigContext.Instance.gameLevelData.curPlayID);
         Assert.Equal(2, ConfigContext.Instance.GetPlayerInfoByID("002").star);
-        Assert.Equal(112, GameManager.Instance().ItemSystem.GetAllCoin());
+        Assert.Equal(62, GameManager.Instance().ItemSystem.GetAllCoin());
+        // A fresh save of the same guest gets the server's coins and items.
+        Begin(Settings(server.Port, false), "TouristButton");
+        Assert.Equal(62, GameManager.Instance().ItemSystem.GetAllCoin());
+        Assert.Equal(1, GameManager.Instance().ItemSystem.GetItemCount(ItemType.RandomDestroyer));
+        Assert.Equal(3, GameManager.Instance().ItemSystem.GetItemCount(ItemType.Hammer));
         Assert.Equal(2, EasySaveManager.LoadInt(ConnectionManager.Instance.Uuid, "PlayerInfo", "AreaKeyCount"));
         Assert.Empty(Player.Errors);
     }

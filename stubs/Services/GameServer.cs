@@ -99,6 +99,10 @@ public sealed class GameServer
             case "areakey": player["areakey"] = int.Parse(Get(form, "areakey")); break;
             case "arealock": player["area_lock"] = Get(form, "area_lock"); break;
             case "addcoins": player["coin"] = (int)player["coin"] + int.Parse(Get(form, "coin")); break;
+            case "buyitem":
+                player["coin"] = (int)player["coin"] + int.Parse(Get(form, "coin"));
+                Grant(player, new JArray(new JObject { ["giftID"] = Get(form, "item"), ["giftCount"] = int.Parse(Get(form, "count")) }));
+                break;
             case "deleteadv": player["rmads"] = int.Parse(Get(form, "rmads")); break;
             case "levelinfo":
                 string level = Get(form, "level").TrimStart('0');
