@@ -115,4 +115,13 @@ public class GameManager : MonoBehaviour
 		EasySaveManager.SaveInt(data.areaFour, account, file, "AreaFour");
 		EasySaveManager.SaveInt(data.areaFive, account, file, "AreaFive");
 	}
+
+	// The engine's quit message: once a player's progress is loaded, it is saved as above.
+	void OnApplicationQuit()
+	{
+		if(ConfigContext.Instance.gameLevelData.curPlayID != string.Empty)
+		{
+			OnApplicationQuiting();
+		}
+	}
 }

@@ -114,6 +114,11 @@ public class MapTests
         Assert.Equal(1, ConfigContext.Instance.GetOpenValueByArea("02"));
         Assert.False(PanelController.HasPanelOpened(UIPanelEnum.BuyAreaPanel));
         Assert.False(ConfigContext.Instance.GetPlayerInfoByID("004").locked);
+        // The engine's quit message saves the open area.
+        Application.Quit();
+        EnterMap(save);
+        Assert.Equal(1, ConfigContext.Instance.GetOpenValueByArea("02"));
+        Assert.Equal(2, GameManager.Instance().ItemSystem.GetAllCoin());
 
         PassLevels(6, 1);
         Assert.True(PlayerInput.Click("CloudLock"));
