@@ -67,6 +67,7 @@ static class Program
                     Console.Write(SceneBootstrap.BoardText());
                     break;
                 case "level":
+                    GameManager.Instance().EnergySystem.RemoveEnergy(1);
                     Loader.LoadScene("Lv_" + arg);
                     Player.Run(0.5f);
                     break;
