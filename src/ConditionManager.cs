@@ -96,10 +96,21 @@ public class ConditionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The level is left: nothing of it is judged any more.
+	/// The level is left: nothing of it is judged any more. Left unfinished, it is reported as lost
+	/// with the items it used, but for the boosters DoesNotStart gives back before the first move.
 	/// </summary>
 	public void Reset()
 	{
+		List<string> used = GameManager.Instance().ItemSystem.usedInLevel;
+		if(_levelInfoData != null && !isGameOver)
+		{
+			if(TileGameManager.Instance.gameJustStarted)
+			{
+				TileGameManager.Instance.itemDataList.ForEach(booster => used.Remove(booster.itemID + "_1"));
+			}
+			ReportResult(0, TileGameManager.Instance.score);
+		}
+		used.Clear();
 		isGameOver = false;
 		inUsingItem = false;
 		_raiseTen = false;
@@ -237,6 +248,7 @@ public class ConditionManager : MonoBehaviour
 			return;
 		}
 		isGameOver = true;
+		ReportResult(0, TileGameManager.Instance.score);
 		NotifyUtil.SendNotifyToUI(UIMessageEnum.OnGameOver);
 		PanelController.DisplayPanel(UIPanelEnum.LoseTipsPanel, ResultInfo(TileGameManager.Instance.score));
 	}
@@ -343,6 +355,10 @@ public class ConditionManager : MonoBehaviour
 		return newHighScore;
 	}
 
+	/// <summary>
+	/// Reports the level's result (0 stars when lost) and the items it used, which the server takes
+	/// off the player's.
+	/// </summary>
 	private void ReportResult(int stars, int score)
 	{
 		Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -350,7 +366,7 @@ public class ConditionManager : MonoBehaviour
 		dic.Add("star", stars.ToString());
 		dic.Add("score", score.ToString());
 		dic.Add("score_sum", ConfigContext.Instance.GetScoreSum().ToString());
-		dic.Add("tools", string.Empty);
+		dic.Add("tools", string.Join(",", GameManager.Instance().ItemSystem.usedInLevel.ToArray()));
 		ConnectionManager.Instance.SentLevelInfoRequest(dic);
 	}
 }

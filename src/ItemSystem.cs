@@ -144,9 +144,16 @@ public class ItemSystem
 			GameManager.Instance().EnergySystem.AddEnergy(29);
 		}
 		if(state != null && state.useInGame){
+			usedInLevel.Add(GetItemPropertyByType(type).id + "_1");
 			UseInGame(type, state);
 		}
 	}
+
+	/// <summary>
+	/// The items used on the board since the level started, "<itemID>_1" for each use: the
+	/// level's report hands them to the game server.
+	/// </summary>
+	public List<string> usedInLevel = new List<string>();
 
 	/// <summary>
 	/// Opens the confirmation to buy the item that info names.

@@ -373,7 +373,7 @@ public class HudTests
 	}
 }
 
-/// <summary>A level won online is reported to the game server stand-in.</summary>
+/// <summary>A level won online is reported to the game server stand-in with the items it used.</summary>
 public class HudServerTests : System.IDisposable
 {
 	readonly string serverFolder = System.IO.Path.Combine(GameRun.NewSaveFolder(), "server");
@@ -394,8 +394,19 @@ public class HudServerTests : System.IDisposable
 		LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("001");
 		level.levelTarget[ConditionEnum.Moves] = "1";
 		level.starStage[0].starScore = 1;
-		Loader.LoadScene("Lv_001");
-		Player.Run(4f);
+		// Two energy balls bought; one picked as a booster and given back by leaving before the first move, then used in a win.
+		GameManager.Instance().ItemSystem.AddItemForConsumption(ItemType.EnergyBallFiveDestroyer, 2);
+		TileGameManager.Instance.itemDataList.Add(new ItemData { itemID = 11 });
+		for (int start = 0; start < 2; start++)
+		{
+			Loader.LoadScene("Lv_001");
+			Player.Run(4f);
+			if (start == 1) break;
+			PlayerInput.Click("MenuSettingButton");
+			Player.Run(0.6f);
+			PlayerInput.Click("MenuExitButton");
+			Player.Run(1f);
+		}
 		Tile[] move = TileGameManager.Instance.tileMerge.FindPotentialMove();
 		EasyTouch.Swipe(Camera.main.WorldToScreenPoint(move[0].GetPosition()), Camera.main.WorldToScreenPoint(move[1].GetPosition()), 0.1f);
 		Player.Run(5f);
@@ -405,5 +416,7 @@ public class HudServerTests : System.IDisposable
 		var record = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(serverFolder, "players", uid + ".json")));
 		Assert.Equal(ConfigContext.Instance.GetPlayerInfoByID("001").star, (int)record["levels"]["1"]["star"]);
 		Assert.Equal(ConfigContext.Instance.GetPlayerInfoByID("001").highScore, (int)record["levels"]["1"]["score"]);
+		Assert.Equal(1, GameManager.Instance().ItemSystem.GetItemCount(ItemType.EnergyBallFiveDestroyer));
+		Assert.Equal(1, (int)record["items"]["11"]);
 	}
 }

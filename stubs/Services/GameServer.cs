@@ -106,12 +106,18 @@ public sealed class GameServer
             case "deleteadv": player["rmads"] = int.Parse(Get(form, "rmads")); break;
             case "levelinfo":
                 string level = Get(form, "level").TrimStart('0');
-                if (level != "")
+                if (level != "" && Get(form, "star") != "0")
                 {
                     JObject old = player["levels"][level] as JObject;
                     int star = int.Parse(Get(form, "star")), score = int.Parse("0" + Get(form, "score"));
                     if (old != null) { star = Math.Max(star, (int)old["star"]); score = Math.Max(score, (int)old["score"]); }
                     player["levels"][level] = new JObject { ["star"] = star, ["score"] = score };
+                }
+                // The items used ("<id>_<count>", comma-separated) leave the player's, never below none.
+                foreach (string[] tool in Get(form, "tools").Split(',', StringSplitOptions.RemoveEmptyEntries).Select(t => t.Split('_')))
+                {
+                    JObject items = (JObject)player["items"];
+                    items[tool[0]] = Math.Max(0, (items[tool[0]] == null ? 0 : (int)items[tool[0]]) - int.Parse(tool[1]));
                 }
                 break;
             case "recharge":
