@@ -35,4 +35,9 @@ public class LocalLevelData
 	/// README).
 	/// </summary>
 	public List<string> blockers;
+	/// <summary>
+	/// The odds of the special tile kinds among each colour's new tiles (the level's
+	/// ConditionConfig); a level lists those its layout places, so that their prefabs are loaded.
+	/// </summary>
+	public List<SpawnColorProbablityObject> tileColorProbablityList;
 }

@@ -189,6 +189,8 @@ public static class SceneBootstrap
 		ConditionConfig condition = manager.AddComponent<ConditionConfig>();
 		condition.tileElementCount = info.tileElementCount;
 		condition.levelType = info.levelType;
+		if(local != null && local.tileColorProbablityList != null)
+		{condition.tileColorProbablityList = local.tileColorProbablityList;}
 		manager.SetActive(true);
 
 		TileGameManager.Instance.InitLevel(info, config);
@@ -293,6 +295,7 @@ public static class SceneBootstrap
 				Blocker blocker = go.GetComponent<Blocker>();
 				blocker.durability = char.IsDigit(mark) ? mark - '0' : 1;
 				go.SetActive(true);
+				go.GetComponentInChildren<tk2dTextMesh>().text = char.IsDigit(mark) ? mark.ToString() : "";
 				blocker.SetEditorBlockerType(char.IsDigit(mark) ? BlockerTypeEnum.SpecialStone : BLOCKER_TYPES[BLOCKERS.IndexOf(mark)]);
 				for(int i = 0; i < blocker.durability; i++)
 				{placed.Add(blocker.blockerType);}
@@ -344,7 +347,7 @@ public static class SceneBootstrap
 
 	private static void PlaceTile(TileContainerBase container, TileTypeEnum type, TileElementEnum element, ItemTypeEnum item = ItemTypeEnum.None)
 	{
-		GameObject go = ObjectPoolManager.Spawn(AssetLibrary.Instance.GetTilePrefab().gameObject);
+		GameObject go = ObjectPoolManager.Spawn((AssetLibrary.Instance.GetTilePrefab(type) ?? AssetLibrary.Instance.GetTilePrefab()).gameObject);
 		go.transform.position = Vector3Helper.ModifyZ(container.GetPosition(), TileGameManager.Instance.configData.tileLayer);
 		Tile tile = go.GetComponent<Tile>();
 		tile.SetInitSpawn(type, element, item);

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A tile on the board (the pooled "Tiles/Tile" prefab: a 2D box on the Tile layer, a child
-/// RayCaster and a child sprite). It builds its kinds and its state machine, ticks the state once
+/// A tile on the board (the pooled "Tiles/Tile" prefab, or a time bomb's, time bonus's or
+/// discolour tile's own: a 2D box on the Tile layer, a child RayCaster and a child sprite; the
+/// time bomb's also its fuse text). It builds its kinds and its state machine, ticks the state once
 /// a frame, and turns into a special tile when a match converts it.
 /// </summary>
 public class Tile : TileBehaviour
@@ -42,7 +43,7 @@ public class Tile : TileBehaviour
 	{
 		newlySpawned = newlyConverted = destroying = destroiedByFive = speciallyDestroied = false;
 		convertedByItem = convertedByFive = isBlocked = isBookedForConvert = isBookedForSlide = markedToDrop = false;
-		extraScore = 0;
+		extraScore = durability = 0;
 		doubleSpecialType = DoubleSpecialEnum.None;
 		currentContainer = null;
 		if (matchResult != null)

@@ -14,6 +14,7 @@ public class TileMerge
 	public List<TileContainerBase> containersToBeProcessed = new List<TileContainerBase>();
 	public List<Tile> currentMatchedTiles = new List<Tile>();
 	public bool merging;
+	private Dictionary<ItemTypeEnum, int> _dropped = new Dictionary<ItemTypeEnum, int>();
 
 	/// <summary>
 	/// The colour a tile matches with, or None for a tile that takes no part in lines.
@@ -474,9 +475,28 @@ public class TileMerge
 		}
 		for (int i = tiles.Count; i < cells.Count; i++)
 		{
-			top.currentSpawner.Spawn(cells[i], i - tiles.Count);
+			top.currentSpawner.Spawn(cells[i], i - tiles.Count, i == tiles.Count ? TakeDropItem() : ItemTypeEnum.None);
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// The first of the level's drop items still due (fewer dropped than its count), counted as
+	/// dropped; None once all are out. A refill drops at most one.
+	/// </summary>
+	private ItemTypeEnum TakeDropItem()
+	{
+		foreach (ItemCollectModel drop in TileGameManager.Instance.levelInfoData.dropItemList)
+		{
+			int count;
+			_dropped.TryGetValue(drop.itemType, out count);
+			if (count < drop.itemCount)
+			{
+				_dropped[drop.itemType] = count + 1;
+				return drop.itemType;
+			}
+		}
+		return ItemTypeEnum.None;
 	}
 
 	private bool Slide(List<ContainerRow> rows)

@@ -65,18 +65,24 @@ public class TileSpawner : TileNormal
 	}
 
 	/// <summary>
-	/// A new tile of a random colour (and type, by the level's odds), stacked above the spawner
-	/// as the index-th of this refill, falling to the target cell.
+	/// A new tile of a random colour (and type, by the level's odds), or the drop item given,
+	/// from its kind's prefab, stacked above the spawner as the index-th of this refill, falling
+	/// to the target cell.
 	/// </summary>
-	public Tile Spawn(TileContainerBase target, int index)
+	public Tile Spawn(TileContainerBase target, int index, ItemTypeEnum item)
 	{
-		GameObject go = ObjectPoolManager.Spawn(AssetLibrary.Instance.GetTilePrefab().gameObject);
+		TileElementEnum element = item == ItemTypeEnum.None ? ConditionConfig.Instance.RandomElement() : TileElementEnum.None;
+		TileTypeEnum type = item == ItemTypeEnum.None ? ConditionConfig.Instance.RandomTileType(element) : TileTypeEnum.Item;
+		GameObject go = ObjectPoolManager.Spawn((AssetLibrary.Instance.GetTilePrefab(type) ?? AssetLibrary.Instance.GetTilePrefab()).gameObject);
 		Tile tile = go.GetComponent<Tile>();
 		Vector3 top = _tile.GetPosition();
 		go.transform.position = new Vector3(top.x, top.y + index * _tile.GetTileSize().y, TileGameManager.Instance.configData.tileLayer);
-		TileElementEnum element = ConditionConfig.Instance.RandomElement();
 		tile.newlySpawned = true;
-		tile.tileType = ConditionConfig.Instance.RandomTileType(element);
+		tile.tileType = type;
+		if (item != ItemTypeEnum.None)
+		{
+			tile.itemType = item;
+		}
 		tile.tileElementType = element;
 		tile.SetNormalTileItemType(element);
 		TileGameManager.Instance.activeTiles.Add(tile);

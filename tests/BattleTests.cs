@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,19 +9,19 @@ public class BattleTests
 {
     static TileGameManager Board { get { return TileGameManager.Instance; } }
 
-    /// <summary>A new player opens level 006 with the princess's and the witch's blood as given,
-    /// and waits for the aim banner to free the board.</summary>
-    static void StartBattle(float hamsterBlood, float enemyBlood)
+    /// <summary>A new player opens level 006 (or another) with the princess's and the witch's
+    /// blood as given, and waits for the aim banner to free the board.</summary>
+    static void StartBattle(float hamsterBlood, float enemyBlood, string id = "006")
     {
         GameRun.Start(GameRun.NewSaveFolder());
         UnityEngine.Random.InitState(1);
         Player.Run(0.5f);
         PlayerInput.Click("TouristButton");
         Player.Step();
-        LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID("006");
+        LevelInfoData level = ConfigContext.Instance.GetLevelInfoByID(id);
         level.hamsterBlood = hamsterBlood;
         level.enemyBlood = enemyBlood;
-        Loader.LoadScene("Lv_006");
+        Loader.LoadScene("Lv_" + id);
         Player.Run(0.5f);
         for (int frame = 0; frame < 600 && Board.gameStateEnum != GameStateEnum.None; frame++) Player.Step();
     }
@@ -81,6 +82,27 @@ public class BattleTests
         Player.Run(1f);
         Assert.Contains("[LoseTipsPanel]", PlayerInput.Show());
         Assert.False(ConfigContext.Instance.GetPlayerInfoByID("006").passed);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ADroppedCakeReachingTheBottomMakesThePrincessCastHerMagicAtTheWitch()
+    {
+        StartBattle(100f, 120f, "009");
+        // M M L over M in row 3: each of the three columns the line leaves refills with one of
+        // level 009's drop items, cakes first.
+        Swipe(3, 2, -Vector2.up);
+        Tile[,] board = Board.tileMerge.ReadBoard();
+        Assert.Equal(ItemTypeEnum.Cake, board[0, 0].itemType);
+        Assert.Equal(3, Board.activeTiles.Count(t => t.gameObject.activeSelf && t.tileType == TileTypeEnum.Item));
+
+        for (int r = 1; r < 7; r++) board[r, 0].Destruct();
+        for (int frame = 0; frame < 600 && Board.GetCollectedCount(ItemTypeEnum.Cake) == 0; frame++) Player.Step();
+        Player.Step();
+        Assert.Equal(StateEnum.Magic1, PrincessState);
+        Assert.Equal(WitchStateEnum.HitByMagic1, WitchState);
+        Player.Run(2f);
+        Assert.True(Board.enemyBlood < 120f);
         Assert.Empty(Player.Errors);
     }
 }

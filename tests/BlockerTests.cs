@@ -44,6 +44,7 @@ public class BlockerTests
         StartLevel("004");
         Assert.Equal(3, Board.GetIceCount());
         Assert.Equal(6, Board.GetStoneCount());
+        Assert.Contains("[Durability]\n  \"3\"", PlayerInput.Show());
         List<int> ice = new List<int>(), stone = new List<int>();
         Board.OnIceChangeEvent += ice.Add;
         Board.OnStoneChangeEvent += stone.Add;
@@ -131,6 +132,26 @@ public class BlockerTests
         Assert.Empty(Player.Errors);
     }
 
+    [Fact]
+    public void TheCollectLevelsCountFallsAsItsDroppedCarrotsAreCollectedAndMeetingItWins()
+    {
+        StartLevel("008");
+        // Each column that loses a tile refills with one of the level's three carrots while any is
+        // due; the bottom row goes until they have fallen there and been collected.
+        for (int round = 0; round < 12 && Board.GetCollectedCount(ItemTypeEnum.Carrot) < 3; round++)
+        {
+            int left = 3 - Board.GetCollectedCount(ItemTypeEnum.Carrot);
+            Assert.Contains("sprite Carrot\n  \"" + left + "\"", GameRun.Panel("MenuPanel"));
+            for (int c = 0; c < 7; c++) if (At(6, c).tileType != TileTypeEnum.Item) At(6, c).Destruct(new TileStateData());
+            Player.Run(1.5f);
+        }
+        Assert.Equal(3, Board.GetCollectedCount(ItemTypeEnum.Carrot));
+        Player.Run(2f);
+        Assert.Contains("[WinTipsPanel]", PlayerInput.Show());
+        Assert.True(ConfigContext.Instance.GetPlayerInfoByID("008").passed);
+        Assert.Empty(Player.Errors);
+    }
+
     /// <summary>Swipes the first of the two tiles the board would hint toward the second.</summary>
     static void PlayAMove()
     {
@@ -161,6 +182,7 @@ public class BlockerTests
         Assert.Equal(colour, discolour.previousElement);
         Assert.NotEqual(colour, discolour.tileElementType);
         Assert.Equal(4, bomb.durability);
+        Assert.Contains("[Fuse]\n  \"4\"", PlayerInput.Show());
 
         bomb.durability = 1;
         PlayAMove();
