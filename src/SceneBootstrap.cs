@@ -206,7 +206,13 @@ public static class SceneBootstrap
 				PlaceTile(spawnerCell, TileTypeEnum.Spawner, TileElementEnum.None);
 			}
 		}
+		// The layout's fixed colours first, so that a random colour checks them too.
 		TileElementEnum[,] placed = new TileElementEnum[rows.Count, width];
+		for(int r = 0; r < rows.Count; r++)
+		{
+			for(int c = 0; c < width; c++)
+			{placed[r, c] = (TileElementEnum)(COLOURS.IndexOf(rows[r][c]) + 1);}
+		}
 		for(int r = 0; r < rows.Count; r++)
 		{
 			ContainerRow row = new ContainerRow();
@@ -225,7 +231,7 @@ public static class SceneBootstrap
 				{
 					do
 					{element = condition.RandomElement();}
-					while((c >= 2 && placed[r, c - 1] == element && placed[r, c - 2] == element) || (r >= 2 && placed[r - 1, c] == element && placed[r - 2, c] == element));
+					while(Same(placed, r, c, 0, -1, element) + Same(placed, r, c, 0, 1, element) >= 2 || Same(placed, r, c, -1, 0, element) + Same(placed, r, c, 1, 0, element) >= 2);
 				}
 				ItemTypeEnum item = ItemTypeEnum.None;
 				type = KindAt(cell, local == null || local.blockers == null || r >= local.blockers.Count || c >= local.blockers[r].Length ? '.' : local.blockers[r][c], type, ref element, ref item);
@@ -237,6 +243,17 @@ public static class SceneBootstrap
 		PlaceBlockers(local == null ? null : local.blockers);
 		if(info.levelType == LevelEnum.Battle)
 		{BuildActors();}
+	}
+
+	/// <summary>
+	/// How many cells in a row beside (r, c), going (dr, dc), hold the colour e.
+	/// </summary>
+	private static int Same(TileElementEnum[,] placed, int r, int c, int dr, int dc, TileElementEnum e)
+	{
+		int n = 0;
+		for(r += dr, c += dc; r >= 0 && c >= 0 && r < placed.GetLength(0) && c < placed.GetLength(1) && placed[r, c] == e; r += dr, c += dc)
+		{n++;}
+		return n;
 	}
 
 	/// <summary>

@@ -98,6 +98,16 @@ public class BoardTests
     }
 
     [Fact]
+    public void ARandomColourMakesNoLineWithTheLayoutsFixedTiles()
+    {
+        // With seed 6 the stripe at row 1 column 1 once took the colour of the fixed tiles beside it.
+        StartLevel("007", 6);
+        Player.Run(2f);
+        Assert.Equal(0, Board.score);
+        Assert.Matches("^M.-.\\|FL.-.\\+T$", Rows()[1]);
+    }
+
+    [Fact]
     public void FiveMakesTheRainbowTileThatClearsTheColourItIsSwappedWith()
     {
         StartLevel("006");
