@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Judges the level being played. It reads the level's targets at its start, follows the board's
-/// events, and once the board has settled after a move (or an item) decides: the targets met win;
+/// events, and once the board has settled after a move (or an item, or a battle's blood at 0)
+/// decides: the witch's blood at 0 wins, the princess's loses; the targets met win;
 /// a score level is judged when its moves or time run out (the one-star score wins); out of moves
 /// or time otherwise, FailureReasonPanel offers a continue. A win saves the stars and the high
 /// score, unlocks the next level and reports the result to the game server.
@@ -36,6 +37,7 @@ public class ConditionManager : MonoBehaviour
 	private WinConditionData _target = new WinConditionData();
 	private bool _subscribed;
 	private bool _dirty;
+	private bool _settled;
 	private bool _raiseTen;
 
 	void Awake()
@@ -103,7 +105,7 @@ public class ConditionManager : MonoBehaviour
 		isGameOver = false;
 		inUsingItem = false;
 		_raiseTen = false;
-		_dirty = false;
+		_dirty = _settled = false;
 		_levelInfoData = null;
 	}
 
@@ -153,9 +155,17 @@ public class ConditionManager : MonoBehaviour
 		}
 		if(!_dirty || _levelInfoData == null || isGameOver || inUsingItem || !IsSettled())
 		{
+			_settled = false;
 			return;
 		}
-		_dirty = false;
+		// A blocker broken this frame refills its cell in its LateUpdate: the board is judged once
+		// it has stayed settled through a whole frame.
+		if(!_settled)
+		{
+			_settled = true;
+			return;
+		}
+		_dirty = _settled = false;
 		Judge();
 	}
 
@@ -178,7 +188,15 @@ public class ConditionManager : MonoBehaviour
 		bool outOfTurns = timed ? !_target.HasTimes : !_target.HasMoves;
 		if(_levelInfoData.levelType == LevelEnum.Battle)
 		{
-			if(outOfTurns)
+			if(TileGameManager.Instance.enemyBlood <= 0)
+			{
+				Win();
+			}
+			else if(TileGameManager.Instance.hamsterBlood <= 0)
+			{
+				Fail(ItemType.ResurrectionInGame);
+			}
+			else if(outOfTurns)
 			{
 				Fail(ItemType.FiveMoreSteps);
 			}
@@ -203,22 +221,11 @@ public class ConditionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A battle's blood reached 0: the witch's wins, the princess's loses.
+	/// A battle's blood reached 0: once the board has settled, the witch's wins, the princess's loses.
 	/// </summary>
 	public void OnBloodChanged()
 	{
-		if(isGameOver || _levelInfoData == null)
-		{
-			return;
-		}
-		if(TileGameManager.Instance.enemyBlood <= 0)
-		{
-			Win();
-		}
-		else if(TileGameManager.Instance.hamsterBlood <= 0)
-		{
-			Fail(ItemType.ResurrectionInGame);
-		}
+		_dirty = true;
 	}
 
 	/// <summary>

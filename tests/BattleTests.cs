@@ -13,7 +13,7 @@ public class BattleTests
     static void StartBattle(float hamsterBlood, float enemyBlood)
     {
         GameRun.Start(GameRun.NewSaveFolder());
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(3);
         Player.Run(0.5f);
         PlayerInput.Click("TouristButton");
         Player.Step();
@@ -53,11 +53,16 @@ public class BattleTests
         Assert.Equal(60f, Board.hamsterBlood);
         Assert.Equal(StateEnum.VictoryState, PrincessState);
         Assert.Equal(WitchStateEnum.LoseState, WitchState);
-        Player.Run(1f);
+        // Judged once the cascade after the attack has settled: the board's final score and 120 a
+        // move left.
+        Player.Run(4f);
+        int won = Board.score + (32 - Board.moves) * 120;
         screen = PlayerInput.Show();
         Assert.Contains("[WinTipsPanel]", screen);
+        Assert.Contains("\"" + won + "\"", screen);
         Assert.Contains("sprite Bar_WitchBlood 0%", screen);
         Assert.True(ConfigContext.Instance.GetPlayerInfoByID("006").passed);
+        Assert.Equal(won, ConfigContext.Instance.GetPlayerInfoByID("006").highScore);
         Assert.Empty(Player.Errors);
     }
 

@@ -279,6 +279,28 @@ public class HudTests
 	}
 
 	[Fact]
+	public void AWinMadeByAnItemIsJudgedOnceTheBrokenStonesCellHasRefilled()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		UnityEngine.Random.InitState(1);
+		Player.Run(0.5f);
+		Assert.True(PlayerInput.Click("TouristButton"));
+		Player.Step();
+		Items.AddItemNotSentServer(ItemType.Hammer, 1);
+		Loader.LoadScene("Lv_004");
+		Player.Run(4f);
+		// All of level 4's ice and stone is cleared but the cracked stone, which the hammer breaks.
+		Board.IncreaseIceCount(Board.GetIceCount());
+		Board.IncreaseStoneCount(Board.GetStoneCount() - 1);
+		Click("LevelItemHammer");
+		EasyTouch.Tap(SceneBootstrap.CellScreenPoint(8, 4));
+		Player.Run(5f);
+		int won = Board.score + 28 * 120;
+		Assert.Contains("\"" + won + "\"", GameRun.Panel("WinTipsPanel"));
+		Assert.Equal(won, ConfigContext.Instance.GetPlayerInfoByID("004").highScore);
+	}
+
+	[Fact]
 	public void WithPayingOffAnItemNotOwnedOpensTheCustomerServiceNotice()
 	{
 		StartLevel();
