@@ -240,14 +240,8 @@ public class ItemSystem
 			DestructLines(cell, true, true);
 		}else if(type == ItemType.SwappingItem && cell != null){
 			Tile first = swapTile;
-			Tile second = cell.GetCurrentTile();
 			swapTile = null;
-			TileTypeEnum firstType = first.tileType;
-			TileElementEnum firstElement = first.tileElementType;
-			first.tileType = second.tileType;
-			first.tileElementType = second.tileElementType;
-			second.tileType = firstType;
-			second.tileElementType = firstElement;
+			manager.SwapTiles(first, cell.GetCurrentTile(), true);
 		}else if(type == ItemType.FiveMoreSteps || type == ItemType.FiveMoreTime || type == ItemType.ResurrectionInGame){
 			use.addMoves = type == ItemType.FiveMoreTime ? 0 : 5;
 			use.addBlood = type == ItemType.ResurrectionInGame ? manager.levelInfoData.hamsterBlood - manager.hamsterBlood : 0f;
@@ -279,7 +273,7 @@ public class ItemSystem
 	private bool IsSwapPair(TileContainerBase cell)
 	{
 		TileContainerBase first = swapTile == null ? null : swapTile.GetCurrentContainer();
-		return first != null && cell != null && cell.GetCurrentTile() != null
+		return first != null && cell != null && TileMerge.IsSwappable(swapTile) && TileMerge.IsSwappable(cell.GetCurrentTile())
 			&& (first.neighborUp == cell || first.neighborDown == cell || first.neighborLeft == cell || first.neighborRight == cell);
 	}
 

@@ -167,6 +167,7 @@ public class TileGameManager : MonoBehaviour
 	private Tile[] _swapped;
 	private int _switching;
 	private bool _swappingBack;
+	private bool _swapByItem;
 	private bool _moveCounted;
 
 	/// <summary>
@@ -431,10 +432,12 @@ public class TileGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A tile's move state found a neighbour to swap with: both tiles switch places.
+	/// A tile's move state found a neighbour to swap with, or the swapping item picked two: both
+	/// tiles switch places.
 	/// </summary>
-	public void SwapTiles(Tile source, Tile target)
+	public void SwapTiles(Tile source, Tile target, bool byItem = false)
 	{
+		_swapByItem = byItem;
 		inMoveState = true;
 		isTileMoveing = true;
 		hintTiles = null;
@@ -462,7 +465,8 @@ public class TileGameManager : MonoBehaviour
 	/// <summary>
 	/// A switch state reached its target. Once both tiles are there, the swap is judged: a
 	/// rainbow tile clears the other tile's colour, two specials set each other off, a swap that
-	/// makes a line resolves it, and any other swap goes back and costs no move.
+	/// makes a line resolves it, and any other swap goes back and costs no move. The swapping
+	/// item's swap costs no move and stays without a line.
 	/// </summary>
 	public void OnTileSwitched(Tile tile)
 	{
@@ -480,9 +484,12 @@ public class TileGameManager : MonoBehaviour
 			return;
 		}
 		combo = 1;
-		if (tileMerge.MergeSwapped(a, b))
+		if (tileMerge.MergeSwapped(a, b) || _swapByItem)
 		{
-			CountMove();
+			if (!_swapByItem)
+			{
+				CountMove();
+			}
 			return;
 		}
 		_swappingBack = true;

@@ -263,14 +263,18 @@ public class HudTests
 		Assert.Equal(0, Items.GetItemCount(ItemType.HorizontalMagicStick));
 		Assert.True(Board.score >= score + 5 * 60);
 
+		// The swapping item's line clears at once and scores, and costs no move.
 		Click("LevelItemSwappingItem");
-		Tile[,] board = Board.tileMerge.ReadBoard();
-		TileElementEnum left = board[0, 0].tileElementType, right = board[0, 1].tileElementType;
-		EasyTouch.Tap(Screen(board[0, 0]));
+		Tile[] pair = Board.tileMerge.FindPotentialMove();
+		score = Board.score;
+		EasyTouch.Tap(Screen(pair[0]));
 		Player.Run(0.2f);
-		EasyTouch.Tap(Screen(board[0, 1]));
-		Player.Run(0.2f);
+		EasyTouch.Tap(Screen(pair[1]));
+		Player.Run(2f);
 		Assert.Equal(0, Items.GetItemCount(ItemType.SwappingItem));
+		Assert.True(Board.score >= score + 3 * 60);
+		Assert.Equal(0, Board.moves);
+		Assert.Empty(Board.tileMerge.FindMatches(Board.tileMerge.ReadBoard(), null));
 
 		Assert.True(PlayerInput.Click("LevelItemSwappingItem"));
 		Player.Run(1f);
