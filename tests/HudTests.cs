@@ -263,19 +263,45 @@ public class HudTests
 		Assert.Equal(0, Items.GetItemCount(ItemType.HorizontalMagicStick));
 		Assert.True(Board.score >= score + 5 * 60);
 
+		// The swapping item's line clears at once and scores, and costs no move.
 		Click("LevelItemSwappingItem");
-		Tile[,] board = Board.tileMerge.ReadBoard();
-		TileElementEnum left = board[0, 0].tileElementType, right = board[0, 1].tileElementType;
-		EasyTouch.Tap(Screen(board[0, 0]));
+		Tile[] pair = Board.tileMerge.FindPotentialMove();
+		score = Board.score;
+		EasyTouch.Tap(Screen(pair[0]));
 		Player.Run(0.2f);
-		EasyTouch.Tap(Screen(board[0, 1]));
-		Player.Run(0.2f);
+		EasyTouch.Tap(Screen(pair[1]));
+		Player.Run(2f);
 		Assert.Equal(0, Items.GetItemCount(ItemType.SwappingItem));
+		Assert.True(Board.score >= score + 3 * 60);
+		Assert.Equal(0, Board.moves);
+		Assert.Empty(Board.tileMerge.FindMatches(Board.tileMerge.ReadBoard(), null));
 
 		Assert.True(PlayerInput.Click("LevelItemSwappingItem"));
 		Player.Run(1f);
 		Assert.Equal(GameStateEnum.None, Board.gameStateEnum);
 		Assert.Equal(0, Items.GetItemCount(ItemType.SwappingItem));
+	}
+
+	[Fact]
+	public void AWinMadeByAnItemIsJudgedOnceTheBrokenStonesCellHasRefilled()
+	{
+		GameRun.Start(GameRun.NewSaveFolder());
+		UnityEngine.Random.InitState(1);
+		Player.Run(0.5f);
+		Assert.True(PlayerInput.Click("TouristButton"));
+		Player.Step();
+		Items.AddItemNotSentServer(ItemType.Hammer, 1);
+		Loader.LoadScene("Lv_004");
+		Player.Run(4f);
+		// All of level 4's ice and stone is cleared but the cracked stone, which the hammer breaks.
+		Board.IncreaseIceCount(Board.GetIceCount());
+		Board.IncreaseStoneCount(Board.GetStoneCount() - 1);
+		Click("LevelItemHammer");
+		EasyTouch.Tap(SceneBootstrap.CellScreenPoint(8, 4));
+		Player.Run(5f);
+		int won = Board.score + 28 * 120;
+		Assert.Contains("\"" + won + "\"", GameRun.Panel("WinTipsPanel"));
+		Assert.Equal(won, ConfigContext.Instance.GetPlayerInfoByID("004").highScore);
 	}
 
 	[Fact]
