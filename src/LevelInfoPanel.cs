@@ -477,17 +477,24 @@ public class LevelInfoPanel : GameBasePanel {
 	private void CreateLevelItem(ItemProperty[] data){
 		if(data == null || data.Length <= 0) return;
 		
-		// Enough existing components are updated in place instead of instantiating new ones.
+		// Enough existing components are updated in place instead of instantiating new ones; those
+		// past this level's boosters are hidden.
 		if(_levelItemList.Count >= data.Length){
 			for(int i=0; i<_levelItemList.Count; i++){
-				_levelItemList[i].UpdateComponent(data[i]);
+				_levelItemList[i].gameObject.SetActive(i < data.Length);
+				if(i < data.Length) _levelItemList[i].UpdateComponent(data[i]);
 			}
 			_itemParentGrid.Reposition();
 			return;
 		}
 		
+		// Too few: the existing ones are reused and only the rest are instantiated.
+		for(int i=0; i<_levelItemList.Count; i++){
+			_levelItemList[i].gameObject.SetActive(true);
+			_levelItemList[i].UpdateComponent(data[i]);
+		}
 		Transform go = GameObjectUtil.LoadGameObject("Component/LevelItemComponent");
-		for(int i=0; i<data.Length; i++){
+		for(int i=_levelItemList.Count; i<data.Length; i++){
 			LevelItemComponent levelItemCom = GameObjectUtil.InstantiateObject(go).GetComponent<LevelItemComponent>();
 			levelItemCom.transform.parent = _itemParentGrid.transform;
 			levelItemCom.transform.localPosition = Vector3.zero;

@@ -109,6 +109,22 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ReopenedForALevelWithFewerOrMoreBoostersTheLevelInfoShowsThatLevelsOnly()
+	{
+		EnterMap();
+		ConfigContext.Instance.GetLevelInfoByID("002").pushItems = new System.Collections.Generic.List<int> { 12 };
+		Open(UIPanelEnum.LevelInfoPanel, "002");
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+		Assert.Equal(3, GameRun.Panel("LevelInfoPanel").Split("button LevelItem").Length - 1);
+
+		Open(UIPanelEnum.LevelInfoPanel, "002");
+		string info = GameRun.Panel("LevelInfoPanel");
+		Assert.Equal(1, info.Split("button LevelItem").Length - 1);
+		Assert.Contains("button LevelItemRandomDestroyer", info);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
 	public void WithNoLivesAndNoLifeItemPlayOffersLivesForCoinsFriendsAndAHigherCap()
 	{
 		EnterMap();
