@@ -40,6 +40,8 @@ public class SureUsePanel:GameBasePanel
         if (go == null) return;
         if (_useButton.gameObject == go)
         {
+            if (!canClickOrDrag) return;
+            canClickOrDrag = false;
             UseHandle(go);
         }
         else if (askRequestButton.gameObject == go)
@@ -157,7 +159,9 @@ public class SureUsePanel:GameBasePanel
                 if (GameManager.Instance().EnergySystem.IsEnergySpaceFull())
                 {
                     FullEnergyTips();
-                    // Returning here keeps the panel open and sends no level report.
+                    // Returning here keeps the panel open, its buttons working, and sends no level
+                    // report.
+                    canClickOrDrag = true;
                     return;
                 }
                 itemData.useInGame = false;

@@ -109,6 +109,25 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ADoubleTapOnUseUsesTheLifeItemOnce()
+	{
+		EnterMap();
+		Lives.RemoveEnergy(5);
+		Items.AddItemNotSentServer(ItemType.FiveMoreLife, 2);
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+
+		Click("StartButton");
+		Assert.True(PlayerInput.Click("UseButton"));
+		Assert.True(PlayerInput.Click("UseButton"));
+		Player.Run(2f);
+
+		Assert.Equal("Lv_001", Player.LoadedScene);
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreLife));
+		Assert.Equal(4, Lives.GetCurrentEnergyCount());
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
 	public void ReopenedForALevelWithFewerOrMoreBoostersTheLevelInfoShowsThatLevelsOnly()
 	{
 		EnterMap();
