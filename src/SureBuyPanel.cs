@@ -317,6 +317,10 @@ public class SureBuyPanel : GameBasePanel
 					winInfo.itemType = _itemType;
 					PanelController.DisplayPanel(UIPanelEnum.LevelInfoPanel, winInfo);
 				}
+				else
+				{
+					GameManager.Instance().ItemSystem.AddItemForConsumption(_itemType,_itemData.conbinQuantity);
+				}
 			}
 			else if(_itemType == ItemType.TwityNineMoreLife)
 			{

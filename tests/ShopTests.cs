@@ -144,6 +144,26 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void FiveLivesBoughtWithCoinsFromTheLevelsMenuAreGranted()
+	{
+		EnterMap();
+		Items.AddCoin(50);
+		Loader.LoadScene("Lv_001");
+		Player.Run(1f);
+		WindowInfo info = new WindowInfo();
+		info.parentPanel = UIPanelEnum.MenuPanel;
+		info.shopTypeEnum = ShopTypeEnum.Item;
+		info.itemType = ItemType.FiveMoreLife;
+		Items.BuyItem(info);
+		Player.Run(1f);
+
+		Click("SureBuyButton");
+		Assert.Equal(10, Items.GetAllCoin());
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreLife));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
 	public void WithNoLivesAndNoLifeItemPlayOffersLivesForCoinsFriendsAndAHigherCap()
 	{
 		EnterMap();
