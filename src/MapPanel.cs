@@ -668,7 +668,7 @@ public class MapPanel : GameBasePanel
         _backGroundControl.OutEasyTouch();
         OnUnShowMapButtons();
         WindowInfo info = new WindowInfo();
-        info.parentPanel = UIPanelEnum.BackpackPanel;
+        info.parentPanel = UIPanelEnum.MapPanel;
         info.shopTypeEnum = ShopTypeEnum.Coin;
         PanelController.DisplayPanel(UIPanelEnum.ShopPanel, info);
     }
