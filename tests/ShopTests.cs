@@ -109,6 +109,61 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ADoubleTapOnUseUsesTheLifeItemOnce()
+	{
+		EnterMap();
+		Lives.RemoveEnergy(5);
+		Items.AddItemNotSentServer(ItemType.FiveMoreLife, 2);
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+
+		Click("StartButton");
+		Assert.True(PlayerInput.Click("UseButton"));
+		Assert.True(PlayerInput.Click("UseButton"));
+		Player.Run(2f);
+
+		Assert.Equal("Lv_001", Player.LoadedScene);
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreLife));
+		Assert.Equal(4, Lives.GetCurrentEnergyCount());
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ReopenedForALevelWithFewerOrMoreBoostersTheLevelInfoShowsThatLevelsOnly()
+	{
+		EnterMap();
+		ConfigContext.Instance.GetLevelInfoByID("002").pushItems = new System.Collections.Generic.List<int> { 12 };
+		Open(UIPanelEnum.LevelInfoPanel, "002");
+		Open(UIPanelEnum.LevelInfoPanel, "001");
+		Assert.Equal(3, GameRun.Panel("LevelInfoPanel").Split("button LevelItem").Length - 1);
+
+		Open(UIPanelEnum.LevelInfoPanel, "002");
+		string info = GameRun.Panel("LevelInfoPanel");
+		Assert.Equal(1, info.Split("button LevelItem").Length - 1);
+		Assert.Contains("button LevelItemRandomDestroyer", info);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void FiveLivesBoughtWithCoinsFromTheLevelsMenuAreGranted()
+	{
+		EnterMap();
+		Items.AddCoin(50);
+		Loader.LoadScene("Lv_001");
+		Player.Run(1f);
+		WindowInfo info = new WindowInfo();
+		info.parentPanel = UIPanelEnum.MenuPanel;
+		info.shopTypeEnum = ShopTypeEnum.Item;
+		info.itemType = ItemType.FiveMoreLife;
+		Items.BuyItem(info);
+		Player.Run(1f);
+
+		Click("SureBuyButton");
+		Assert.Equal(10, Items.GetAllCoin());
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreLife));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
 	public void WithNoLivesAndNoLifeItemPlayOffersLivesForCoinsFriendsAndAHigherCap()
 	{
 		EnterMap();
