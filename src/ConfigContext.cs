@@ -171,6 +171,7 @@ public class ConfigContext{
 			gameLevelData.areaFour = 0;
 			gameLevelData.areaFive = 0;
 
+			gameLevelData.playerLevelDataList.Clear();
 			for(int i = 0 ; i < configFiles.localLevelList.Count ; i++){
 
 				PlayerLevelData saveData = new PlayerLevelData();
