@@ -1047,10 +1047,10 @@ public class ConfigDataCenter : CenterBase {
 	}	
 	
 	public void GetRemotePlayerInfo (System.Action<string> callback) {
-		// The response is passed to the requestCallback field, and only when it is non-null.
+		// The response is passed to the callback, and only when it is non-null.
 		ConnectionCenter.GetInstance().ServerAPIRequest("/index.php/api/login",3 , 5 , delegate(string info) {
-			if (requestCallback != null) {
-				requestCallback(info);	
+			if (callback != null) {
+				callback(info);	
 			}			
 		});			
 	}

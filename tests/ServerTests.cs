@@ -158,6 +158,16 @@ public class ServerTests : System.IDisposable
     }
 
     [Fact]
+    public void TheRemotePlayerInfoGoesToTheCallbackItsCallerGave()
+    {
+        Begin(Settings(server.Port, false), "TouristButton");
+        string info = null;
+        ConfigDataCenter.GetInstance().GetRemotePlayerInfo(delegate(string reply) { info = reply; });
+        Player.Run(0.5f);
+        Assert.Contains("\"dev-" + SystemInfo.deviceUniqueIdentifier + "\"", info);
+    }
+
+    [Fact]
     public void FailedLoginsShowTheNetworkToastAndGiveTheButtonsBack()
     {
         // The game server is down.
