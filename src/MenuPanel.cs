@@ -1302,6 +1302,7 @@ public class MenuPanel : GameBasePanel
 		else
 		{
 			ScheduledTaskManager.main.StopAllTaskQueues();
+			TileGameManager.Instance.isBackFromGame = true;
 			ConditionManager.Instance.Reset();
 			DoesNotStart();
 			if(_awardTran != null && LeanTween.isTweening(_awardTran.gameObject))

@@ -324,11 +324,15 @@ public class HudTests
 
 		Click("MenuSettingButton");
 		Click("MenuExitButton");
+		// Back from a game, the map holds its buttons for 2 s, as after a loss.
+		Assert.False(PlayerInput.Click("AddCoinButton"));
 		Player.Run(1f);
 		Assert.Equal("UITest", Player.LoadedScene);
 		Assert.Equal(5, GameManager.Instance().EnergySystem.GetCurrentEnergyCount());
 		Assert.Equal(1, Items.GetItemCount(ItemType.EnergyBallFiveDestroyer));
 		Assert.Equal(1, Items.GetItemCount(ItemType.RandomDestroyer));
+		Player.Run(1f);
+		Assert.True(PlayerInput.Click("AddCoinButton"));
 	}
 
 	[Fact]
