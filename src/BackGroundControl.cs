@@ -538,8 +538,8 @@ public class BackGroundControl : MonoBehaviour
         _data.locked = false;
         ConfigContext.Instance.SavePlayerInfo(_data);
         LevelChoose _choose = GetLevelByID(ConfigContext.Instance.gameLevelData.newID);
-        // The unlocked state is saved before the lock is hidden on the button.
-        _choose.showLock = false;
+        // The unlocked state is saved before the lock is hidden on the button, where the level has one.
+        if (_choose != null) _choose.showLock = false;
     }
 
     private float UpdatePos()
