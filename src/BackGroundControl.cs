@@ -606,17 +606,18 @@ public class BackGroundControl : MonoBehaviour
                 // the camera reaches targetPos exactly.
                 CreateBGTexture();
                 //惯性移动
-                if (Vector3.SmoothDamp(_cameraTran.localPosition, targetPos, ref velocity, dampTime).y > _levelList[_levelList.Count - 1].transform.localPosition.y)
+                Vector3 _next = Vector3.SmoothDamp(_cameraTran.localPosition, targetPos, ref velocity, dampTime);
+                if (_next.y > _levelList[_levelList.Count - 1].transform.localPosition.y)
                 {
                     _cameraTran.localPosition = new Vector3(_cameraTran.localPosition.x, _levelList[_levelList.Count - 1].transform.localPosition.y, _cameraTran.localPosition.z);
                 }
-                else if (Vector3.SmoothDamp(_cameraTran.localPosition, targetPos, ref velocity, dampTime).y < _levelList[0].transform.localPosition.y)
+                else if (_next.y < _levelList[0].transform.localPosition.y)
                 {
                     _cameraTran.localPosition = new Vector3(_cameraTran.localPosition.x, _levelList[0].transform.localPosition.y, _cameraTran.localPosition.z);
                 }
                 else
                 {
-                    _cameraTran.localPosition = Vector3.SmoothDamp(_cameraTran.localPosition, targetPos, ref velocity, dampTime);
+                    _cameraTran.localPosition = _next;
                 }
 
                 if (_cameraTran.localPosition == targetPos)
@@ -698,9 +699,9 @@ public class BackGroundControl : MonoBehaviour
             if (_cameraTran.localPosition.y < _levelList[_levelList.Count - 1].transform.localPosition.y)
             {
                 float _tempLenth = _lenth * swipeDelta * Time.deltaTime;
-                if (_tempLenth <= -dumpMax)
+                if (_tempLenth >= dumpMax)
                 {
-                    _tempLenth = -dumpMax;
+                    _tempLenth = dumpMax;
                 }
                 targetPos = targetPos + new Vector3(0, _tempLenth, 0);
                 //多出部分不能超过最高关卡多的量
