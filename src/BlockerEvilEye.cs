@@ -236,11 +236,11 @@ public class BlockerEvilEye : BlockerBase
 		                                     _currentContainer.GetContainerSize ().y * 0.5f + 0.05f, 0);
 		_rightUpRayCastPoint = _transform.position + rightUpOffset;
 
-		Vector3 leftDownOffset = new Vector3 (-_currentContainer.GetContainerSize ().y * 0.5f - 0.05f,
+		Vector3 leftDownOffset = new Vector3 (-_currentContainer.GetContainerSize ().x * 0.5f - 0.05f,
 		                                      -_currentContainer.GetContainerSize ().y * 0.5f - 0.05f, 0);
 		_leftDownRayCastPoint = _transform.position + leftDownOffset;
 
-		Vector3 rightDownOffset = new Vector3 (_currentContainer.GetContainerSize ().y * 0.5f + 0.05f,
+		Vector3 rightDownOffset = new Vector3 (_currentContainer.GetContainerSize ().x * 0.5f + 0.05f,
 		                                       -_currentContainer.GetContainerSize ().y * 0.5f - 0.05f, 0);
 		_rightDownRayCastPoint = _transform.position + rightDownOffset;
 
@@ -452,6 +452,14 @@ public class BlockerEvilEye : BlockerBase
 
 		// unregister move finished event.
 		TileGameManager.Instance.OnMoveFinishedEvent -= OnMoveFinishedEvent;
+
+		// release the neighbours frozen after an odd move, and free them for another eye.
+		if (lastMoveCount % 2 == 1) {
+			UnfreezeNeighbour ();
+		}
+		foreach (TileContainerBase neighbour in _neighbourList) {
+			neighbour.isBookedByEye = false;
+		}
 
 		// mark current container as unfilled.
 		ownerBlocker.currentContainer.containerState = TileContainerStateEnum.Unfilled;
