@@ -110,17 +110,24 @@ public class Blocker : MonoBehaviour
 
     /// <summary>
     /// Every Blocker subscribes to the same global tap, so one tap reaches all blockers and each
-    /// one filters by its own container.
+    /// one filters by its own container. The container's events, found in Awake, are subscribed
+    /// here too, so a blocker enabled again after OnDisable hears them again.
     /// </summary>
     void OnEnable()
     {
         SubscribeTapEvent();
+        if (_currentContainer != null)
+        {
+            _currentContainer.OnTileDestriedEvent += OnTileDestroied;
+            _currentContainer.OnBlockerDestriedEvent += OnBlockerDestroied;
+            _currentContainer.OnTileNeighbourDestroiedEvent += OnTileNeighbourDestroied;
+        }
     }
 
     /// <summary>
     /// Order matters: rayCaster must be set before GetCurrentContainer, which returns null without
-    /// it. The container must be found before subscribing and before InitRayPosition. If no
-    /// container lies under the blocker, the subscription below throws.
+    /// it. The container must be found before OnEnable subscribes to it and before InitRayPosition.
+    /// If no container lies under the blocker, InitRayPosition throws.
     /// </summary>
     void Awake()
     {
@@ -130,9 +137,6 @@ public class Blocker : MonoBehaviour
         rayCaster = GetComponentInChildren<RayCaster>();
         _collider = _transform.GetComponent<BoxCollider2D>();
 		_currentContainer = GetCurrentContainer();
-        _currentContainer.OnTileDestriedEvent += OnTileDestroied;
-        _currentContainer.OnBlockerDestriedEvent += OnBlockerDestroied;
-        _currentContainer.OnTileNeighbourDestroiedEvent += OnTileNeighbourDestroied;
         _blockerSprite = GetComponentInChildren<tk2dSprite>();
         // Tile size is the untrimmed sprite bounds times the sprite scale. For example, bounds 1.2
         // at scale 0.5 give 0.6 units.
@@ -174,7 +178,8 @@ public class Blocker : MonoBehaviour
     {
         Vector3 tapWorldPoint = Camera.main.ScreenToWorldPoint(new Vector3(gesture.position.x, gesture.position.y, 0.0f));
         TileContainerBase containerBase = null;
-        if (TileGameManager.Instance.gameStateEnum == GameStateEnum.UseHammerItem)
+        if (TileGameManager.Instance.gameStateEnum == GameStateEnum.UseHammerItem || TileGameManager.Instance.gameStateEnum == GameStateEnum.UseHorizontalMagicStickItem
+            || TileGameManager.Instance.gameStateEnum == GameStateEnum.UseVerticalMagicStickItem || TileGameManager.Instance.gameStateEnum == GameStateEnum.UseCrossMagicStickItem)
         {
             int m_LayerMask = LayerMaskUtil.GetRaycastLayer(LayerMaskEnum.TileContainer);
             // The ray runs from the tap point along the blocker's forward axis and only tests
@@ -498,8 +503,9 @@ public class Blocker : MonoBehaviour
 
     /// <summary>
     /// Stones run their own removal and then notify the container. On a caged container only the
-    /// container is notified, and the behaviour's Destroy is not called. Throws if no container is
-    /// found under the blocker.
+    /// container is notified, and the behaviour's Destroy is not called. A type built with no
+    /// behaviour (ColorStar, SpiderWeb, QuickSand) does nothing. Throws if no container is found
+    /// under the blocker.
     /// </summary>
     public void Destruct()
     {
@@ -513,16 +519,15 @@ public class Blocker : MonoBehaviour
         {
             cB.OnBlockerDestroied(this);
         }
-        else
+        else if (_currentBlocker != null)
         {
             _currentBlocker.Destroy();
         }
     }
 
     /// <summary>
-    /// After OnDisable followed by OnEnable, only the tap is subscribed again. The container events
-    /// stay detached. Removing a handler that is already gone does nothing, so running both
-    /// OnDisable and OnDestroy is harmless.
+    /// OnEnable subscribes the tap and the container events again. Removing a handler that is
+    /// already gone does nothing, so running both OnDisable and OnDestroy is harmless.
     /// </summary>
     void OnDisable()
     {
