@@ -101,9 +101,10 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
         _tile.Destruct (data);
         effect.PlaySpecialDoubleT (_currentContainer.GetPosition ());
         effect.PlayTileDestroy (_currentContainer.GetPosition ());
-        // Each direction follows one pattern: clear the queue, cast 30 units from that direction's
-        // origin against _cLayerMask, and keep only Normal containers.
-        _leftContainers.Clear ();
+        // Each direction follows one pattern: make the queue anew (a direction that stopped early
+        // left it null), cast 30 units from that direction's origin against _cLayerMask, and keep
+        // only Normal containers.
+        _leftContainers = new Queue<TileContainerBase> ();
         RaycastHit2D[] hits = _raycaster.CastRayLeftAll (_leftRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
@@ -115,7 +116,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
                 _leftContainers.Enqueue (container);
             }
         }
-        _rightContainers.Clear ();
+        _rightContainers = new Queue<TileContainerBase> ();
         // The rightward cast starts from _rightRayCastPoint and keeps the same filter.
         RaycastHit2D[] hits1 = _raycaster.CastRayRightAll (_rightRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits1) {
@@ -126,7 +127,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
                 _rightContainers.Enqueue (container);
             }
         }
-        _upwardContainers.Clear ();
+        _upwardContainers = new Queue<TileContainerBase> ();
         // The upward and downward casts complete the four axial lines through the tile.
         RaycastHit2D[] hits2 = _raycaster.CastRayUpAll (_upRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits2) {
@@ -137,7 +138,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
                 _upwardContainers.Enqueue (container);
             }
         }
-        _downwardContainers.Clear ();
+        _downwardContainers = new Queue<TileContainerBase> ();
         RaycastHit2D[] hits3 = _raycaster.CastRayDownAll (_downRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits3) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
@@ -150,7 +151,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
 
         // The four diagonal casts follow, each from its own origin with the same 30 unit length
         // and the Normal-only filter.
-        _upLeftContainers.Clear ();
+        _upLeftContainers = new Queue<TileContainerBase> ();
         RaycastHit2D[] hits4 = _raycaster.CastRayLeftUpAll (_leftUpRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits4) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
@@ -160,7 +161,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
                 _upLeftContainers.Enqueue (container);
             }
         }
-        _upRightContainers.Clear ();
+        _upRightContainers = new Queue<TileContainerBase> ();
         RaycastHit2D[] hits5 = _raycaster.CastRayRightUpAll (_rightUpRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits5) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
@@ -170,7 +171,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
                 _upRightContainers.Enqueue (container);
             }
         }
-        _downLeftContainers.Clear ();
+        _downLeftContainers = new Queue<TileContainerBase> ();
         RaycastHit2D[] hits6 = _raycaster.CastRayLeftDownAll (_leftDownRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits6) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
@@ -180,7 +181,7 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
                 _downLeftContainers.Enqueue (container);
             }
         }
-        _downRightContainers.Clear ();
+        _downRightContainers = new Queue<TileContainerBase> ();
         RaycastHit2D[] hits7 = _raycaster.CastRayRightDownAll (_rightDownRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D hit in hits7) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();

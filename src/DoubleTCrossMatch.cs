@@ -158,9 +158,9 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		TileGameManager.Instance.isDoubleSpecial = true;
 		_tile.destroying = true;
 
-		// Each queue is cleared before its cast, so containers left over from an earlier merge are
-		// never processed again.
-		_upLeftContainersU.Clear();
+		// Each queue is made anew before its cast (a line that stopped early left it null), so
+		// containers left over from an earlier merge are never processed again.
+		_upLeftContainersU = new Queue<TileContainerBase>();
 		// The ray runs 30 units up-left from the upper origin and returns every collider on
 		// _cLayerMask. Only Normal containers are kept, and the Contains check stops the same
 		// container from being queued twice in this one line.
@@ -182,7 +182,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		}
 
 		// Middle up-left line, cast from the tile's own position.
-		_upLeftContainersM.Clear();
+		_upLeftContainersM = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosUpLeftM = _rayCaster.CastRayLeftUpAll(_currentPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosUpLeftM)
 		{
@@ -200,7 +200,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		// Lower up-left line. Duplicates are only checked within each queue, so a cell where two
 		// lines cross can sit in two queues. With a tile size of 1, this up-left line from (0,-1)
 		// and the down-left line from (0,1) both pass through (-1,0) relative to the tile.
-		_upLeftContainersD.Clear();
+		_upLeftContainersD = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosUpLeftD = _rayCaster.CastRayLeftUpAll(_downCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosUpLeftD)
 		{
@@ -217,7 +217,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 
 		// The up-right lines repeat the same filtering with CastRayRightUpAll from the three
 		// origins.
-		_upRightContainersU.Clear();
+		_upRightContainersU = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosUpRightU = _rayCaster.CastRayRightUpAll(_upCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosUpRightU)
 		{
@@ -233,7 +233,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		}
 		
 		// Middle up-right line from _currentPosition.
-		_upRightContainersM.Clear();
+		_upRightContainersM = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosUpRightM = _rayCaster.CastRayRightUpAll(_currentPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosUpRightM)
 		{
@@ -249,7 +249,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		}
 		
 		// Lower up-right line from _downCastPosition.
-		_upRightContainersD.Clear();
+		_upRightContainersD = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosUpRightD = _rayCaster.CastRayRightUpAll(_downCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosUpRightD)
 		{
@@ -266,7 +266,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 
 		// The down-left lines use CastRayLeftDownAll from the three origins, with the same
 		// Normal-only and per-queue duplicate filtering.
-		_downLeftContainersU.Clear();
+		_downLeftContainersU = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosDownLeftU = _rayCaster.CastRayLeftDownAll(_upCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosDownLeftU)
 		{
@@ -282,7 +282,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		}
 
 		// Middle down-left line from _currentPosition.
-		_downLeftContainersM.Clear();
+		_downLeftContainersM = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosDownLeftM = _rayCaster.CastRayLeftDownAll(_currentPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosDownLeftM)
 		{
@@ -298,7 +298,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		}
 		
 		// Lower down-left line from _downCastPosition.
-		_downLeftContainersD.Clear();
+		_downLeftContainersD = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosDownLeftD = _rayCaster.CastRayLeftDownAll(_downCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosDownLeftD)
 		{
@@ -315,7 +315,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 
 		// The down-right lines use CastRayRightDownAll, completing the twelve queues before any
 		// container is destroyed.
-		_downRightContainersU.Clear();
+		_downRightContainersU = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosDownRightU = _rayCaster.CastRayRightDownAll(_upCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosDownRightU)
 		{
@@ -331,7 +331,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		}
 		
 		// Middle down-right line from _currentPosition.
-		_downRightContainersM.Clear();
+		_downRightContainersM = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosDownRightM = _rayCaster.CastRayRightDownAll(_currentPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosDownRightM)
 		{
@@ -348,7 +348,7 @@ public class DoubleTCrossMatch : DoubleSpecialMatchBase {
 		
 		// Lower down-right line from _downCastPosition. After this cast, every container from all
 		// twelve lines is already in the process list.
-		_downRightContainersD.Clear();
+		_downRightContainersD = new Queue<TileContainerBase>();
 		RaycastHit2D[] hitInfosDownRightD = _rayCaster.CastRayRightDownAll(_downCastPosition, 30f, _cLayerMask);
 		foreach (RaycastHit2D hitInfo in hitInfosDownRightD)
 		{

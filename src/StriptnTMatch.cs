@@ -164,11 +164,12 @@ public class StriptnTMatch : DoubleSpecialMatchBase
         data.score = ConfigContext.Instance.configFiles.scorePoint.matchNormal;
         _tile.Destruct(data);
         effect.PlayHorizontalEffect(_tile.GetPosition());
-        // Every lane block follows the same pattern. It clears the queue and casts 30 units from
-        // the lane's start point against _cLayerMask. For each hit whose container is Normal, it
-        // registers the container as being processed, flags its ground column as changed and
-        // queues it. Containers of other types are left out of the lane and never touched by it.
-        _leftContainersT.Clear();
+        // Every lane block follows the same pattern. It makes the queue anew (a lane that stopped
+        // early left it null) and casts 30 units from the lane's start point against _cLayerMask.
+        // For each hit whose container is Normal, it registers the container as being processed,
+        // flags its ground column as changed and queues it. Containers of other types are left out
+        // of the lane and never touched by it.
+        _leftContainersT = new Queue<TileContainerBase>();
         RaycastHit2D[] hitLeftT = _raycaster.CastRayLeftAll(leftRayCastPointT, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitLeftT)
         {
@@ -186,7 +187,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
             }
         }
         // Middle row to the left, cast from the unshifted point filled by InitRayPosition.
-        _leftContainersM.Clear();
+        _leftContainersM = new Queue<TileContainerBase>();
         RaycastHit2D[] hitLeftM = _raycaster.CastRayLeftAll(_leftRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitLeftM)
         {
@@ -199,7 +200,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
             }
         }
         // Row below the centre, to the left.
-        _leftContainersB.Clear();
+        _leftContainersB = new Queue<TileContainerBase>();
         RaycastHit2D[] hitLeftB = _raycaster.CastRayLeftAll(leftRayCastPointB, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitLeftB)
         {
@@ -212,7 +213,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
             }
         }
         // Right-hand rows, taken in the same top, middle, bottom order as the left-hand ones.
-        _rightContainersT.Clear();
+        _rightContainersT = new Queue<TileContainerBase>();
         RaycastHit2D[] hitRightT = _raycaster.CastRayRightAll(rightRayCastPointT, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitRightT)
         {
@@ -224,7 +225,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
                 _rightContainersT.Enqueue(container);
             }
         }
-        _rightContainersM.Clear();
+        _rightContainersM = new Queue<TileContainerBase>();
         RaycastHit2D[] hitRightM = _raycaster.CastRayRightAll(_rightRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitRightM)
         {
@@ -236,7 +237,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
                 _rightContainersM.Enqueue(container);
             }
         }
-        _rightContainersB.Clear();
+        _rightContainersB = new Queue<TileContainerBase>();
         RaycastHit2D[] hitRightB = _raycaster.CastRayRightAll(rightRayCastPointB, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitRightB)
         {
@@ -251,7 +252,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
         // Vertical lanes are collected now along with the horizontal ones, although they are
         // drained only after the horizontal phase. Their containers therefore stay claimed in the
         // process list for the whole horizontal phase.
-        _upwardContainersL.Clear();
+        _upwardContainersL = new Queue<TileContainerBase>();
         RaycastHit2D[] hitUpwardL = _raycaster.CastRayUpAll(upRayCastPointL, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitUpwardL)
         {
@@ -263,7 +264,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
                 _upwardContainersL.Enqueue(container);
             }
         }
-        _upwardContainersM.Clear();
+        _upwardContainersM = new Queue<TileContainerBase>();
         RaycastHit2D[] hitUpwardM = _raycaster.CastRayUpAll(_upRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitUpwardM)
         {
@@ -275,7 +276,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
                 _upwardContainersM.Enqueue(container);
             }
         }
-        _upwardContainersR.Clear();
+        _upwardContainersR = new Queue<TileContainerBase>();
         RaycastHit2D[] hitUpwardR = _raycaster.CastRayUpAll(upRayCastPointR, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitUpwardR)
         {
@@ -288,7 +289,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
             }
         }
         // Downward columns: left, middle, right.
-        _downwardContainersL.Clear();
+        _downwardContainersL = new Queue<TileContainerBase>();
         RaycastHit2D[] hitDownwardL = _raycaster.CastRayDownAll(downRayCastPointL, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitDownwardL)
         {
@@ -300,7 +301,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
                 _downwardContainersL.Enqueue(container);
             }
         }
-        _downwardContainersM.Clear();
+        _downwardContainersM = new Queue<TileContainerBase>();
         RaycastHit2D[] hitDownwardM = _raycaster.CastRayDownAll(_downRayCastPoint, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitDownwardM)
         {
@@ -312,7 +313,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
                 _downwardContainersM.Enqueue(container);
             }
         }
-        _downwardContainersR.Clear();
+        _downwardContainersR = new Queue<TileContainerBase>();
         RaycastHit2D[] hitDownwardR = _raycaster.CastRayDownAll(downRayCastPointR, 30f, _cLayerMask);
         foreach (RaycastHit2D rh in hitDownwardR)
         {
