@@ -66,9 +66,8 @@ public class ClearScreenMatch : DoubleSpecialMatchBase
                     // Skips empty slots, spider webs, items, quicksand, colour stars and tiles
                     // already in their destroy state.
                     if (tile != null && tile.currentTile != null && tile.tileType != TileTypeEnum.SpiderWeb && tile.tileType != TileTypeEnum.Item && tile.tileType != TileTypeEnum.QuickSand && tile.tileType != TileTypeEnum.ColorStar && !tile.currentTile.TestDestroyState ()) {
-                        // The newlySpawned test reads this.tile, the combo's member, not the row
-                        // tile, so that one value governs the whole sweep.
-                        if (!container.isCaged && !this.tile.newlySpawned) {
+                        // Each row tile is flagged by its own spawn state, as the other sweeps do.
+                        if (!container.isCaged && !tile.newlySpawned) {
                             tile.speciallyDestroied = true;
                         }
                         tile.Destruct (_unspawnData);

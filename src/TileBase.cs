@@ -57,7 +57,7 @@ using AssemblyCSharp;
 				else
 				{
 	                _tileElemntType = value;
-	                if (_tile.tileType != TileTypeEnum.SpiderWeb || _tile.tileType != TileTypeEnum.Item)
+	                if (_tile.tileType != TileTypeEnum.SpiderWeb && _tile.tileType != TileTypeEnum.Item)
 	                {
 	                    SetTileElementType(_tileElemntType);
 	                }	
