@@ -43,8 +43,9 @@ public class BlockerCage : BlockerBase
 
     private void OnTileDestroied(TileBehaviour destroiedTile)
     {
-        if (destroiedTile != null && !destroiedTile.convertedByItem)
+        if (destroiedTile != null && !destroiedTile.convertedByItem && !destroied)
         {
+            destroied = true;
             comboScore = TileGameManager.Instance.GetComboScore(ConfigContext.Instance.configFiles.scorePoint.GetDestroyScoreByBlockerType(ownerBlocker.blockerType));
             TileGameManager.Instance.IncreaseScoreCount(comboScore);
             // A specially destroyed tile shows its popup here. Otherwise the score rides on the
@@ -78,7 +79,8 @@ public class BlockerCage : BlockerBase
 
     public override void Destroy()
     {
-        // The guard keeps repeated Destroy calls from scoring twice.
+        // The guard keeps repeated Destroy calls, or a Destroy after the tile broke the cage, from
+        // scoring twice.
         if (!destroied)
         {
             destroied = true;

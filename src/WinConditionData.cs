@@ -273,6 +273,7 @@ public class WinConditionData
         this.stoneDestroiedCount = 0;
         this.timeRemain = 0;
         this.itemList.Clear();
+        this._isScoreSimple = false;
         this._isAchieveScore = false;
         this._hasMoves = true;
         this._hastIimes = true;
