@@ -94,6 +94,38 @@ public class BlockerTests
     }
 
     [Fact]
+    public void AnEvilEyeBrokenWhileItsNeighboursAreFrozenReleasesThem()
+    {
+        StartLevel("004");
+        Swipe(12, 2, -Vector2.up);
+        Assert.True(At(12, 5).isBlocked);
+        GameManager.Instance().ItemSystem.AddItemNotSentServer(ItemType.Hammer, 1);
+        Assert.True(PlayerInput.Click("LevelItemHammer"));
+        EasyTouch.Tap(SceneBootstrap.CellScreenPoint(12, 4));
+        Player.Run(3f);
+
+        Assert.Empty(BlockersAt(12, 4));
+        Assert.False(At(12, 5).isBlocked);
+        Assert.False(Cell(11, 4).isObstacle);
+        Assert.False(Cell(11, 4).isBookedByEye);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
+    public void ACageHiddenAndShownAgainStillBreaksWhenItsTileIsMatched()
+    {
+        StartLevel("004");
+        GameObject cage = Cell(13, 0).GetCurrentBlockers()[0].gameObject;
+        cage.SetActive(false);
+        cage.SetActive(true);
+
+        Swipe(12, 2, -Vector2.up);
+        Assert.Empty(BlockersAt(13, 0));
+        Assert.False(Cell(13, 0).isCaged);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
     public void AStripesSweepCracksTheDoubleObstacleAndStopsAtTheWebItClearsBeforeTheQuicksand()
     {
         StartLevel("002");

@@ -97,6 +97,22 @@ public class CombosTests
     }
 
     [Fact]
+    public void TwoTsWhoseDiagonalStoppedAtTheWebCanGoOffAgain()
+    {
+        StartLevel();
+        // The lower line down-right from (3, 1) meets the web at (6, 3), which stops it.
+        var match = new DoubleTCrossMatch(Board.tileMerge.ReadBoard()[3, 1]);
+        match.DoubleSpecialMerge(new TileStateData());
+        Player.Run(3f);
+        Assert.False(Board.activeTiles.Any(t => t.tileType == TileTypeEnum.SpiderWeb));
+
+        match.DoubleSpecialMerge(new TileStateData());
+        Player.Run(3f);
+        Assert.False(Board.isDoubleSpecial);
+        Assert.Empty(Player.Errors);
+    }
+
+    [Fact]
     public void TwoRainbowTilesClearTheBoard()
     {
         StartLevel();
