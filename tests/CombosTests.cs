@@ -104,7 +104,7 @@ public class CombosTests
         var match = new DoubleTCrossMatch(Board.tileMerge.ReadBoard()[3, 1]);
         match.DoubleSpecialMerge(new TileStateData());
         Player.Run(3f);
-        Assert.False(Board.activeTiles.Any(t => t.tileType == TileTypeEnum.SpiderWeb));
+        Assert.DoesNotContain(Board.activeTiles, t => t.tileType == TileTypeEnum.SpiderWeb);
 
         match.DoubleSpecialMerge(new TileStateData());
         Player.Run(3f);
