@@ -93,37 +93,20 @@ public class ShopTests
 	{
 		EnterMap();
 		Lives.RemoveEnergy(5);
-		Items.AddItemNotSentServer(ItemType.FiveMoreLife, 1);
+		Items.AddItemNotSentServer(ItemType.FiveMoreLife, 2);
 		Open(UIPanelEnum.LevelInfoPanel, "001");
 
 		Click("StartButton");
 		Assert.Contains("\"5 Lives\"", GameRun.Panel("SureUsePanel"));
 		Assert.NotEqual("Lv_001", Player.LoadedScene);
-		Click("UseButton");
-		Player.Run(1f);
-
-		Assert.Equal("Lv_001", Player.LoadedScene);
-		Assert.Equal(4, Lives.GetCurrentEnergyCount());
-		Assert.Equal(0, Items.GetItemCount(ItemType.FiveMoreLife));
-		Assert.Empty(Player.Errors);
-	}
-
-	[Fact]
-	public void ADoubleTapOnUseUsesTheLifeItemOnce()
-	{
-		EnterMap();
-		Lives.RemoveEnergy(5);
-		Items.AddItemNotSentServer(ItemType.FiveMoreLife, 2);
-		Open(UIPanelEnum.LevelInfoPanel, "001");
-
-		Click("StartButton");
+		// A second tap before the panel has slid out uses nothing more.
 		Assert.True(PlayerInput.Click("UseButton"));
 		Assert.True(PlayerInput.Click("UseButton"));
 		Player.Run(2f);
 
 		Assert.Equal("Lv_001", Player.LoadedScene);
-		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreLife));
 		Assert.Equal(4, Lives.GetCurrentEnergyCount());
+		Assert.Equal(1, Items.GetItemCount(ItemType.FiveMoreLife));
 		Assert.Empty(Player.Errors);
 	}
 
