@@ -72,31 +72,31 @@ public class ConvertSameColorToSpecialMatch : DoubleSpecialMatchBase
         // score, but its tiles are still destroyed.
         if (_tile.tileType == TileTypeEnum.MatchFive) {
             if (using_tile.tileType == TileTypeEnum.MatchT) {
-                foreach (Tile tttt in _tilesToBeConvert) {
-                    if (!tttt.currentTile.TestDestroyState ()) {
-                        tttt.convertedByItem = true;
-                        tttt.convertedByFive = true;
-                        tttt.ConvertToT ();
+                foreach (Tile tile in _tilesToBeConvert) {
+                    if (!tile.currentTile.TestDestroyState ()) {
+                        tile.convertedByItem = true;
+                        tile.convertedByFive = true;
+                        tile.ConvertToT ();
                     }
                 }
                 TileGameManager.Instance.IncreaseItemCount (ItemTypeEnum.MatchTAndFive);
                 int score = TileGameManager.Instance.GetComboScore (ConfigContext.Instance.configFiles.scorePoint.destroyTAndFive);
                 TileGameManager.Instance.IncreaseScoreCount (score);
             } else if (using_tile.tileType == TileTypeEnum.SpecialHorizon || using_tile.tileType == TileTypeEnum.SpecialVertical) {
-                foreach (Tile tttt in _tilesToBeConvert) {
+                foreach (Tile tile in _tilesToBeConvert) {
                     // Range with int arguments returns 0 to 100 inclusive; values 51 to 100 pick
                     // horizontal and 0 to 50 pick vertical, so 50 of 101 outcomes give horizontal.
                     int ran = UnityEngine.Random.Range (0, 101);
                     bool horizon = ran > 50 ? true : false;
                     if (horizon) {
-                        if (!tttt.currentTile.TestDestroyState ()) {
-                            tttt.convertedByItem = true;
-                            tttt.ConvertToSpecialHorizon ();
+                        if (!tile.currentTile.TestDestroyState ()) {
+                            tile.convertedByItem = true;
+                            tile.ConvertToSpecialHorizon ();
                         }
                     } else {
-                        if (!tttt.currentTile.TestDestroyState ()) {
-                            tttt.convertedByItem = true;
-                            tttt.ConvertToSpecialVertical ();
+                        if (!tile.currentTile.TestDestroyState ()) {
+                            tile.convertedByItem = true;
+                            tile.ConvertToSpecialVertical ();
                         }
                     }
                 }
@@ -105,29 +105,29 @@ public class ConvertSameColorToSpecialMatch : DoubleSpecialMatchBase
                 TileGameManager.Instance.IncreaseScoreCount (score);
             }
         } else if (_tile.tileType == TileTypeEnum.MatchT) {
-            foreach (Tile tttt in _tilesToBeConvert) {
-                if (!tttt.currentTile.TestDestroyState ()) {
-                    tttt.convertedByItem = true;
-                    tttt.convertedByFive = true;
-                    tttt.ConvertToT ();
+            foreach (Tile tile in _tilesToBeConvert) {
+                if (!tile.currentTile.TestDestroyState ()) {
+                    tile.convertedByItem = true;
+                    tile.convertedByFive = true;
+                    tile.ConvertToT ();
                 }
             }
             TileGameManager.Instance.IncreaseItemCount (ItemTypeEnum.MatchTAndFive);
             int score = TileGameManager.Instance.GetComboScore (ConfigContext.Instance.configFiles.scorePoint.destroyTAndFive);
             TileGameManager.Instance.IncreaseScoreCount (score);
         } else if (_tile.tileType == TileTypeEnum.SpecialHorizon || _tile.tileType == TileTypeEnum.SpecialVertical) {
-            foreach (Tile tttt in _tilesToBeConvert) {
+            foreach (Tile tile in _tilesToBeConvert) {
                 int ran = UnityEngine.Random.Range (0, 101);
                 bool horizon = ran > 50 ? true : false;
                 if (horizon) {
-                    if (!tttt.currentTile.TestDestroyState ()) {
-                        tttt.convertedByItem = true;
-                        tttt.ConvertToSpecialHorizon ();
+                    if (!tile.currentTile.TestDestroyState ()) {
+                        tile.convertedByItem = true;
+                        tile.ConvertToSpecialHorizon ();
                     }
                 } else {
-                    if (!tttt.currentTile.TestDestroyState ()) {
-                        tttt.convertedByItem = true;
-                        tttt.ConvertToSpecialVertical ();
+                    if (!tile.currentTile.TestDestroyState ()) {
+                        tile.convertedByItem = true;
+                        tile.ConvertToSpecialVertical ();
                     }
                 }
             }
