@@ -105,8 +105,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
         // left it null), cast 30 units from that direction's origin against _cLayerMask, and keep
         // only Normal containers.
         _leftContainers = new Queue<TileContainerBase> ();
-        RaycastHit2D[] hits = _raycaster.CastRayLeftAll (_leftRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits) {
+        RaycastHit2D[] leftHits = _raycaster.CastRayLeftAll (_leftRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in leftHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 // Containers are registered and their columns flagged as changed at cast time,
@@ -118,8 +118,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
         }
         _rightContainers = new Queue<TileContainerBase> ();
         // The rightward cast starts from _rightRayCastPoint and keeps the same filter.
-        RaycastHit2D[] hits1 = _raycaster.CastRayRightAll (_rightRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits1) {
+        RaycastHit2D[] rightHits = _raycaster.CastRayRightAll (_rightRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in rightHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
@@ -129,8 +129,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
         }
         _upwardContainers = new Queue<TileContainerBase> ();
         // The upward and downward casts complete the four axial lines through the tile.
-        RaycastHit2D[] hits2 = _raycaster.CastRayUpAll (_upRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits2) {
+        RaycastHit2D[] upHits = _raycaster.CastRayUpAll (_upRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in upHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
@@ -139,8 +139,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
             }
         }
         _downwardContainers = new Queue<TileContainerBase> ();
-        RaycastHit2D[] hits3 = _raycaster.CastRayDownAll (_downRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits3) {
+        RaycastHit2D[] downHits = _raycaster.CastRayDownAll (_downRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in downHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
@@ -152,8 +152,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
         // The four diagonal casts follow, each from its own origin with the same 30 unit length
         // and the Normal-only filter.
         _upLeftContainers = new Queue<TileContainerBase> ();
-        RaycastHit2D[] hits4 = _raycaster.CastRayLeftUpAll (_leftUpRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits4) {
+        RaycastHit2D[] upLeftHits = _raycaster.CastRayLeftUpAll (_leftUpRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in upLeftHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
@@ -162,8 +162,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
             }
         }
         _upRightContainers = new Queue<TileContainerBase> ();
-        RaycastHit2D[] hits5 = _raycaster.CastRayRightUpAll (_rightUpRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits5) {
+        RaycastHit2D[] upRightHits = _raycaster.CastRayRightUpAll (_rightUpRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in upRightHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
@@ -172,8 +172,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
             }
         }
         _downLeftContainers = new Queue<TileContainerBase> ();
-        RaycastHit2D[] hits6 = _raycaster.CastRayLeftDownAll (_leftDownRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits6) {
+        RaycastHit2D[] downLeftHits = _raycaster.CastRayLeftDownAll (_leftDownRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in downLeftHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
@@ -182,8 +182,8 @@ public class CombinationCrossMatch : DoubleSpecialMatchBase
             }
         }
         _downRightContainers = new Queue<TileContainerBase> ();
-        RaycastHit2D[] hits7 = _raycaster.CastRayRightDownAll (_rightDownRayCastPoint, 30f, _cLayerMask);
-        foreach (RaycastHit2D hit in hits7) {
+        RaycastHit2D[] downRightHits = _raycaster.CastRayRightDownAll (_rightDownRayCastPoint, 30f, _cLayerMask);
+        foreach (RaycastHit2D hit in downRightHits) {
             TileContainerBase container = hit.collider.GetComponent <TileContainerBase> ();
             if (container.containerType == TileContainerTypeEnum.Normal) {
                 AddContainterToProcessList (container);
