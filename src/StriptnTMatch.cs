@@ -595,8 +595,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     {
         // Read from the container cached in the constructor, so it needs that container to have an
         // upper neighbour.
-        List<TileContainerBase> up = _currentContainer.neighborUp.leftContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborUp.leftContainers)
         {
             // Only containers still registered are removed; others in the neighbour's list are
             // left as they are.
@@ -612,8 +611,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesLeftMLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.leftContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.leftContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -627,8 +625,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesLeftBLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborDown.leftContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborDown.leftContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -858,8 +855,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesRightMLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.rightContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.rightContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -872,8 +868,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesRightTLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborUp.rightContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborUp.rightContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -886,8 +881,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesRightBLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborDown.rightContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborDown.rightContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -1116,8 +1110,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesUpLLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborLeft.upwardContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborLeft.upwardContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -1130,8 +1123,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesUpMLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.upwardContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.upwardContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -1145,8 +1137,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesUpRLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborRight.upwardContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborRight.upwardContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -1370,8 +1361,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesDownLLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborLeft.downwardContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborLeft.downwardContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -1384,8 +1374,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesDownMLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.downwardContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.downwardContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
@@ -1398,8 +1387,7 @@ public class StriptnTMatch : DoubleSpecialMatchBase
     /// </summary>
     protected void KillTilesDownRLeftover()
     {
-        List<TileContainerBase> up = _currentContainer.neighborRight.downwardContainers;
-        foreach (TileContainerBase t in up)
+        foreach (TileContainerBase t in _currentContainer.neighborRight.downwardContainers)
         {
             if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(t))
             {
