@@ -295,11 +295,11 @@ public class DoubleSpecialMatchBase
 	/// <summary>
 	/// Does nothing when the container is not in the list.
 	/// </summary>
-	protected void RemoveContainerFromProcessList(TileContainerBase cToBeAdded)
+	protected void RemoveContainerFromProcessList(TileContainerBase cToBeRemoved)
 	{
-		if(TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(cToBeAdded))
+		if(TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(cToBeRemoved))
 		{
-			TileGameManager.Instance.tileMerge.containersToBeProcessed.Remove(cToBeAdded);
+			TileGameManager.Instance.tileMerge.containersToBeProcessed.Remove(cToBeRemoved);
 		}
 	}
 

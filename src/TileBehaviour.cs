@@ -1980,11 +1980,11 @@ public class TileBehaviour: MonoBehaviour
     /// <summary>
     /// Does nothing for a container that is not in the list.
     /// </summary>
-    private void RemoveContainerFromProcessList(TileContainerBase cToBeAdded)
+    private void RemoveContainerFromProcessList(TileContainerBase cToBeRemoved)
     {
-        if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(cToBeAdded))
+        if (TileGameManager.Instance.tileMerge.containersToBeProcessed.Contains(cToBeRemoved))
         {
-            TileGameManager.Instance.tileMerge.containersToBeProcessed.Remove(cToBeAdded);
+            TileGameManager.Instance.tileMerge.containersToBeProcessed.Remove(cToBeRemoved);
         }
     }
 
