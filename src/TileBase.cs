@@ -41,8 +41,8 @@ using AssemblyCSharp;
         //父亲伙伴
         public GameObject _parObject;
         [SerializeField]
-        private TileElementEnum _tileElemntType = 0;
-        private ItemTypeEnum _itemTypeBase = 0;
+        private TileElementEnum _tileElemntType = TileElementEnum.None;
+        private ItemTypeEnum _itemTypeBase = ItemTypeEnum.None;
         public TileElementEnum tileElemntType
         {
             get{return _tileElemntType;}
