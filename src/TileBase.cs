@@ -127,8 +127,7 @@ using AssemblyCSharp;
             {
                 // TimeBomb ignores the passed item kind and takes its sprite from the tile's
                 // element, converted through TileToTimeBombType.
-                var tempElementType = _tile.TileToTimeBombType(_tile.tileElementType).ToString();
-                _tile.tileSprite.SetSprite(tempElementType);
+                _tile.tileSprite.SetSprite(_tile.TileToTimeBombType(_tile.tileElementType).ToString());
             }
             else if (_tile.tileType == TileTypeEnum.Item)
             {
