@@ -2037,8 +2037,7 @@ public class TileBehaviour: MonoBehaviour
         RayCaster caster = GetComponentInChildren<RayCaster>();
         int containerLayer = LayerMaskUtil.GetRaycastLayer(LayerMaskEnum.TileContainer);
         RaycastHit2D hitInfo = caster.EditorCastRayForward(containerLayer);
-        TileContainerBase container = hitInfo.collider.GetComponent<TileContainerBase>();
-        return container;
+        return hitInfo.collider.GetComponent<TileContainerBase>();
     }
 
     /// <summary>
