@@ -41,8 +41,8 @@ using AssemblyCSharp;
         //父亲伙伴
         public GameObject _parObject;
         [SerializeField]
-        private TileElementEnum _tileElemntType = 0;
-        private ItemTypeEnum _itemTypeBase = 0;
+        private TileElementEnum _tileElemntType = TileElementEnum.None;
+        private ItemTypeEnum _itemTypeBase = ItemTypeEnum.None;
         public TileElementEnum tileElemntType
         {
             get{return _tileElemntType;}
@@ -127,8 +127,7 @@ using AssemblyCSharp;
             {
                 // TimeBomb ignores the passed item kind and takes its sprite from the tile's
                 // element, converted through TileToTimeBombType.
-                var tempElementType = _tile.TileToTimeBombType(_tile.tileElementType).ToString();
-                _tile.tileSprite.SetSprite(tempElementType);
+                _tile.tileSprite.SetSprite(_tile.TileToTimeBombType(_tile.tileElementType).ToString());
             }
             else if (_tile.tileType == TileTypeEnum.Item)
             {
