@@ -212,12 +212,12 @@ public class BlockerSpecialStone : BlockerBase
 		ownerBlocker.OnTileNeighbourDestroiedEvent -= OnTileNeighbourDestroied;
 
 		// cache current container.
-		TileContainerBase sk = ownerBlocker.GetCurrentContainer();
+		TileContainerBase currentContainer = ownerBlocker.GetCurrentContainer();
 		// explore effect.
-		effect.CrackStone (sk.GetPosition ());
+		effect.CrackStone (currentContainer.GetPosition ());
 
 		// trigger to generate special tile.
-		sk.OnTileDestroied(null);
+		currentContainer.OnTileDestroied(null);
 
 
 		// The container release and recycling are deferred to OnLateUpdate instead of happening
