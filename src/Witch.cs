@@ -179,11 +179,11 @@ public class Witch : Actor
         StateDataObject data = new StateDataObject();
 
         WitchStateCollection stateSequence = new WitchStateCollection();
-        WitchLoseState hitByAttack2State = new WitchLoseState();
+        WitchLoseState loseState = new WitchLoseState();
         // Lose is the only action given InterruptLevelEnum.Ignored; every other action uses
         // Interrupt.
-        hitByAttack2State.interrupt = InterruptLevelEnum.Ignored;
-        stateSequence.AddState(hitByAttack2State);
+        loseState.interrupt = InterruptLevelEnum.Ignored;
+        stateSequence.AddState(loseState);
 
         _witchStateMachine.StartSequenceCollection(stateSequence, data);
     }
@@ -192,9 +192,9 @@ public class Witch : Actor
         StateDataObject data = new StateDataObject();
 
         WitchStateCollection stateSequence = new WitchStateCollection();
-        WitchVictoryState hitByAttack2State = new WitchVictoryState();
-        hitByAttack2State.interrupt = InterruptLevelEnum.Interrupt;
-        stateSequence.AddState(hitByAttack2State);
+        WitchVictoryState victoryState = new WitchVictoryState();
+        victoryState.interrupt = InterruptLevelEnum.Interrupt;
+        stateSequence.AddState(victoryState);
 
         _witchStateMachine.StartSequenceCollection(stateSequence, data);
     }
@@ -204,9 +204,9 @@ public class Witch : Actor
         StateDataObject data = new StateDataObject();
 
         WitchStateCollection stateSequence = new WitchStateCollection();
-        WitchPerfState hitByAttack2State = new WitchPerfState();
-        hitByAttack2State.interrupt = InterruptLevelEnum.Interrupt;
-        stateSequence.AddState(hitByAttack2State);
+        WitchPerfState perfState = new WitchPerfState();
+        perfState.interrupt = InterruptLevelEnum.Interrupt;
+        stateSequence.AddState(perfState);
 
         _witchStateMachine.StartSequenceCollection(stateSequence, data);
     }
@@ -215,9 +215,9 @@ public class Witch : Actor
         StateDataObject data = new StateDataObject();
 
         WitchStateCollection stateSequence = new WitchStateCollection();
-        WitchNoWayState hitByAttack2State = new WitchNoWayState();
-        hitByAttack2State.interrupt = InterruptLevelEnum.Interrupt;
-        stateSequence.AddState(hitByAttack2State);
+        WitchNoWayState noWayState = new WitchNoWayState();
+        noWayState.interrupt = InterruptLevelEnum.Interrupt;
+        stateSequence.AddState(noWayState);
 
         _witchStateMachine.StartSequenceCollection(stateSequence, data);
     }
@@ -226,9 +226,9 @@ public class Witch : Actor
         StateDataObject data = new StateDataObject();
 
         WitchStateCollection stateSequence = new WitchStateCollection();
-        WitchAnnoyedState hitByAttack2State = new WitchAnnoyedState();
-        hitByAttack2State.interrupt = InterruptLevelEnum.Interrupt;
-        stateSequence.AddState(hitByAttack2State);
+        WitchAnnoyedState annoyedState = new WitchAnnoyedState();
+        annoyedState.interrupt = InterruptLevelEnum.Interrupt;
+        stateSequence.AddState(annoyedState);
 
         _witchStateMachine.StartSequenceCollection(stateSequence, data);
     }
