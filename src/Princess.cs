@@ -269,9 +269,9 @@ public class Princess : Actor
         StateDataObject stateData = new StateDataObject();
 
         PrincessStateCollection2 sequence = new PrincessStateCollection2();
-        PrincessAttack1State magic1State = new PrincessAttack1State();
-        magic1State.interrupt = InterruptLevelEnum.Interrupt;
-        sequence.AddState(magic1State);
+        PrincessAttack1State attack1State = new PrincessAttack1State();
+        attack1State.interrupt = InterruptLevelEnum.Interrupt;
+        sequence.AddState(attack1State);
 
         _petStateMachine.StartSequenceCollection(sequence, stateData);
     }
@@ -284,9 +284,9 @@ public class Princess : Actor
         StateDataObject stateData = new StateDataObject();
 
         PrincessStateCollection2 sequence = new PrincessStateCollection2();
-        PrincessAttack2State magic2State = new PrincessAttack2State();
-        magic2State.interrupt = InterruptLevelEnum.Interrupt;
-        sequence.AddState(magic2State);
+        PrincessAttack2State attack2State = new PrincessAttack2State();
+        attack2State.interrupt = InterruptLevelEnum.Interrupt;
+        sequence.AddState(attack2State);
 
         _petStateMachine.StartSequenceCollection(sequence, stateData);
     }
