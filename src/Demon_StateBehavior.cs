@@ -64,7 +64,7 @@ public class WitchBeHitBehavior : WitchBehavior
             if (ConditionManager.Instance.isGameOver) return;
 
             float value = 0;
-            string eatSfxName = string.Empty;
+            string witchSfxName = string.Empty;
             System.Action<Vector3> playParticle = null;
 
             switch (stateName)
@@ -75,26 +75,26 @@ public class WitchBeHitBehavior : WitchBehavior
                 case WitchStateEnum.HitByAttack1:
                     value = ConfigContext.Instance.configFiles.Damage.Princess_Attack1Damage;
                     hash = _action.hitByAttack1Hash;
-                    eatSfxName = "WitchHit1";
+                    witchSfxName = "WitchHit1";
                     playParticle = EffectLibrary.GetInstance().BeLightingedEffect;
                     break;
                 case WitchStateEnum.HitByAttack2:
                     value = ConfigContext.Instance.configFiles.Damage.Princess_Attack2Damage;
                     hash = _action.hitByAttack2Hash;
-                    eatSfxName = "WitchHit1";
+                    witchSfxName = "WitchHit1";
                     playParticle = EffectLibrary.GetInstance().BeLightingedEffect;
                     break;
                 case WitchStateEnum.HitByMagic1:
                     value = ConfigContext.Instance.configFiles.Damage.Princess_Magic1Damage;
                     hash = _action.hitByMagic1Hash;
                     playParticle = EffectLibrary.GetInstance().Fire;
-                    eatSfxName = "WitchHit2";
+                    witchSfxName = "WitchHit2";
                     break;
                 case WitchStateEnum.HitByMagic2:
                     value = ConfigContext.Instance.configFiles.Damage.Princess_Magic2Damage;
                     hash = _action.hitByMagic2Hash;
                     playParticle = EffectLibrary.GetInstance().Frozen;
-                    eatSfxName = "WitchHit2";
+                    witchSfxName = "WitchHit2";
                     break;
                 default:
                     // A state name with no hit data moves straight to the next state.
@@ -118,9 +118,9 @@ public class WitchBeHitBehavior : WitchBehavior
             {
                 _action.Play(hash);
             }
-            if (eatSfxName != string.Empty)
+            if (witchSfxName != string.Empty)
             {
-                SoundManager.PlaySFX(SoundManager.LoadFromGroup(eatSfxName));
+                SoundManager.PlaySFX(SoundManager.LoadFromGroup(witchSfxName));
             }
             if (playParticle != null)
             {
