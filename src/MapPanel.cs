@@ -69,7 +69,7 @@ public class MapPanel : GameBasePanel
 
         // The background control is required; the refresh, lock-cloud and touch handling all call
         // into it.
-        _backGroundControl = (BackGroundControl)GameObjectUtil.FindObjectByType<BackGroundControl>();
+        _backGroundControl = GameObjectUtil.FindObjectByType<BackGroundControl>();
         _friendMapInfoList = new List<FriendMapInfo>();
         GetMapMail();
 
