@@ -604,8 +604,7 @@ public class LevelInfoPanel : GameBasePanel {
 		Transform go = GameObjectUtil.LoadGameObject("Component/LeaderboardComponent");
 
 		foreach(LeaderboardData data in _list){
-			GameObject obj01 = GameObjectUtil.InstantiateObject(go).gameObject;
-			LeaderboardComponent _comp = obj01.GetComponent<LeaderboardComponent>();
+			LeaderboardComponent _comp = GameObjectUtil.InstantiateObject(go).GetComponent<LeaderboardComponent>();
 			_comp.transform.parent = _levelLeaderboardGrid.transform;
 			_comp.transform.localPosition = Vector3.zero;
 			_comp.transform.localScale = Vector3.one;
