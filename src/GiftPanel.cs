@@ -81,7 +81,7 @@ public class GiftPanel : GameBasePanel {
 
         foreach (ItemProperty ip in TileGameManager.Instance.levelgiftList)
         {
-            LevelItemComponent levelComponent = ((Component)GameObjectUtil.InstantiateObject(tran)).GetComponent<LevelItemComponent>();
+            LevelItemComponent levelComponent = GameObjectUtil.InstantiateObject(tran).GetComponent<LevelItemComponent>();
             levelComponent.transform.parent = _giftTable.transform;
             levelComponent.transform.localScale = Vector3.one;
             levelComponent.SetGiftInfo(ip);
