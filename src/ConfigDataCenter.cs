@@ -1068,7 +1068,7 @@ public class ConfigDataCenter : CenterBase {
 	private PlayerData ParseToPlayerData (string data) {
 		PlayerData playerData = new PlayerData();
 		Debug.Log(data);
-		Dictionary<string, System.Object> json = (Dictionary<string, System.Object>) JsonReader.Deserialize<Dictionary<string, System.Object>>(data);
+		Dictionary<string, System.Object> json = JsonReader.Deserialize<Dictionary<string, System.Object>>(data);
 		// "playTimesCount" and "levelsPassed" are required keys. A missing key throws
 		// KeyNotFoundException, and a non-integer count throws FormatException.
 		playerData.playTimesCount = Int32.Parse(json["playTimesCount"].ToString());
