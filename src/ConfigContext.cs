@@ -315,9 +315,7 @@ public class ConfigContext{
 	private bool IsNewTurn(LocalLevelData _data){
 		LevelInfoData tempData = new LevelInfoData();
 		
-		bool isNewTurn = tempData.IsNewTurn(_data);
-		
-		return isNewTurn;
+		return tempData.IsNewTurn(_data);
 	}
 	
 	//convert PlayerLevelData to Dictionary
@@ -1009,8 +1007,7 @@ public class ConfigContext{
 	public string GetIDByLevelName(string _levelName){
 		// Drops the first three characters, so "Lv_012" gives "012". A name shorter than three
 		// characters throws.
-		string ret = _levelName.Substring(3);
-		return ret;
+		return _levelName.Substring(3);
 	}
 	
 	//get next level's id by current ID
