@@ -262,8 +262,8 @@ public class ConfigContext{
 	private void LoadDamageConfig(){
 		TextAsset ta = Resources.Load("Config/Damage_Config") as TextAsset;
 		if(ta != null){
-			DamageData timeData = UniShare.Json.JsonReader.Deserialize<DamageData>(ta.text);
-			configFiles.Damage = timeData;
+			DamageData damageData = UniShare.Json.JsonReader.Deserialize<DamageData>(ta.text);
+			configFiles.Damage = damageData;
 		}
 	}
 
